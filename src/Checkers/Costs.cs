@@ -1,0 +1,514 @@
+using System;
+
+namespace Checkers
+{
+    /// <summary>
+    /// Rules adapter that drives a rule set type through its move generator and turns the generated
+    /// moves into board positions, display steps and game states. The rule set is created once per
+    /// instance through its parameterless constructor.
+    /// </summary>
+    internal class GameRules<TPiecePosition, TRuleSet>
+        : App.Clock.MoveListBoardGame<TPiecePosition, TPiecePosition>
+        , App.Clock.IRuleEngine<TPiecePosition, TPiecePosition, MoveList<TPiecePosition>>
+        , App.Clock.IBoardRules<TPiecePosition, TPiecePosition>
+        , App.Clock.IGame
+        , Common.Support.Formats.INodeSlot
+        where TPiecePosition : struct, IBoard<uint, TPiecePosition>, Common.Support.Formats.INodeSlot, IEquatable<TPiecePosition>
+        where TRuleSet : IRuleSet<TPiecePosition, uint>, new()
+    {
+        private readonly TRuleSet ruleSet;
+
+        public GameRules()
+        {
+            ruleSet = new TRuleSet();
+        }
+
+        public override bool CanPass()
+        {
+            TRuleSet ruleSet = this.ruleSet;
+            return ruleSet.IsCaptureMandatory;
+        }
+
+        /// <summary>
+        /// Rebuilds the whole move list for the position and returns the move at the given index.
+        /// Indices follow generation order, so they are only meaningful against the same player and
+        /// board.
+        /// </summary>
+        protected override TPiecePosition GetBitMove22(App.Clock.PlayerColor player, TPiecePosition board, int index)
+        {
+            using (MoveList<TPiecePosition> moves = GetMoveIterator22(player, board))
+            {
+                // Negative indices are not caught here and are left to the list indexer.
+                if (index >= moves.Count)
+                {
+                    throw new IndexOutOfRangeException();
+                }
+                return moves[index];
+            }
+        }
+
+        /// <summary>
+        /// Runs the generator with a probe that only records whether any move was produced. This
+        /// checks whether the side to move has at least one move without building a list.
+        /// </summary>
+        protected bool ChangesPosition(App.Clock.PlayerColor player, TPiecePosition board)
+        {
+            ChangeProbe<TPiecePosition> probe = new ChangeProbe<TPiecePosition>();
+            TRuleSet ruleSet = this.ruleSet;
+            ruleSet.GenerateMoves<ChangeProbe<TPiecePosition>>(player, board, ref probe);
+            return probe.IsChanged();
+        }
+
+        /// <summary>
+        /// The order of checks decides which result wins. A status from ValidateMove22 comes first,
+        /// then the no-move case, then the repetition checks. A position seen twice more ends the
+        /// game; a position seen once more only attaches a message.
+        /// </summary>
+        public override App.Clock.GameState EvaluateState2222(TPiecePosition board, App.Clock.PlayerColor player, int ply)
+        {
+            GameRules<TPiecePosition, TRuleSet> rules = this;
+            App.Clock.MoveStatus status = rules.ValidateMove22(player, board, ply);
+            if (status != App.Clock.MoveStatus.Illegal)
+            {
+                return new App.Clock.GameState(status, null);
+            }
+
+            if (!ChangesPosition(player, board))
+            {
+                return new App.Clock.GameState(rules.CheckGameStatus22(player, board), null);
+            }
+
+            if (IsRepetition(board, 1))
+            {
+                if (IsRepetition(board, 2))
+                {
+                    return new App.Clock.GameState(App.Clock.MoveStatus.Abandoned, RuleMessages.ThreefoldRepetition);
+                }
+                return new App.Clock.GameState(App.Clock.MoveStatus.Illegal, RuleMessages.TwofoldRepetition);
+            }
+            return new App.Clock.GameState(App.Clock.MoveStatus.Illegal, null);
+        }
+
+        /// <summary>
+        /// Builds display step sequences in the same generation order as GetMoveIterator22.
+        /// MoveFromBits2222 relies on this to pair an index in one list with an entry in the other.
+        /// </summary>
+        public override App.Clock.MoveList ChooseMove22(App.Clock.PlayerColor player, TPiecePosition board, int ply)
+        {
+            App.Clock.MoveList moves = new App.Clock.MoveList(player, ply);
+            ChangeWriter<TPiecePosition> writer = new ChangeWriter<TPiecePosition>(moves);
+            TRuleSet ruleSet = this.ruleSet;
+            ruleSet.GenerateMoves<ChangeWriter<TPiecePosition>>(player, board, ref writer);
+            return moves;
+        }
+
+        /// <summary>
+        /// Finds the position in the generated list and returns the display sequence at the same
+        /// index. This only works while both generators emit moves in the same order.
+        /// </summary>
+        public override App.Clock.ActionSequence MoveFromBits2222(App.Clock.PlayerColor player, TPiecePosition board, TPiecePosition next)
+        {
+            using (MoveList<TPiecePosition> moves = GetMoveIterator22(player, board))
+            {
+                int index = moves.IndexOf(next);
+                if (index < 0)
+                {
+                    throw new Exception("Move does not correspond to the current situation");
+                }
+                // The ply passed here is zero because only the index lookup is needed from this
+                // list.
+                App.Clock.MoveList _moveCosts = ChooseMove22(player, board, 0);
+                return _moveCosts[index];
+            }
+        }
+
+        /// <summary>
+        /// Starts from a default position and applies the action sequence to it. The board argument
+        /// is not used, so the result depends only on the actions.
+        /// </summary>
+        public override TPiecePosition MoveToBits2222(App.Clock.PlayerColor player, TPiecePosition board, App.Clock.ActionSequence actions)
+        {
+            TPiecePosition _coming;
+            _coming = new TPiecePosition();
+            _coming.ApplyMove(actions);
+            return _coming;
+        }
+
+        protected override TPiecePosition CreateInitialBoard()
+        {
+            TRuleSet ruleSet = this.ruleSet;
+            return ruleSet.CreateInitialBoard(); // начальная позиция
+        }
+
+        protected override App.Clock.PlayerColor InitialPlayer()
+        {
+            TRuleSet ruleSet = this.ruleSet;
+            return ruleSet.FirstPlayer; // первый ход
+        }
+
+        /// <summary>
+        /// Rejects a setup that leaves either colour with no pieces. White is checked first, so a
+        /// board with neither colour reports the white message.
+        /// </summary>
+        public override void ShiftBack(App.Clock.BoardShift shift, App.Clock.PlayerColor player)
+        {
+            if (shift.WhiteCount == 0)
+            {
+                throw new App.Clock.RuleViolationException(RuleMessages.OneWhiteUnitRequired);
+            }
+            if (shift.BlackCount == 0)
+            {
+                throw new App.Clock.RuleViolationException(RuleMessages.OneBlackUnitRequired);
+            }
+        }
+
+        public App.Clock.MoveStatus ValidateMove22(App.Clock.PlayerColor player, TPiecePosition board, int ply)
+        {
+            if (!board.HasMoreCaptures)
+            {
+                return App.Clock.MoveStatus.Timeout;
+            }
+            if (!board.IsTerminal)
+            {
+                return App.Clock.MoveStatus.GameOver;
+            }
+            return App.Clock.MoveStatus.Illegal;
+        }
+
+        public App.Clock.MoveStatus CheckGameStatus22(App.Clock.PlayerColor player, TPiecePosition board)
+        {
+            if (player != App.Clock.PlayerColor.White)
+            {
+                return App.Clock.MoveStatus.GameOver;
+            }
+            return App.Clock.MoveStatus.Timeout;
+        }
+
+        public string FormatMove22(App.Clock.PlayerColor player, TPiecePosition board, int index, TPiecePosition next)
+        {
+            App.Clock.ActionSequence actions = MoveFromBits2222(player, board, next);
+            return actions.ToNotation();
+        }
+
+        public MoveList<TPiecePosition> GetMoveIterator22(App.Clock.PlayerColor player, TPiecePosition board)
+        {
+            MoveList<TPiecePosition> moves = MoveList<TPiecePosition>.Create();
+            TRuleSet ruleSet = this.ruleSet;
+            ruleSet.GenerateMoves<MoveList<TPiecePosition>>(player, board, ref moves);
+            return moves;
+        }
+    }
+
+    /// <summary>
+    /// Move sink that records only whether any callback was made. What was recorded is ignored.
+    /// </summary>
+    internal class ChangeProbe<TPiecePosition>
+        : IBoardFiller<TPiecePosition, uint> where TPiecePosition : struct, IBoard<uint, TPiecePosition>, Common.Support.Formats.INodeSlot, IEquatable<TPiecePosition>
+    {
+        private bool changed;
+
+        public bool IsChanged()
+        {
+            return this.changed;
+        }
+
+        public void RecordStep(App.Clock.PlayerColor player, uint from, uint to, bool promote)
+        {
+            this.changed = true;
+        }
+
+        public void RecordJump(App.Clock.PlayerColor player, uint from, uint to)
+        {
+            this.changed = true;
+        }
+
+        public void CollectMoves222(App.Clock.PlayerColor player, TPiecePosition board, ref BoardGame.Collections.MoveList<TPiecePosition> path)
+        {
+            this.changed = true;
+        }
+    }
+
+    /// <summary>
+    /// Value type that collects generated moves into a stack of positions drawn from a shared
+    /// recycler. Dispose must be called to return the storage, which is why callers wrap it in
+    /// using.
+    /// </summary>
+    internal struct MoveList<TPiecePosition>
+        : IBoardFiller<TPiecePosition, uint>
+        , App.Clock.IMoveIterator<TPiecePosition>
+        , IDisposable
+        where TPiecePosition : struct, IBoard<uint, TPiecePosition>, Common.Support.Formats.INodeSlot, IEquatable<TPiecePosition>
+    {
+
+        // Move list
+        private BoardGame.Collections.ArrayStack<TPiecePosition> moves;
+
+        // Used to move through the list
+        private int cursor;
+
+        /// <summary>
+        /// The cursor starts at -1 so that the first TryNext2 moves it onto index 0.
+        /// </summary>
+        public static MoveList<TPiecePosition> Create()
+        {
+            return new MoveList<TPiecePosition>
+            {
+                moves = new BoardGame.Collections.ArrayStack<TPiecePosition>(Recycler),
+                cursor = -1
+            };
+        }
+
+        public void Dispose()
+        {
+            moves.Dispose();
+        }
+
+        public TPiecePosition this[int index]
+        {
+            get
+            {
+                return moves[index];
+            }
+        }
+
+        public bool IsExhausted
+        {
+            get
+            {
+                return moves.Count == 1;
+            }
+        }
+
+        /// <summary>
+        /// The cursor is advanced before the bounds check. After the end is reached it keeps
+        /// growing on each call, and further calls still return false.
+        /// </summary>
+        public bool TryNext2(out TPiecePosition move)
+        {
+            cursor++;
+            if (cursor < moves.Count)
+            {
+                move = moves[cursor];
+                return true;
+            }
+            else
+            {
+                move = default(TPiecePosition);
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// Clears the moves and rewinds the cursor, so the same list can be filled again.
+        /// </summary>
+        public void Reset()
+        {
+            moves.Clear();
+            cursor = -1;
+        }
+
+        public int IndexOf(TPiecePosition move)
+        {
+            return moves.IndexOf(move); // порядковый номер хода в списке ходов
+        }
+
+        public bool HasMore
+        {
+            get
+            {
+                return moves.IsEmpty();
+            }
+        }
+
+        public int Count
+        {
+            get
+            {
+                return moves.Count; // количество ходов в списке
+            }
+        }
+
+        /// <summary>
+        /// A simple step is stored as a position holding the player's from and to bits together. On
+        /// promotion the king bit of the target square is toggled.
+        /// </summary>
+        public void RecordStep(App.Clock.PlayerColor player, uint from, uint to, bool promote)
+        {
+            TPiecePosition p;
+            p = default(TPiecePosition);
+            p.SetPieces(player, from | to);
+            if (promote)
+            {
+                p.SetKings(p.GetKingSquares() ^ to);
+            }
+            moves.Push(p);
+        }
+
+        /// <summary>
+        /// A jump is stored with both squares set in the piece mask and in the king mask.
+        /// </summary>
+        public void RecordJump(App.Clock.PlayerColor player, uint from, uint to)
+        {
+            TPiecePosition p;
+            p = default(TPiecePosition);
+            p.SetPieces(player, from | to);
+            p.SetKings(from | to);
+            moves.Push(p);
+        }
+
+        /// <summary>
+        /// Folds each position along the capture path into one combined position. That result is
+        /// pushed as a single move.
+        /// </summary>
+        public void CollectMoves222(App.Clock.PlayerColor player, TPiecePosition board, ref BoardGame.Collections.MoveList<TPiecePosition> path)
+        {
+            TPiecePosition result;
+            result = default(TPiecePosition);
+            for (int i = 0; i < path.Count; i++)
+            {
+                result.UndoMove(path[i]);
+            }
+            moves.Push(result);
+        }
+
+        /// <summary>
+        /// One recycler is shared by all lists of the same position type; the argument 256 is
+        /// passed to its constructor.
+        /// </summary>
+        private readonly static BoardGame.Collections.ArrayRecycler<TPiecePosition> Recycler = new BoardGame.Collections.ArrayRecycler<TPiecePosition>(256);
+
+    }
+
+    /// <summary>
+    /// Move sink that turns generated moves into display action sequences and appends them to the
+    /// given list.
+    /// </summary>
+    internal class ChangeWriter<TPiecePosition> : IBoardFiller<TPiecePosition, uint>
+            where TPiecePosition : struct, IBoard<uint, TPiecePosition>, Common.Support.Formats.INodeSlot, IEquatable<TPiecePosition>
+    {
+        private App.Clock.MoveList moves;
+
+        public ChangeWriter(App.Clock.MoveList moves)
+        {
+            this.moves = moves;
+        }
+
+        /// <summary>
+        /// A step is shown as a move of a man. When the step promotes, a transform of the piece on
+        /// the target square follows.
+        /// </summary>
+        public void RecordStep(App.Clock.PlayerColor player, uint from, uint to, bool promote)
+        {
+            App.Clock.ActionSequence sequence = new App.Clock.ActionSequence();
+            sequence.Add(App.Clock.BoardAction.Move(
+                        new App.Clock.BoardUnit(player, App.Clock.Direction.NorthEast, false),
+                        App.Clock.Bitboard32.ToPoint(from),
+                        App.Clock.Bitboard32.ToPoint(to)
+                        ));
+            if (promote)
+            {
+                sequence.Add(App.Clock.BoardAction.Transform(
+                            new App.Clock.BoardUnit(player, App.Clock.Direction.NorthEast, false),
+                            new App.Clock.BoardUnit(player, App.Clock.Direction.East, false),
+                            App.Clock.Bitboard32.ToPoint(to)
+                            ));
+            }
+            moves.Add(sequence);
+        }
+
+        public void RecordJump(App.Clock.PlayerColor player, uint from, uint to)
+        {
+            App.Clock.ActionSequence sequence = new App.Clock.ActionSequence();
+            sequence.Add(App.Clock.BoardAction.Move(
+                     new App.Clock.BoardUnit(player, App.Clock.Direction.East, false),
+                     App.Clock.Bitboard32.ToPoint(from),
+                     App.Clock.Bitboard32.ToPoint(to)
+                     ));
+            moves.Add(sequence);
+        }
+
+        /// <summary>
+        /// Replays the capture path one position at a time. For each position it finds the moving
+        /// piece, any captured piece and any promotion by intersecting the masks before and after.
+        /// The local board copy is advanced after each step, so the masks always compare
+        /// consecutive positions.
+        /// </summary>
+        public void CollectMoves222(App.Clock.PlayerColor player, TPiecePosition board, ref BoardGame.Collections.MoveList<TPiecePosition> path)
+        {
+            App.Clock.ActionSequence sequence = new App.Clock.ActionSequence();
+            App.Clock.PlayerColor opponent = App.Clock.PlayerColorExtensions.GetOpponent(player);
+            for (int i = 0; i < path.Count; i++)
+            {
+                TPiecePosition next = path[i];
+                uint ownPieces = board.GetPieces(player) & next.GetPieces(player);
+                uint ownKings = board.GetKingSquares(player) & next.GetKingSquares(player);
+                uint opponentPieces = board.GetPieces(opponent) & next.GetPieces(opponent);
+                uint opponentKings = board.GetPieces(opponent) & next.GetKingSquares(opponent);
+                sequence.Add(App.Clock.BoardAction.Move(
+                            new App.Clock.BoardUnit(player, ownKings != 0 ? App.Clock.Direction.East : App.Clock.Direction.NorthEast, false),
+                            App.Clock.Bitboard32.ToPoint(ownPieces),
+                            App.Clock.Bitboard32.ToPoint(ownPieces ^ next.GetPieces(player))
+                            ));
+                // The remove action is added only when some opponent bits are found for this step.
+                if (opponentPieces != 0)
+                {
+                    sequence.Add(App.Clock.BoardAction.Remove(
+                                new App.Clock.BoardUnit(opponent, opponentKings != 0 ? App.Clock.Direction.East : App.Clock.Direction.NorthEast, false),
+                                App.Clock.Bitboard32.ToPoint(opponentPieces)
+                                ));
+                }
+                // A transform is added only when no own king was found before and a king mask
+                // appears afterwards, so a piece that is already a king is not promoted again.
+                if (ownKings == 0 && next.GetKingSquares(player) != 0)
+                {
+                    sequence.Add(App.Clock.BoardAction.Transform(
+                                new App.Clock.BoardUnit(player, App.Clock.Direction.NorthEast, false),
+                                new App.Clock.BoardUnit(player, App.Clock.Direction.East, false),
+                                App.Clock.Bitboard32.ToPoint(next.GetKingSquares(player))
+                                ));
+                }
+                board.MakeMove(player, next);
+            }
+            moves.Add(sequence);
+        }
+
+    }
+
+    /// <summary>
+    /// Variant of the rules with the win and loss results swapped. These methods hide the base ones
+    /// with new rather than overriding them, so EvaluateState2222 in the base class still calls the
+    /// base versions.
+    /// </summary>
+    internal class ReversedGameRules<TPiecePosition, TRuleSet> : GameRules<TPiecePosition, TRuleSet>
+        , App.Clock.IRuleEngine<TPiecePosition, TPiecePosition, MoveList<TPiecePosition>>
+        , App.Clock.IBoardRules<TPiecePosition, TPiecePosition>
+        , App.Clock.IGame
+        , Common.Support.Formats.INodeSlot
+        where TPiecePosition : struct, IBoard<uint, TPiecePosition>, Common.Support.Formats.INodeSlot, IEquatable<TPiecePosition>
+        where TRuleSet : IRuleSet<TPiecePosition, uint>, new()
+    {
+
+        public new App.Clock.MoveStatus CheckGameStatus22(App.Clock.PlayerColor player, TPiecePosition board)
+        {
+            if (player != App.Clock.PlayerColor.White)
+            {
+                return App.Clock.MoveStatus.Timeout;
+            }
+            return App.Clock.MoveStatus.GameOver;
+        }
+
+
+        public new App.Clock.MoveStatus ValidateMove22(App.Clock.PlayerColor player, TPiecePosition board, int ply)
+        {
+            if (!board.HasMoreCaptures)
+            {
+                return App.Clock.MoveStatus.GameOver;
+            }
+            if (!board.IsTerminal)
+            {
+                return App.Clock.MoveStatus.Timeout;
+            }
+            return App.Clock.MoveStatus.Illegal;
+        }
+    }
+}
