@@ -1,3 +1,4 @@
+#if PocketPC
 using System;
 
 namespace System
@@ -10,3 +11,4 @@ namespace System
     {
     }
 }
+#endif

@@ -21,9 +21,9 @@ namespace App.Base {
     static Common.Dialogs.FileDialogResult ToDialogResult(DialogResult dialogResult) {
       switch(dialogResult) {
         case DialogResult.OK:
-          return Common.Dialogs.FileDialogResult.Cancelled;
-        case DialogResult.Cancel:
           return Common.Dialogs.FileDialogResult.Accepted;
+        case DialogResult.Cancel:
+          return Common.Dialogs.FileDialogResult.Cancelled;
         default:
           throw new ArgumentException("dialogResult");
       }

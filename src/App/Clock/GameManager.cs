@@ -70,7 +70,7 @@ namespace App.Clock
 
         #region Initialization/destruction code
         public Match(IComputerPlayerFactory playerFactory, IGameFactory gameFactory)
-            : this(playerFactory, gameFactory, NullObjects.Dispatcher)
+            : this(playerFactory, gameFactory, NullObjects.Instance)
         {
 
         }

@@ -49,7 +49,7 @@ namespace App.Clock
 			for (int i = 0; i < 2; i++)
 				tables[i] = new BucketMap<TBoard, TranspositionEntry<TMove>>();
 
-			progress = StopConditions.Never;
+			progress = StopConditions.Instance;
 			TimePolicy = ClockMode.Countdown;
 			MaxDepth = 255;
 

@@ -16,12 +16,12 @@ namespace App.Events
 		const int TypeKey = 1;
 		const int DataKey = 2;
 
-		Dictionary<int, BaseFactory<TItem>> factories = new Dictionary<int, BaseFactory<TItem>>();
+		Dictionary<int, Factory<TItem>> factories = new Dictionary<int, Factory<TItem>>();
 		Dictionary<Type, int> typeIds = new Dictionary<Type, int>();
 
 		public void Register<T>(TKey key) where T : TItem, new()
 		{
-			var factory = new BaseFactory<TItem>(() => new T());
+			var factory = new Factory<TItem>(() => new T());
 			var id = ToId(key);
 			// Dictionary.Add throws on a duplicate key or duplicate type, so each key and type may
 			// be registered once.

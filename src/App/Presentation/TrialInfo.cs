@@ -1,5 +1,6 @@
 using System;
 using System.Reflection;
+using System.Windows.Input;
 using App.Licensing;
 using Common.Dialogs;
 using Common.Support.Formats;

@@ -14,7 +14,7 @@ namespace App.Theming {
     }
 
     private string FilePath {
-      get { return Path.Combine(App.Events.AppFolders.GetDataFolder(), fileName); }
+      get { return Path.Combine(App.Events.DataFolder.GetDataFolder(), fileName); }
     }
 
     /// <summary>

@@ -12,5 +12,6 @@ namespace System.Reflection
         AllowMultiple = true, Inherited = false)]
     internal class ObfuscationAttribute : Attribute
     {
+        public bool Exclude { get; set; }
     }
 }
