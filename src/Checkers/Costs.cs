@@ -9,7 +9,7 @@ namespace Checkers
     /// </summary>
     internal class GameRules<TPiecePosition, TRuleSet>
         : App.Clock.MoveListBoardGame<TPiecePosition, TPiecePosition>
-        , App.Clock.IRuleEngine<TPiecePosition, TPiecePosition, MoveList<TPiecePosition>>
+        , App.Clock.IRuleEngine<TPiecePosition, TPiecePosition, BitMoveList<TPiecePosition>>
         , App.Clock.IBoardRules<TPiecePosition, TPiecePosition>
         , App.Clock.IGame
         , Common.Support.Formats.INodeSlot
@@ -36,7 +36,7 @@ namespace Checkers
         /// </summary>
         protected override TPiecePosition GetBitMove22(App.Clock.PlayerColor player, TPiecePosition board, int index)
         {
-            using (MoveList<TPiecePosition> moves = GetMoveIterator22(player, board))
+            using (BitMoveList<TPiecePosition> moves = GetMoveIterator22(player, board))
             {
                 // Negative indices are not caught here and are left to the list indexer.
                 if (index >= moves.Count)
@@ -66,7 +66,7 @@ namespace Checkers
         /// </summary>
         public override App.Clock.GameState EvaluateState2222(TPiecePosition board, App.Clock.PlayerColor player, int ply)
         {
-            GameRules<TPiecePosition, TRuleSet> rules = this;
+            App.Clock.IRuleEngine<TPiecePosition, TPiecePosition, BitMoveList<TPiecePosition>> rules = this;
             App.Clock.MoveStatus status = rules.ValidateMove22(player, board, ply);
             if (status != App.Clock.MoveStatus.Illegal)
             {
@@ -108,7 +108,7 @@ namespace Checkers
         /// </summary>
         public override App.Clock.ActionSequence MoveFromBits2222(App.Clock.PlayerColor player, TPiecePosition board, TPiecePosition next)
         {
-            using (MoveList<TPiecePosition> moves = GetMoveIterator22(player, board))
+            using (BitMoveList<TPiecePosition> moves = GetMoveIterator22(player, board))
             {
                 int index = moves.IndexOf(next);
                 if (index < 0)
@@ -177,7 +177,7 @@ namespace Checkers
 
         public App.Clock.MoveStatus CheckGameStatus22(App.Clock.PlayerColor player, TPiecePosition board)
         {
-            if (player != App.Clock.PlayerColor.White)
+            if (player == App.Clock.PlayerColor.White)
             {
                 return App.Clock.MoveStatus.GameOver;
             }
@@ -190,11 +190,11 @@ namespace Checkers
             return actions.ToNotation();
         }
 
-        public MoveList<TPiecePosition> GetMoveIterator22(App.Clock.PlayerColor player, TPiecePosition board)
+        public BitMoveList<TPiecePosition> GetMoveIterator22(App.Clock.PlayerColor player, TPiecePosition board)
         {
-            MoveList<TPiecePosition> moves = MoveList<TPiecePosition>.Create();
+            BitMoveList<TPiecePosition> moves = BitMoveList<TPiecePosition>.Create();
             TRuleSet ruleSet = this.ruleSet;
-            ruleSet.GenerateMoves<MoveList<TPiecePosition>>(player, board, ref moves);
+            ruleSet.GenerateMoves<BitMoveList<TPiecePosition>>(player, board, ref moves);
             return moves;
         }
     }
@@ -233,7 +233,7 @@ namespace Checkers
     /// recycler. Dispose must be called to return the storage, which is why callers wrap it in
     /// using.
     /// </summary>
-    internal struct MoveList<TPiecePosition>
+    internal struct BitMoveList<TPiecePosition>
         : IBoardFiller<TPiecePosition, uint>
         , App.Clock.IMoveIterator<TPiecePosition>
         , IDisposable
@@ -249,9 +249,9 @@ namespace Checkers
         /// <summary>
         /// The cursor starts at -1 so that the first TryNext2 moves it onto index 0.
         /// </summary>
-        public static MoveList<TPiecePosition> Create()
+        public static BitMoveList<TPiecePosition> Create()
         {
-            return new MoveList<TPiecePosition>
+            return new BitMoveList<TPiecePosition>
             {
                 moves = new BoardGame.Collections.ArrayStack<TPiecePosition>(Recycler),
                 cursor = -1
@@ -476,11 +476,11 @@ namespace Checkers
 
     /// <summary>
     /// Variant of the rules with the win and loss results swapped. These methods hide the base ones
-    /// with new rather than overriding them, so EvaluateState2222 in the base class still calls the
-    /// base versions.
+    /// with new; the class implements IRuleEngine again, so EvaluateState2222 in the base class,
+    /// which calls them through that interface, reaches these versions.
     /// </summary>
     internal class ReversedGameRules<TPiecePosition, TRuleSet> : GameRules<TPiecePosition, TRuleSet>
-        , App.Clock.IRuleEngine<TPiecePosition, TPiecePosition, MoveList<TPiecePosition>>
+        , App.Clock.IRuleEngine<TPiecePosition, TPiecePosition, BitMoveList<TPiecePosition>>
         , App.Clock.IBoardRules<TPiecePosition, TPiecePosition>
         , App.Clock.IGame
         , Common.Support.Formats.INodeSlot
@@ -490,7 +490,7 @@ namespace Checkers
 
         public new App.Clock.MoveStatus CheckGameStatus22(App.Clock.PlayerColor player, TPiecePosition board)
         {
-            if (player != App.Clock.PlayerColor.White)
+            if (player == App.Clock.PlayerColor.White)
             {
                 return App.Clock.MoveStatus.Timeout;
             }
