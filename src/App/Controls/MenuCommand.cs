@@ -18,12 +18,12 @@ namespace App.Controls {
     public MenuCommand(string text, System.Windows.Input.IRelayCommand command) : this(text) {
       // Binds this item to the command; the later overload also binds its checked state to the
       // named property on the source.
-      BindingHelper._1Sg(this, command);
+      BindingHelper.BindCommand(this, command);
     }
 
     public MenuCommand(string text, System.Windows.Input.IRelayCommand command, INotifyPropertyChanged source, string propertyName) : this(text) {
-      BindingHelper._1Sg(this, command);
-      BindingHelper._8Rg(source, new Dictionary<object, string> { { this, propertyName } });
+      BindingHelper.BindCommand(this, command);
+      BindingHelper.BindValues(source, new Dictionary<object, string> { { this, propertyName } });
     }
 
     public MenuCommand(string text, params MenuCommand[] items) {

@@ -72,7 +72,7 @@ namespace App.Theming {
 				new FileStreamSource("settings"),
 				new DispatcherAdapter(this));
 
-            BindingHelper.BindPropertyToWpfElement(_presenter, new Dictionary<object, string>()
+            BindingHelper.BindValues(_presenter, new Dictionary<object, string>()
             {
                 {lblWhiteTime, "WhiteTimer"},
                 {lblBlackTime, "BlackTimer"},
@@ -83,7 +83,7 @@ namespace App.Theming {
 
             // Each player's last-move label is shown only while the other side is to move, so it
             // shares a panel slot with that side's "to move" label.
-            BindingHelper.BindVisibilityToWpfElement(_presenter, new Dictionary<object, string>()
+            BindingHelper.BindNamedPropertyToWpfElement("Visible", _presenter, new Dictionary<object, string>()
             {
                 {lblWhiteToMove, "IsWhiteMoving"},
                 {lblBlackLastMove, "IsWhiteMoving"},
@@ -107,7 +107,7 @@ namespace App.Theming {
             },
 			new ValueBinding(new ValueTransform(NetworkGameControl.TimerStateToColor), null));
 
-			BindingHelper.BindCommandToWpfElement(new Dictionary<IExecutableCommand, System.Windows.Input.IRelayCommand>()
+			BindingHelper.BindCommand(new Dictionary<IExecutableCommand, System.Windows.Input.IRelayCommand>()
             {
                 {btUndo, _presenter.UndoCommand},
                 {btHint, _presenter.RequestHintCommand},

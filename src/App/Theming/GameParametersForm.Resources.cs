@@ -245,10 +245,10 @@ namespace App.Theming
             cbRules.DisplayMember = "Value";
             // ValueMember and DisplayMember are set before DataSource so the list binds to
             // Key/Value pairs at once.
-            cbRules.DataSource = _presenter.RotationDependedRules;
+            cbRules.DataSource = _presenter.RulesTypeChoices;
 
             // Binding happens after the data source is set, so RulesType selects an existing item.
-            BindingHelper.DataBinder(
+            BindingHelper.BindValues(
                 _presenter as System.ComponentModel.INotifyPropertyChanged,
                 new Dictionary<object, string> {
                     {cbRules, "RulesType" }

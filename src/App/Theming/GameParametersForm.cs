@@ -52,14 +52,14 @@ namespace App.Theming
             // are expected to hold key/value pairs.
             this.cbOpponentType.ValueMember = this.cbTimeControl.ValueMember = "Key";
             this.cbOpponentType.DisplayMember = this.cbTimeControl.DisplayMember = "Value";
-            this.cbOpponentType.DataSource = _presenter.OpponentTypes;
-            this.cbTimeControl.DataSource = _presenter.TimeControls;
+            this.cbOpponentType.DataSource = _presenter.OpponentTypeChoices;
+            this.cbTimeControl.DataSource = _presenter.TimeControlChoices;
             this.rbWhite.Payload = App.Clock.PlayerColor.Black;
             this.rbBlack.Payload = App.Clock.PlayerColor.White;
             this.tbDifficultyLevel.Minimum = 0;
             this.tbDifficultyLevel.Maximum = App.Presentation.GameParametersPresenter.MaxComputerLevel;
             this.tbBlitzTime.Minimum = 0;
-            this.tbBlitzTime.Maximum = App.Presentation.GameParametersPresenter.MaxBlitzTimeIndex;
+            this.tbBlitzTime.Maximum = App.Presentation.GameParametersPresenter.MaxBlitzIndex;
             // Two-way values for the inputs and the level name, bound by property name on the
             // presenter.
             App.Controls.BindingHelper.BindValues(_presenter, new Dictionary<object, string>
@@ -79,7 +79,7 @@ namespace App.Theming
                               }, new App.Base.ValueBinding(new App.Base.ValueTransform(TimeSpanToStringConverter), null));
             // Panels show or hide with presenter flags, so blitz time, engine level and colour
             // choice appear only when they apply.
-            App.Controls.BindingHelper.BindVisibility(_presenter, new Dictionary<object, string>
+            App.Controls.BindingHelper.BindNamedPropertyToWpfElement("Visible", _presenter, new Dictionary<object, string>
                                           {
                                               {pEngineParams, "IsComputerLevelSelectable"},
                                               {pBlitzTime, "IsBlitz"},

@@ -27,7 +27,7 @@ namespace App.Theming
 
             // These strings are presenter property names and must match them exactly as spelled
             // there.
-            BindingHelper.BindValue(_presenter, new Dictionary<object, string>
+            BindingHelper.BindValues(_presenter, new Dictionary<object, string>
                                                              {
                                                                      {edIdentifier, "PersonalID"},
                                                                      {edCode1, "Code1"},
@@ -58,7 +58,7 @@ namespace App.Theming
         }
         public void ShowView()
         {
-            ControlRegistry.LocalizeControl(this, StringResources.ResourceManager);
+            ControlRegistry.ApplyResources(this, StringResources.ResourceManager);
         }
     }
 }

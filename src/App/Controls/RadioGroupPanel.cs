@@ -5,7 +5,7 @@ using System.Reflection;
 
 namespace App.Controls
 {
-	internal class RadioGroup : ImagePanel, IValueHolder, INotifyPropertyChanged
+	internal class RadioGroupPanel : ImagePanel, IValueHolder, INotifyPropertyChanged
 	{
 		private bool handlersAttached;
 		public event PropertyChangedEventHandler PropertyChanged;

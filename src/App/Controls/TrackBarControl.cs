@@ -5,9 +5,18 @@ using System.Reflection;
 
 namespace App.Controls
 {
-    internal class SliderControl : TrackBar, IValueHolder, ISupportInitialize, INotifyPropertyChanged
+    internal class TrackBarControl : TrackBar, IValueHolder, ISupportInitialize, INotifyPropertyChanged
     {     
         public event PropertyChangedEventHandler PropertyChanged;
+
+        /// <summary>
+        /// Mono's TrackBar raises ValueChanged without calling OnValueChanged, so the Value
+        /// notification is also sent from the event; under .NET it is then sent twice.
+        /// </summary>
+        public TrackBarControl()
+        {
+            this.ValueChanged += delegate { this.RaisePropertyChanged("Value"); };
+        }
 
         /// <summary>
         /// Base runs first, so ValueChanged subscribers run before the Value notification.

@@ -1,0 +1,39 @@
+using System.Resources;
+using System.Windows.Forms;
+
+namespace App.Controls {
+  /// <summary>
+  /// Gives controls their texts from string resources, looked up as "key_ControlName".
+  /// </summary>
+  internal static class ControlRegistry {
+    /// <summary>
+    /// Sets the text of the control from the resource named by its Name, if there is one, and the
+    /// texts of all its children under that key.
+    /// </summary>
+    public static void ApplyResources(Control control, ResourceManager resources) {
+      string text = resources.GetString(control.Name);
+      if (text != null) {
+        control.Text = text;
+      }
+      AddControl(control.Name, control.Controls, resources);
+    }
+
+    /// <summary>
+    /// Sets the text of each control, and of the controls inside it, that has a resource named
+    /// "key_ControlName"; the others keep theirs.
+    /// </summary>
+    public static void AddControl(string key, Control.ControlCollection controls, ResourceManager resources) {
+      foreach (Control control in controls) {
+        string text = resources.GetString(key + "_" + control.Name);
+        if (text != null) {
+          control.Text = text;
+        }
+        AddControl(key, control.Controls, resources);
+      }
+    }
+  }
+}
+
+// TrialRegistrationForm names this namespace; nothing of it is used.
+namespace App.Controls.Localization {
+}
