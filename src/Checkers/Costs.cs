@@ -1,6 +1,6 @@
 using System;
 
-namespace Checkers
+namespace Checkers.Rules
 {
     /// <summary>
     /// Rules adapter that drives a rule set type through its move generator and turns the generated
@@ -187,7 +187,7 @@ namespace Checkers
         public string FormatMove22(App.Clock.PlayerColor player, TPiecePosition board, int index, TPiecePosition next)
         {
             App.Clock.ActionSequence actions = MoveFromBits2222(player, board, next);
-            return actions.ToNotation();
+            return actions.GetNotation();
         }
 
         public MoveList<TPiecePosition> GetMoveIterator22(App.Clock.PlayerColor player, TPiecePosition board)
@@ -400,14 +400,14 @@ namespace Checkers
         public void RecordStep(App.Clock.PlayerColor player, uint from, uint to, bool promote)
         {
             App.Clock.ActionSequence sequence = new App.Clock.ActionSequence();
-            sequence.Add(App.Clock.BoardAction.Move(
+            sequence.Append(App.Clock.BoardAction.Step(
                         new App.Clock.BoardUnit(player, App.Clock.Direction.NorthEast, false),
                         App.Clock.Bitboard32.ToPoint(from),
                         App.Clock.Bitboard32.ToPoint(to)
                         ));
             if (promote)
             {
-                sequence.Add(App.Clock.BoardAction.Transform(
+                sequence.Append(App.Clock.BoardAction.Castle(
                             new App.Clock.BoardUnit(player, App.Clock.Direction.NorthEast, false),
                             new App.Clock.BoardUnit(player, App.Clock.Direction.East, false),
                             App.Clock.Bitboard32.ToPoint(to)
@@ -419,7 +419,7 @@ namespace Checkers
         public void RecordJump(App.Clock.PlayerColor player, uint from, uint to)
         {
             App.Clock.ActionSequence sequence = new App.Clock.ActionSequence();
-            sequence.Add(App.Clock.BoardAction.Move(
+            sequence.Append(App.Clock.BoardAction.Step(
                      new App.Clock.BoardUnit(player, App.Clock.Direction.East, false),
                      App.Clock.Bitboard32.ToPoint(from),
                      App.Clock.Bitboard32.ToPoint(to)
@@ -436,7 +436,7 @@ namespace Checkers
         public void CollectMoves222(App.Clock.PlayerColor player, TPiecePosition board, ref BoardGame.Collections.MoveList<TPiecePosition> path)
         {
             App.Clock.ActionSequence sequence = new App.Clock.ActionSequence();
-            App.Clock.PlayerColor opponent = App.Clock.PlayerColorExtensions.GetOpponent(player);
+            App.Clock.PlayerColor opponent = App.Clock.ColorUtil.Opponent(player);
             for (int i = 0; i < path.Count; i++)
             {
                 TPiecePosition next = path[i];
@@ -444,7 +444,7 @@ namespace Checkers
                 uint ownKings = board.GetKingSquares(player) & next.GetKingSquares(player);
                 uint opponentPieces = board.GetPieces(opponent) & next.GetPieces(opponent);
                 uint opponentKings = board.GetPieces(opponent) & next.GetKingSquares(opponent);
-                sequence.Add(App.Clock.BoardAction.Move(
+                sequence.Append(App.Clock.BoardAction.Step(
                             new App.Clock.BoardUnit(player, ownKings != 0 ? App.Clock.Direction.East : App.Clock.Direction.NorthEast, false),
                             App.Clock.Bitboard32.ToPoint(ownPieces),
                             App.Clock.Bitboard32.ToPoint(ownPieces ^ next.GetPieces(player))
@@ -452,7 +452,7 @@ namespace Checkers
                 // The remove action is added only when some opponent bits are found for this step.
                 if (opponentPieces != 0)
                 {
-                    sequence.Add(App.Clock.BoardAction.Remove(
+                    sequence.Append(App.Clock.BoardAction.Capture(
                                 new App.Clock.BoardUnit(opponent, opponentKings != 0 ? App.Clock.Direction.East : App.Clock.Direction.NorthEast, false),
                                 App.Clock.Bitboard32.ToPoint(opponentPieces)
                                 ));
@@ -461,7 +461,7 @@ namespace Checkers
                 // appears afterwards, so a piece that is already a king is not promoted again.
                 if (ownKings == 0 && next.GetKingSquares(player) != 0)
                 {
-                    sequence.Add(App.Clock.BoardAction.Transform(
+                    sequence.Append(App.Clock.BoardAction.Castle(
                                 new App.Clock.BoardUnit(player, App.Clock.Direction.NorthEast, false),
                                 new App.Clock.BoardUnit(player, App.Clock.Direction.East, false),
                                 App.Clock.Bitboard32.ToPoint(next.GetKingSquares(player))

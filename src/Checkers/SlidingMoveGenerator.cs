@@ -1,5 +1,6 @@
 namespace Checkers {
 using App.Clock;
+using DirectionHelper = App.Clock.ColorUtil;
 using BoardGame.Collections;
 using System;
 /// <summary>

@@ -273,7 +273,7 @@ namespace App.Clock
         {
             get
             {
-                return m_moves.Color;
+                return m_moves.SideToMove;
             }
         }
 

@@ -299,10 +299,10 @@ namespace App.Clock
                     // Make, recurse and unmake must stay paired, and sideToMove must be restored
                     // before UnmakeMove, since position and sideToMove are shared search state.
                     position.MakeMove(sideToMove, move);
-                    sideToMove = ColorUtil.Next(sideToMove);
+                    sideToMove = ColorUtil.Opponent(sideToMove);
                     var value = (short)(-AlphaBeta(evaluator.Search(alpha, sideToMove, ref position, cores, alpha2), depth + 1, (short)(-(beta2)),
                                               (short)(-(alpha2)), move, ref currentMove));
-                    sideToMove = ColorUtil.Previous(sideToMove);
+                    sideToMove = ColorUtil.Opponent(sideToMove);
                     position.UnmakeMove(sideToMove, move);
 
                     // An interrupted subtree reports NoScore upward; the root instead keeps the
@@ -364,7 +364,7 @@ namespace App.Clock
 				
 				// cores is a copy of board, so playing moves here leaves board as it was.
 				cores.MakeMove(aiColor, move);
-				aiColor = ColorUtil.Next(aiColor);
+				aiColor = ColorUtil.Opponent(aiColor);
 
 				TranspositionEntry<TMove> record;
 				// The line ends where the table has no entry for the next side.

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using Common.Support.Formats;
+using Move = App.Clock.ActionSequence;
+using Displacement = App.Clock.BoardShift;
 
 namespace App.Clock {
 	/// <summary>
@@ -144,7 +146,7 @@ namespace App.Clock {
 		
 		public int MoveNumber { get {
 			Displacement shift = CreateInitialBoard().GetShift();
-			return shift.X + shift.Y;
+			return shift.WhiteCount + shift.BlackCount;
 		} }
 		
 		TBoard board;
@@ -170,7 +172,7 @@ namespace App.Clock {
 			TMove move = GetBitMove22(player, board, index);
 			board.MakeMove(player, move);
 			moveHistory.AddLast(move);
-			player = ColorUtil.NextPlayer(player);
+			player = ColorUtil.Opponent(player);
 		}
 		/// <summary>
 		/// With empty history, this returns a default Move and changes nothing. Otherwise the turn
@@ -180,7 +182,7 @@ namespace App.Clock {
 			if (!IsOver) return new Move();
 			TMove move = moveHistory.Last.Value;
 			moveHistory.RemoveLast();
-			player = ColorUtil.PreviousPlayer(player);
+			player = ColorUtil.Opponent(player);
 			board.UnmakeMove(player, move);
 			return MoveFromBits2222(player, board, move);
 		}
@@ -202,7 +204,7 @@ namespace App.Clock {
 			int count = moveHistory.Count;
 			for (var node = moveHistory.Last; node != null; node = node.Previous) { unchecked {
 				TMove bitMove = node.Value;
-				c = ColorUtil.PreviousPlayer(c);
+				c = ColorUtil.Opponent(c);
 				b.UnmakeMove(c, bitMove);
 				moves[count - 1 - done] = MoveFromBits2222(c, b, bitMove);
 				done++;
@@ -222,7 +224,7 @@ namespace App.Clock {
 				TMove bitMove = MoveToBits2222(c, b, moves[i]);
 				moveHistory.AddLast(bitMove);
 				b.MakeMove(c, bitMove);
-				c = ColorUtil.FollowingPlayer(c);
+				c = ColorUtil.Opponent(c);
 			}
 		}
 		
@@ -252,12 +254,12 @@ namespace App.Clock {
 		protected IEnumerable<KeyValuePair<PlayerColor, TBoard>> EnumeratePositions(TBoard skipBoard) {
 			if (!skipBoard.Equals(board)) yield return new KeyValuePair<PlayerColor, TBoard>(player, board);
 			TBoard b = board;
-			PlayerColor c = ColorUtil.PreviousPlayer(player);
+			PlayerColor c = ColorUtil.Opponent(player);
 			var node = moveHistory.Last;
 			while (node != null) { unchecked {
 				b.UnmakeMove(c, node.Value);
 				yield return new KeyValuePair<PlayerColor, TBoard>(c, b);
-				c = ColorUtil.PreviousPlayer(c);
+				c = ColorUtil.Opponent(c);
 				node = node.Previous;
 			} }
 		}
@@ -269,14 +271,14 @@ namespace App.Clock {
 		protected bool IsRepetition(TBoard target, int count) {
 			int a = 0;
 			TBoard b = board;
-			PlayerColor c = ColorUtil.PreviousPlayer(player);
+			PlayerColor c = ColorUtil.Opponent(player);
 			var node = moveHistory.Last;
 			while (node != null) { unchecked {
 				b.UnmakeMove(c, node.Value);
 				if (b.Equals(target)) {
 					if (++a == count) return true;
 				}
-				c = ColorUtil.PreviousPlayer(c);
+				c = ColorUtil.Opponent(c);
 				node = node.Previous;
 			} }
 			return false;
@@ -350,14 +352,14 @@ namespace App.Clock {
 		
 		public bool Equals(PlayerClocks other) { return firstTime == other.firstTime && secondTime == other.secondTime; }
 	}
-	internal class PositionKeyComparer : IEqualityComparer<PositionKey> {
+	internal class PositionKeyComparer : IEqualityComparer<BoardUnit> {
 		public static readonly PositionKeyComparer Instance = new PositionKeyComparer();
 		public PositionKeyComparer() { }
 		
-		public bool Equals(PositionKey a, PositionKey b) { return a.Board == b.Board && a.Player == b.Player; }
+		public bool Equals(BoardUnit a, BoardUnit b) { return a.Kind == b.Kind && a.Color == b.Color; }
 		/// <summary>
-		/// Positions count as equal only with the same board and the same player to move.
+		/// Units count as equal with the same kind and colour, whether they have moved or not.
 		/// </summary>
-		public int GetHashCode(PositionKey key) { return key.Board.GetHashCode() ^ key.Player.GetHashCode(); }
+		public int GetHashCode(BoardUnit key) { return key.Kind.GetHashCode() ^ key.Color.GetHashCode(); }
 	}
 }

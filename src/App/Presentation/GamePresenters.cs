@@ -667,7 +667,7 @@ namespace App.Presentation
         {
             // The offer always comes from the opposite color, so the prompt names that side.
             // Exactly one of AcceptDraw or DeclineDraw is always called.
-            if (_dialogs.Confirm(DirectionHelper.Opposite(Color) == PlayerColor.White ? LocalizedStrings.HumanWhiteOffersDraw : LocalizedStrings.HumanBlackOffersDraw, LocalizedStrings.HumanDraw))
+            if (_dialogs.Confirm(ColorUtil.Opponent(Color) == PlayerColor.White ? LocalizedStrings.HumanWhiteOffersDraw : LocalizedStrings.HumanBlackOffersDraw, LocalizedStrings.HumanDraw))
             {
                 responder.AcceptDraw();
                 return;

@@ -263,7 +263,7 @@ namespace App.Theming
         {
             Schedule(()=>
             {
-                position.Remove(square);
+                position.RemovePiece(square);
                 RebuildLayers();
                 Refresh();
             });
@@ -296,21 +296,21 @@ namespace App.Theming
                 switch( action.Kind)
                 {
                 case PieceType.Man:
-                    Animate(AnimateFade(action.Unit,action.From,false));
+                    Animate(AnimateFade(action.MovedPiece,action.From,false));
                     break;
                 case PieceType.King:
-                    Animate(AnimateFade(action.Unit,action.From,true));
+                    Animate(AnimateFade(action.MovedPiece,action.From,true));
                     break;
                 case PieceType.Ghost:
-                    Animate(AnimateSlide(action.Unit,action.From,action.To));
+                    Animate(AnimateSlide(action.MovedPiece,action.From,action.To));
                     break;
                 case PieceType.Wall:
-                    Animate(AnimateMorph(action.Unit,action.NewUnit,action.From));
+                    Animate(AnimateMorph(action.MovedPiece,action.SecondPiece,action.From));
                     break;
                 default:
                     throw new ArgumentException("action.Action");
                 }
-                position.Apply(action);
+                position.ApplyChange(action);
             }
             Schedule(callback);
         }
@@ -327,7 +327,7 @@ namespace App.Theming
             });
             // Steps are undone in reverse order, each reading the piece from the current position
             // before reverting it.
-            foreach(BoardAction action in sequence.Reversed())
+            foreach(BoardAction action in sequence.EnumerateReversed())
             {
                 switch( action.Kind)
                 {
@@ -335,18 +335,18 @@ namespace App.Theming
                     Animate(AnimateFade(position[action.From],action.From,true));
                     break;
                 case PieceType.King:
-                    Animate(AnimateFade(action.Unit,action.From,false));
+                    Animate(AnimateFade(action.MovedPiece,action.From,false));
                     break;
                 case PieceType.Ghost:
                     Animate(AnimateSlide(position[action.To],action.To,action.From));
                     break;
                 case PieceType.Wall:
-                    Animate(AnimateMorph(position[action.From],action.Unit,action.From));
+                    Animate(AnimateMorph(position[action.From],action.MovedPiece,action.From));
                     break;
                 default:
                     throw new ArgumentException("action.Action");
                 }
-                position.Revert(action);
+                position.UndoChange(action);
             }
             Schedule(callback);
         }
@@ -807,7 +807,7 @@ namespace App.Theming
             Square pos;
             foreach(ActionSequence fg in moves)
             {
-                pos=fg.GetStartSquare();
+                pos=fg.FindSourceSquare();
                 if( AddHint(pos))
                     InvalidateSquare(pos);
                 
@@ -826,7 +826,7 @@ namespace App.Theming
                 flag=false;
                 foreach(ActionSequence fg in moves)
                 {
-                    if(pos==fg.GetStartSquare())
+                    if(pos==fg.FindSourceSquare())
                     {
                         flag=true;
                         break;
@@ -842,7 +842,7 @@ namespace App.Theming
             }
             foreach(ActionSequence dg in moves)
             {
-                Square pos1=dg.GetStartSquare();
+                Square pos1=dg.FindSourceSquare();
                 if( AddHint(pos1))
                     InvalidateSquare(pos1);
             }
