@@ -56,7 +56,7 @@ internal struct AmericanCheckersRules : IRuleSet<Bitboard, uint> {
     public static bool HasCapture(PlayerColor color, Bitboard board) {
         DiagonalPair forward = Forward(color);
         uint men = board.GetMovableSquares(color);
-        uint opponents = board.GetPieces(DirectionHelper.Opponent(color));
+        uint opponents = board.GetPieces(ColorUtil.Opponent(color));
         uint empty = board.Occupancy;
         return (SlidingMoveGenerator.ApplySquareMidMask(Diagonals.Instance, board.GetKingSquares(color), opponents, empty)
             | SlidingMoveGenerator.ApplyMidMask(forward.LowerPlane, men, opponents, empty)
@@ -69,7 +69,7 @@ internal struct AmericanCheckersRules : IRuleSet<Bitboard, uint> {
     /// </summary>
     private static void AddCaptures<TCollection>(PlayerColor color, uint piece, Bitboard board, ref TCollection collection)
         where TCollection : IBoardFiller<Bitboard, uint> {
-        PlayerColor opponent = DirectionHelper.Opponent(color);
+        PlayerColor opponent = ColorUtil.Opponent(color);
         bool king = (board.GetKingSquares(color) & piece) != 0;
         DiagonalPair forward = Forward(color);
         var continuation = new VerticalMoveFunctor<DiagonalPair>(forward);

@@ -9,7 +9,7 @@ namespace Checkers.Rules
     /// </summary>
     internal class GameRules<TPiecePosition, TRuleSet>
         : App.Clock.MoveListBoardGame<TPiecePosition, TPiecePosition>
-        , App.Clock.IRuleEngine<TPiecePosition, TPiecePosition, BitMoveList<TPiecePosition>>
+        , App.Clock.IRuleEngine<TPiecePosition, TPiecePosition, MoveList<TPiecePosition>>
         , App.Clock.IBoardRules<TPiecePosition, TPiecePosition>
         , App.Clock.IGame
         , Common.Support.Formats.INodeSlot
@@ -36,7 +36,7 @@ namespace Checkers.Rules
         /// </summary>
         protected override TPiecePosition GetBitMove22(App.Clock.PlayerColor player, TPiecePosition board, int index)
         {
-            using (BitMoveList<TPiecePosition> moves = GetMoveIterator22(player, board))
+            using (MoveList<TPiecePosition> moves = GetMoveIterator22(player, board))
             {
                 // Negative indices are not caught here and are left to the list indexer.
                 if (index >= moves.Count)
@@ -66,7 +66,7 @@ namespace Checkers.Rules
         /// </summary>
         public override App.Clock.GameState EvaluateState2222(TPiecePosition board, App.Clock.PlayerColor player, int ply)
         {
-            App.Clock.IRuleEngine<TPiecePosition, TPiecePosition, BitMoveList<TPiecePosition>> rules = this;
+            App.Clock.IRuleEngine<TPiecePosition, TPiecePosition, MoveList<TPiecePosition>> rules = this;
             App.Clock.MoveStatus status = rules.ValidateMove22(player, board, ply);
             if (status != App.Clock.MoveStatus.Illegal)
             {
@@ -108,7 +108,7 @@ namespace Checkers.Rules
         /// </summary>
         public override App.Clock.ActionSequence MoveFromBits2222(App.Clock.PlayerColor player, TPiecePosition board, TPiecePosition next)
         {
-            using (BitMoveList<TPiecePosition> moves = GetMoveIterator22(player, board))
+            using (MoveList<TPiecePosition> moves = GetMoveIterator22(player, board))
             {
                 int index = moves.IndexOf(next);
                 if (index < 0)
@@ -190,11 +190,11 @@ namespace Checkers.Rules
             return actions.GetNotation();
         }
 
-        public BitMoveList<TPiecePosition> GetMoveIterator22(App.Clock.PlayerColor player, TPiecePosition board)
+        public MoveList<TPiecePosition> GetMoveIterator22(App.Clock.PlayerColor player, TPiecePosition board)
         {
-            BitMoveList<TPiecePosition> moves = BitMoveList<TPiecePosition>.Create();
+            MoveList<TPiecePosition> moves = MoveList<TPiecePosition>.Create();
             TRuleSet ruleSet = this.ruleSet;
-            ruleSet.GenerateMoves<BitMoveList<TPiecePosition>>(player, board, ref moves);
+            ruleSet.GenerateMoves<MoveList<TPiecePosition>>(player, board, ref moves);
             return moves;
         }
     }
@@ -233,7 +233,7 @@ namespace Checkers.Rules
     /// recycler. Dispose must be called to return the storage, which is why callers wrap it in
     /// using.
     /// </summary>
-    internal struct BitMoveList<TPiecePosition>
+    internal struct MoveList<TPiecePosition>
         : IBoardFiller<TPiecePosition, uint>
         , App.Clock.IMoveIterator<TPiecePosition>
         , IDisposable
@@ -249,9 +249,9 @@ namespace Checkers.Rules
         /// <summary>
         /// The cursor starts at -1 so that the first TryNext2 moves it onto index 0.
         /// </summary>
-        public static BitMoveList<TPiecePosition> Create()
+        public static MoveList<TPiecePosition> Create()
         {
-            return new BitMoveList<TPiecePosition>
+            return new MoveList<TPiecePosition>
             {
                 moves = new BoardGame.Collections.ArrayStack<TPiecePosition>(Recycler),
                 cursor = -1
@@ -480,7 +480,7 @@ namespace Checkers.Rules
     /// which calls them through that interface, reaches these versions.
     /// </summary>
     internal class ReversedGameRules<TPiecePosition, TRuleSet> : GameRules<TPiecePosition, TRuleSet>
-        , App.Clock.IRuleEngine<TPiecePosition, TPiecePosition, BitMoveList<TPiecePosition>>
+        , App.Clock.IRuleEngine<TPiecePosition, TPiecePosition, MoveList<TPiecePosition>>
         , App.Clock.IBoardRules<TPiecePosition, TPiecePosition>
         , App.Clock.IGame
         , Common.Support.Formats.INodeSlot

@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using App.Events;
 using Checkers;
+using Checkers.Rules;
 
 #endregion
 
@@ -52,17 +53,25 @@ namespace App.Clock
             return new EnginePlayer(rules, CreateRules(rules), new MaterialEvaluator(rules == RuleType.GiveawayCheckers), Dispatcher);
         }
 
+        /// <summary>
+        /// A game of the given rules at its initial position.
+        /// </summary>
         internal static GameRules<Bitboard, AmericanCheckersRules> CreateRules(RuleType rules)
         {
+            GameRules<Bitboard, AmericanCheckersRules> game;
             switch (rules)
             {
                 case RuleType.Checkers:
-                    return new GameRules<Bitboard, AmericanCheckersRules>();
+                    game = new GameRules<Bitboard, AmericanCheckersRules>();
+                    break;
                 case RuleType.GiveawayCheckers:
-                    return new ReversedGameRules<Bitboard, AmericanCheckersRules>();
+                    game = new ReversedGameRules<Bitboard, AmericanCheckersRules>();
+                    break;
                 default:
                     throw new ArgumentException("rules");
             }
+            game.ClearHistory();
+            return game;
         }
     }
 }

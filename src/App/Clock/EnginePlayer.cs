@@ -5,8 +5,9 @@ using System.Threading;
 using App.Clock.Timing;
 using App.Events;
 using Checkers;
+using Checkers.Rules;
 using Common.Support.Formats;
-using EngineSearch = App.Clock.GameSearch<Checkers.Bitboard, Checkers.Bitboard, Checkers.BitMoveList<Checkers.Bitboard>, Checkers.MaterialEvaluator, App.Clock.IRuleEngine<Checkers.Bitboard, Checkers.Bitboard, Checkers.BitMoveList<Checkers.Bitboard>>>;
+using EngineSearch = App.Clock.GameSearch<Checkers.Bitboard, Checkers.Bitboard, Checkers.Rules.MoveList<Checkers.Bitboard>, Checkers.MaterialEvaluator, App.Clock.IRuleEngine<Checkers.Bitboard, Checkers.Bitboard, Checkers.Rules.MoveList<Checkers.Bitboard>>>;
 
 #endregion
 
@@ -211,7 +212,7 @@ namespace App.Clock
             {
                 Bitboard move = search.Search(game.CurrentPlayer, game.CurrentBoard, game.TotalMoves, limit, maximum, cancel);
                 Int32 index;
-                using (BitMoveList<Bitboard> moves = game.GetMoveIterator22(game.CurrentPlayer, game.CurrentBoard))
+                using (Checkers.Rules.MoveList<Bitboard> moves = game.GetMoveIterator22(game.CurrentPlayer, game.CurrentBoard))
                 {
                     index = moves.IndexOf(move);
                 }
