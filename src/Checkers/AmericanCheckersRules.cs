@@ -32,8 +32,9 @@ internal struct AmericanCheckersRules : IRuleSet<Bitboard, uint> {
     public void GenerateMoves<TCollection>(PlayerColor color, Bitboard board, ref TCollection collection)
         where TCollection : IBoardFiller<Bitboard, uint> {
         uint kings = board.GetKingSquares(color);
+        uint jumpers = Jumpers(color, board);
 
-        if (!HasCapture(color, board)) {
+        if (jumpers == 0) {
             SlidingMoveGenerator.AddVerticalAttacks(color, DiagonalPair.Up, DiagonalPair.Down, board, PromotionSquares(color), ref collection);
             for (; kings != 0; kings &= kings - 1) {
                 uint king = BitUtils.LowestSetBit(kings);
@@ -46,21 +47,24 @@ internal struct AmericanCheckersRules : IRuleSet<Bitboard, uint> {
             return;
         }
 
-        for (uint pieces = board.GetPieces(color); pieces != 0; pieces &= pieces - 1)
-            AddCaptures(color, BitUtils.LowestSetBit(pieces), board, ref collection);
+        for (; jumpers != 0; jumpers &= jumpers - 1)
+            AddCaptures(color, BitUtils.LowestSetBit(jumpers), board, ref collection);
     }
 
     /// <summary>
-    /// True when some piece of color can jump an opponent's piece.
+    /// The pieces of color that can jump an opponent's piece: men along their two forward
+    /// diagonals, kings along all four.
     /// </summary>
-    public static bool HasCapture(PlayerColor color, Bitboard board) {
+    public static uint Jumpers(PlayerColor color, Bitboard board) {
         DiagonalPair forward = Forward(color);
-        uint men = board.GetMovableSquares(color);
         uint opponents = board.GetPieces(ColorUtil.Opponent(color));
         uint empty = board.Occupancy;
-        return (SlidingMoveGenerator.ApplySquareMidMask(Diagonals.Instance, board.GetKingSquares(color), opponents, empty)
-            | SlidingMoveGenerator.ApplyMidMask(forward.LowerPlane, men, opponents, empty)
-            | SlidingMoveGenerator.ApplyMidMask(forward.UpperPlane, men, opponents, empty)) != 0;
+        uint jumpers = 0;
+        foreach (ILayerShifter<uint> direction in Diagonals.Directions) {
+            uint movers = direction == forward.LowerPlane || direction == forward.UpperPlane ? board.GetPieces(color) : board.GetKingSquares(color);
+            jumpers |= SlidingMoveGenerator.ApplyBackwardMask(direction, movers, opponents & direction.ShiftDown(empty));
+        }
+        return jumpers;
     }
 
     /// <summary>

@@ -34,7 +34,7 @@ internal sealed class MaterialEvaluator : ISearchEngine<Bitboard, Bitboard> {
             return depth;
         if (depth > 1)
             return depth - 1;
-        return AmericanCheckersRules.HasCapture(color, board) ? 1 : 0;
+        return AmericanCheckersRules.Jumpers(color, board) != 0 ? 1 : 0;
     }
 
     private static int Material(Bitboard board, PlayerColor color) {
