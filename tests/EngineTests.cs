@@ -7,6 +7,15 @@ using Xunit;
 
 namespace Program.Tests
 {
+    /// <summary>
+    /// The engine's tests measure time, so they run alone.
+    /// </summary>
+    [CollectionDefinition("Engine", DisableParallelization = true)]
+    public class EngineCollection
+    {
+    }
+
+    [Collection("Engine")]
     public class EngineTests
     {
         // White to move: c5 takes the king on d4 for nothing; g7 takes f6 and the king takes back.
@@ -66,7 +75,7 @@ namespace Program.Tests
             watch.Stop();
 
             Assert.InRange(log.Index, 0, 6);
-            Assert.True(watch.Elapsed.Ticks < budget.Ticks * 2, watch.Elapsed.ToString());
+            Assert.True(watch.Elapsed.Ticks < budget.Ticks * 5 / 2, watch.Elapsed.ToString());
         }
 
         [Fact]

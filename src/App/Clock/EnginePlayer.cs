@@ -208,7 +208,7 @@ namespace App.Clock
             m_search = search;
             m_cancel = cancel;
             DateTime start = DateTime.Now;
-            ThreadPool.QueueUserWorkItem(state =>
+            Thread worker = new Thread(() =>
             {
                 Bitboard move = search.Search(game.CurrentPlayer, game.CurrentBoard, game.TotalMoves, limit, maximum, cancel);
                 Int32 index;
@@ -227,6 +227,8 @@ namespace App.Clock
                     answer(index, DateTime.Now - start);
                 });
             });
+            worker.IsBackground = true;
+            worker.Start();
         }
 
         private void StopThinking()
