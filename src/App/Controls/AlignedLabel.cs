@@ -25,6 +25,20 @@ namespace App.Controls {
       }
     }
 
+    /// <summary>
+    /// Draws the text itself: Mono's Label leaves out any line that does not fit its height whole,
+    /// which hides the text of the designer's 13-pixel labels under Mono's fonts.
+    /// </summary>
+    protected override void OnPaint(PaintEventArgs e) {
+      int align = (int)TextAlign;
+      using (StringFormat format = new StringFormat())
+      using (Brush brush = new SolidBrush(ForeColor)) {
+        format.Alignment = (align & 0x444) != 0 ? StringAlignment.Far : (align & 0x222) != 0 ? StringAlignment.Center : StringAlignment.Near;
+        format.LineAlignment = align >= 0x100 ? StringAlignment.Far : align >= 0x10 ? StringAlignment.Center : StringAlignment.Near;
+        e.Graphics.DrawString(Text, Font, brush, ClientRectangle, format);
+      }
+    }
+
     [Obfuscation]
     public object Value {
       get {
