@@ -51,11 +51,11 @@ namespace App.Controls {
         parent.Paint(graphics, bounds, new Point(Location.X + offset.X, Location.Y + offset.Y));
       }
 
-      // The scaled copy is built at the size of the first requested area and reused after that, so
-      // later callers must ask with the same size.
+      // The scaled copy is built at the panel's size, since the requested area is cut out of it
+      // by position, and reused until the image or the size changes.
       if (scaledImage == null && backgroundImage != null) {
         using (Bitmap source = new Bitmap(backgroundImage)) {
-          scaledImage = ImageOps.ResampleLanczos(source, bounds.Width, bounds.Height);
+          scaledImage = ImageOps.ResampleLanczos(source, ClientSize.Width, ClientSize.Height);
         }
       }
       if (scaledImage != null) {
