@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using System.Windows.Input;
 using App.Controls;
 using App.Presentation;
+using App.Theming;
 using Xunit;
 
 namespace Program.Tests
@@ -74,6 +75,22 @@ namespace Program.Tests
                 Assert.True(button.Enabled);
                 command.Change(false);
                 Assert.False(button.Enabled);
+            }
+        }
+    
+        [Fact]
+        public void ControlsInsideControlsGetTheirTextsFromResources()
+        {
+            using (var panel = new Panel())
+            {
+                var inner = new Panel();
+                var label = new TextLabel { Name = "lblWhiteToMove", Text = "designer text" };
+                var other = new TextLabel { Name = "lblNoText", Text = "designer text" };
+                inner.Controls.Add(label);
+                panel.Controls.AddRange(new Control[] { inner, other });
+                ControlRegistry.AddControl("GameControl", panel.Controls, StringResources.ResourceManager);
+                Assert.Equal(StringResources.GameControlWhiteToMoveLabel, label.Text);
+                Assert.Equal("designer text", other.Text);
             }
         }
     }
