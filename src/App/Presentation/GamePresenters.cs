@@ -785,13 +785,13 @@ namespace App.Presentation
             // throws ArgumentException.
             switch (playerType)
             {
-                case PlayerType.Human:
+                case PlayerType.Computer:
                     {
                         IComputerPlayer player = EngineCatalog.Instance.CreatePlayer(rules);
                         player.Color = color;
                         return player;
                     }
-                case PlayerType.Computer:
+                case PlayerType.Human:
                     return new ComputerPlayer(_view, _dialogs) { Color = color };
                 default:
                     throw new ArgumentException("player");
