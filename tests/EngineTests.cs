@@ -49,13 +49,12 @@ namespace Program.Tests
         {
             var engine = (EnginePlayer)catalog.CreatePlayer(RuleType.Checkers);
             engine.SetupBoard(new Square(8, 8), false, RulesTests.Position(Black, White), PlayerColor.White);
-            int hint = -1;
+            ActionSequence hint = null;
 
-            engine.RequestHint(TimeSpan.FromMilliseconds(200), index => hint = index);
-            ui.RunUntil(() => hint >= 0, TimeSpan.FromSeconds(5));
+            engine.RequestHint(TimeSpan.FromMilliseconds(200), move => hint = move);
+            ui.RunUntil(() => hint != null, TimeSpan.FromSeconds(5));
 
-            ActionSequence move = RulesTests.Game(RuleType.Checkers, PlayerColor.White, Black, White).Moves[hint];
-            Assert.Equal(RulesTests.Square("e3"), move.FindTargetSquare());
+            Assert.Equal(RulesTests.Square("e3"), hint.FindTargetSquare());
         }
 
         [Theory]

@@ -97,13 +97,13 @@ namespace App.Clock
         }
 
         /// <summary>
-        /// Searches the best move of the side to move for about the given time and passes its
-        /// index in that side's move list (the list Match hands to it) to answer, on the
-        /// dispatcher's thread. Like a move, the hint is dropped when the game changes first.
+        /// Searches the best move of the side to move for about the given time and passes it to
+        /// answer, on the dispatcher's thread. Like a move, the hint is dropped when the game
+        /// changes first.
         /// </summary>
-        public void RequestHint(TimeSpan limit, Action<Int32> answer)
+        public void RequestHint(TimeSpan limit, Action<ActionSequence> answer)
         {
-            Think(limit, limit, (index, duration) => answer(index));
+            Think(limit, limit, (index, duration) => answer(m_game.Moves[index]));
         }
 
         /// <summary>
