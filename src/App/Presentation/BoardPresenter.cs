@@ -287,7 +287,7 @@ namespace App.Presentation
             }
         }
 
-        /// <summary>Whether the board is turned so that the human playing White sits at its foot.</summary>
+        /// <summary>Whether Black, the side of the player on the board, sits at the foot of the board.</summary>
         public bool IsBlackInBottom
         {
             get { return _isBlackInBottom; }
@@ -654,7 +654,7 @@ namespace App.Presentation
                 _match.RecordPlayerMove(other, _parameters.IsOpponentComputer ? LimitType.Depth : LimitType.Nodes,
                     _parameters.ComputerLevelTimePerMove);
             }
-            IsBlackInBottom = _parameters.IsOpponentComputer && human == PlayerColor.White;
+            IsBlackInBottom = human == PlayerColor.Black;
             _timeLimit = _parameters.IsBlitz ? _parameters.BlitzTime : TimeSpan.Zero;
             GameStatus = string.Empty;
             Observe();
@@ -730,7 +730,9 @@ namespace App.Presentation
             {
                 return;
             }
-            _view.IsFlipped = _isRotated != _isBlackInBottom;
+            // Black starts at the foot of the unturned board, and the clocks start with Black's
+            // at the top: so the board is turned unless exactly one of the two turns it.
+            _view.IsFlipped = _isRotated == _isBlackInBottom;
             _view.ShowLabels = _showPossibleMoves;
             _view.ShowTimers = _showTicks;
             _view.ShowCoordinates = _sounds;

@@ -59,6 +59,7 @@ namespace App.Theming {
           new KeyValuePair<double, PresenterCreator>(0.8955223880597015, p => new GameParametersForm((GameParametersPresenter)presenter)))(presenter)},
       {typeof(SettingsPresenter),presenter => new SettingsForm((SettingsPresenter)presenter)},
       {typeof(AboutPresenter),presenter => new AboutForm((AboutPresenter)presenter)},
+      {typeof(TrialInfo),presenter => new TrialRegistrationForm((TrialInfo)presenter)},
     };
   }
 }
