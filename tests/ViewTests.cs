@@ -1,7 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.Drawing;
+using System.Reflection;
 using System.Windows.Forms;
 using System.Windows.Input;
+using App.Clock;
 using App.Controls;
 using App.Presentation;
 using App.Theming;
@@ -91,6 +94,116 @@ namespace Program.Tests
                 ControlRegistry.AddControl("GameControl", panel.Controls, StringResources.ResourceManager);
                 Assert.Equal(StringResources.GameControlWhiteToMoveLabel, label.Text);
                 Assert.Equal("designer text", other.Text);
+            }
+        }
+
+        internal class Board : BoardView
+        {
+            public readonly List<int> Selected = new List<int>();
+
+            public Board()
+            {
+                Size = new Size(400, 400);
+                MoveSelected += (sender, e) => Selected.Add(e.SelectedMove);
+            }
+
+            public void Click(int file, int rank)
+            {
+                Drag(file, rank, file, rank);
+            }
+
+            public void Drag(int file, int rank, int toFile, int toRank)
+            {
+                OnMouseDown(At(file, rank));
+                OnMouseUp(At(toFile, toRank));
+            }
+
+            private MouseEventArgs At(int file, int rank)
+            {
+                var corner = (Point)typeof(BoardView).GetMethod("SquareToPoint", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(this, new object[] { new Square(file, rank) });
+                var cell = (int)typeof(BoardView).GetField("cellSize", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(this);
+                return new MouseEventArgs(MouseButtons.Left, 1, corner.X + cell / 2, corner.Y + cell / 2, 0);
+            }
+        }
+
+        private static ActionSequence Move(params int[] path)
+        {
+            var move = new ActionSequence();
+            for (int i = 2; i < path.Length; i += 2)
+                move.Append(BoardAction.Step(new BoardUnit(PlayerColor.Black, Direction.NorthEast), new Square(path[i - 2], path[i - 1]), new Square(path[i], path[i + 1])));
+            return move;
+        }
+
+        /// <summary>
+        /// A board set up like the presenter does it, with the American checkers starting position
+        /// and the moves of the side to move.
+        /// </summary>
+        private static Board StartingPosition(out IGame game)
+        {
+            var board = new Board();
+            game = EngineCatalog.Instance.CreateGame(RuleType.Checkers);
+            board.SetSize(game.Timers.Board);
+            board.Shift(game.Timers.Move);
+            board.SetMoveList(game.Moves);
+            return board;
+        }
+
+        [Fact]
+        public void ClickOnAMovablePieceAndThenItsTargetSelectsThatMove()
+        {
+            IGame game;
+            using (var board = StartingPosition(out game))
+            {
+                var move = game.Moves[game.Moves.Count - 1];
+                board.Click(move.FindSourceSquare().File, move.FindSourceSquare().Rank);
+                board.Click(move.FindTargetSquare().File, move.FindTargetSquare().Rank);
+                Assert.Equal(new[] { game.Moves.Count - 1 }, board.Selected);
+            }
+        }
+
+        [Fact]
+        public void DragOfAMovablePieceToItsTargetSelectsThatMove()
+        {
+            IGame game;
+            using (var board = StartingPosition(out game))
+            {
+                var move = game.Moves[1];
+                board.Drag(move.FindSourceSquare().File, move.FindSourceSquare().Rank, move.FindTargetSquare().File, move.FindTargetSquare().Rank);
+                Assert.Equal(new[] { 1 }, board.Selected);
+            }
+        }
+
+        [Fact]
+        public void ClickOnAPieceThatCannotMoveSelectsNothing()
+        {
+            IGame game;
+            using (var board = StartingPosition(out game))
+            {
+                var moves = new List<ActionSequence>(game.Moves);
+                foreach (var piece in game.Timers.Move)
+                    if (piece.Value.Color == game.CurrentPlayer && !moves.Exists(m => m.FindSourceSquare() == piece.Key))
+                    {
+                        board.Click(piece.Key.File, piece.Key.Rank);
+                        board.Click(moves[0].FindTargetSquare().File, moves[0].FindTargetSquare().Rank);
+                    }
+                Assert.Empty(board.Selected);
+            }
+        }
+
+        [Fact]
+        public void MovesWithTheSameStartAndTargetArePickedByTheSquareBetween()
+        {
+            using (var board = new Board())
+            {
+                var moves = new MoveList();
+                moves.Add(Move(2, 0, 0, 2, 2, 4));
+                moves.Add(Move(2, 0, 4, 2, 2, 4));
+                board.SetMoveList(moves);
+                board.Click(2, 0);
+                board.Click(2, 4);
+                Assert.Empty(board.Selected);
+                board.Click(4, 2);
+                Assert.Equal(new[] { 1 }, board.Selected);
             }
         }
     }
