@@ -56,6 +56,7 @@ namespace App.Presentation
         private ISaveFileService _saveFile;
         private IDocumentStreams _lastGame;
         private IDocumentStreams _settingsStreams;
+        private IDispatcher _dispatcher;
         private Match _match;
         private EnginePlayer _hintEngine;
         private readonly DictionaryNode _settings;
@@ -163,6 +164,7 @@ namespace App.Presentation
             _saveFile = saveFile;
             _lastGame = lastGame;
             _settingsStreams = settings;
+            _dispatcher = dispatcher;
             EngineCatalog.Instance.Dispatcher = dispatcher;
             _match = new Match(new ComputerPlayerFactory(view, dialogs), EngineCatalog.Instance, dispatcher);
             ApplyBoardOptions();
@@ -201,12 +203,11 @@ namespace App.Presentation
             StartNewGame();
         }
 
-        /// <summary>Suspends the game and saves it with the settings.</summary>
+        /// <summary>Saves the game as it stands, and the settings.</summary>
         public void Deactivate()
         {
             if (_match.AreAllPlayersSet())
             {
-                _match.Suspend();
                 WriteDocument(_lastGame, _match.GetNode());
             }
             DictionaryNode settings = _settings;
@@ -530,6 +531,7 @@ namespace App.Presentation
             _view.ResetBoard();
             _view.SetSize(position);
             _view.Shift(shift);
+            SetTimers(default(PlayerClocks));
             _lastMove = null;
             RaisePropertyChanged("LastMove");
             SetTurn(color, 0);
@@ -657,30 +659,34 @@ namespace App.Presentation
             IsBlackInBottom = human == PlayerColor.Black;
             _timeLimit = _parameters.IsBlitz ? _parameters.BlitzTime : TimeSpan.Zero;
             GameStatus = string.Empty;
-            Observe();
+            _match.AddObserver(this);
+            AddHintEngine();
             _match.ResetGame();
             _match.Restart();
         }
 
         /// <summary>Replaces the match by a saved one and goes on with it.</summary>
+        /// <summary>
+        /// Goes on with a saved match: a new one, followed from the start, reads it and so tells
+        /// its observers the board, the clocks, the history and where the game stands.
+        /// </summary>
         private void LoadGame(IPersistable game)
         {
-            _match.SetNode(game);
+            _match.StopGame();
+            _match = new Match(new ComputerPlayerFactory(_view, _dialogs), EngineCatalog.Instance, _dispatcher);
             _timeLimit = _parameters.IsBlitz ? _parameters.BlitzTime : TimeSpan.Zero;
-            Observe();
-            LoadHistory(_match.Moves);
-            _hintEngine.LoadHistory(_match.Moves);
-            SetTimers(_match.ClockTimes);
             GameStatus = string.Empty;
-            _match.Resume();
+            _match.AddObserver(this);
+            _match.SetNode(game);
+            AddHintEngine();
         }
 
-        /// <summary>Follows the match, with an engine beside it that answers the hints.</summary>
-        private void Observe()
+        /// <summary>Sets an engine beside the match, following its game, to answer the hints.</summary>
+        private void AddHintEngine()
         {
-            _match.AddObserver(this);
             _hintEngine = (EnginePlayer)EngineCatalog.Instance.CreatePlayer(_match.GameKind);
             _match.AddObserver(_hintEngine);
+            _hintEngine.LoadHistory(_match.Moves);
         }
 
         private void ShowTime(PlayerColor color, TimeSpan used, TimeControlKind kind)

@@ -726,6 +726,10 @@ namespace App.Presentation
 
         public void ClearBoard()
         {
+            // A stopped game asks for no move any more: a later selection on the board, meant for
+            // the next game's player, must not reach this one.
+            _timeLog = null;
+            _view.MoveSelected -= OnMoveSelected;
         }
 
         public IPersistable GetNode()
