@@ -288,7 +288,7 @@ namespace App.Presentation
             }
         }
 
-        /// <summary>Whether Black, the side of the player on the board, sits at the foot of the board.</summary>
+        /// <summary>Whether Black sits at the foot of the board: so it does while a human plays it.</summary>
         public bool IsBlackInBottom
         {
             get { return _isBlackInBottom; }
@@ -528,6 +528,7 @@ namespace App.Presentation
 
         public void SetupBoard(Square position, bool rotated, BoardShift shift, PlayerColor color)
         {
+            IsBlackInBottom = _match.IsHuman(PlayerColor.Black);
             _view.ResetBoard();
             _view.SetSize(position);
             _view.Shift(shift);
@@ -656,7 +657,6 @@ namespace App.Presentation
                 _match.RecordPlayerMove(other, _parameters.IsOpponentComputer ? LimitType.Depth : LimitType.Nodes,
                     _parameters.ComputerLevelTimePerMove);
             }
-            IsBlackInBottom = human == PlayerColor.Black;
             _timeLimit = _parameters.IsBlitz ? _parameters.BlitzTime : TimeSpan.Zero;
             GameStatus = string.Empty;
             _match.AddObserver(this);
