@@ -5,17 +5,12 @@ using App.Clock;
 using App.Events;
 using Xunit;
 
+// The engine's tests measure time, and Mono's forms keep one message queue a thread: the tests run
+// one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Program.Tests
 {
-    /// <summary>
-    /// The engine's tests measure time, so they run alone.
-    /// </summary>
-    [CollectionDefinition("Engine", DisableParallelization = true)]
-    public class EngineCollection
-    {
-    }
-
-    [Collection("Engine")]
     public class EngineTests
     {
         // White to move: c5 takes the king on d4 for nothing; g7 takes f6 and the king takes back.

@@ -1,12 +1,16 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using App.Base;
 using App.Clock;
 using App.Presentation;
+using App.Theming;
 using Common.Dialogs;
 using Common.Support.Formats;
 using Xunit;
@@ -17,7 +21,6 @@ namespace Program.Tests
     /// The main presenter as Main joins it: the real Match, engine and BoardView, with the dialogs,
     /// the documents and the views of the presenters stood in for.
     /// </summary>
-    [Collection("Engine")]
     public class PresenterTests : IDisposable
     {
         private readonly ViewTests.Board board = new ViewTests.Board();
@@ -52,7 +55,7 @@ namespace Program.Tests
             return presenter;
         }
 
-        private static void RunUntil(Func<bool> done, double seconds)
+        private static void RunUntil(Func<bool> done, double seconds = 10)
         {
             Stopwatch watch = Stopwatch.StartNew();
             while (!done() && watch.Elapsed.TotalSeconds < seconds)
@@ -60,28 +63,292 @@ namespace Program.Tests
                 Application.DoEvents();
                 System.Threading.Thread.Sleep(5);
             }
+            Assert.True(done());
+        }
+
+        /// <summary>The moves the board offers the player on it, once it offers some.</summary>
+        private MoveList Offered()
+        {
+            MoveList moves = null;
+            RunUntil(() => board.CurrentInputMode == board.MoveInputMode
+                && (moves = (MoveList)typeof(MoveInputMode).GetField("moves", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(board.MoveInputMode)) != null);
+            return moves;
+        }
+
+        private void Play(ActionSequence move)
+        {
+            board.Click(move.FindSourceSquare().File, move.FindSourceSquare().Rank);
+            board.Click(move.FindTargetSquare().File, move.FindTargetSquare().Rank);
+        }
+
+        private static void Level0(GameParametersPresenter parameters)
+        {
+            parameters.ComputerLevel = 0;
         }
 
         [Fact]
-        public void GiveawayEngineAnswersInTime()
+        public void StartShowsTheStartingBoardAndTheComputerOpens()
+        {
+            Start(Level0);
+
+            Assert.Equal(24, ((BoardShift)typeof(BoardView).GetField("position", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(board)).WhiteCount
+                + ((BoardShift)typeof(BoardView).GetField("position", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(board)).BlackCount);
+            Assert.True(presenter.IsWhiteMoving);
+            Assert.Equal(7, Offered().Count);
+            Assert.NotEqual(string.Empty, presenter.LastMove);
+            Assert.True(presenter.IsBlackMoving);
+        }
+
+        [Theory]
+        [InlineData((int)RuleType.Checkers)]
+        [InlineData((int)RuleType.GiveawayCheckers)]
+        public void MoveOnTheBoardIsAnsweredByTheComputer(int rules)
+        {
+            Start(p => { p.RulesType = (RuleType)rules; p.HumanColor = PlayerColor.White; Level0(p); });
+            ActionSequence mine = Offered()[0];
+
+            Play(mine);
+
+            RunUntil(() => presenter.LastMove != mine.GetNotation() && presenter.LastMove != string.Empty);
+            Offered();
+            Assert.True(presenter.IsWhiteMoving);
+            Assert.Empty(dialogs.Messages);
+        }
+
+        [Fact]
+        public void TwoHumansTakeTurnsOnOneBoard()
+        {
+            Start(p => p.OpponentType = PresenterMode.Secondary);
+            ActionSequence first = Offered()[0];
+            Play(first);
+            RunUntil(() => presenter.IsBlackMoving);
+            ActionSequence second = Offered()[0];
+
+            Play(second);
+
+            RunUntil(() => presenter.IsWhiteMoving);
+            Assert.Equal(second.GetNotation(), presenter.LastMove);
+        }
+
+        [Fact]
+        public void NewGameDialogAppliesItsParametersOnOkOnly()
+        {
+            Start(Level0);
+            RunUntil(() => presenter.IsBlackMoving);
+            string opening = presenter.LastMove;
+            views.Answers[typeof(GameParametersPresenter)] = o =>
+            {
+                ((GameParametersPresenter)o).HumanColor = PlayerColor.White;
+                return FileDialogResult.Cancelled;
+            };
+            presenter.NewGameCommand.Execute();
+            Assert.Equal(PlayerColor.Black, presenter.Parameters.HumanColor);
+            Assert.Equal(opening, presenter.LastMove);
+
+            views.Answers[typeof(GameParametersPresenter)] = o =>
+            {
+                var parameters = (GameParametersPresenter)o;
+                parameters.RulesType = RuleType.GiveawayCheckers;
+                parameters.HumanColor = PlayerColor.White;
+                parameters.TimeControl = ToggleState.On;
+                parameters.BlitzTimeIndex = 0;
+                return FileDialogResult.Accepted;
+            };
+            presenter.NewGameCommand.Execute();
+
+            Assert.Equal(RuleType.GiveawayCheckers, presenter.Parameters.RulesType);
+            Assert.Equal(string.Empty, presenter.LastMove);
+            Assert.True(presenter.IsWhiteMoving);
+            Assert.Equal(TimeSpan.FromMinutes(1), presenter.WhiteTimer);
+            Assert.False(board.IsFlipped == presenter.IsBlackInBottom);
+        }
+
+        [Fact]
+        public void UndoTakesBackTheMoveAndTheReply()
+        {
+            Start(p => { p.HumanColor = PlayerColor.White; Level0(p); });
+            ActionSequence mine = Offered()[0];
+            Play(mine);
+            RunUntil(() => presenter.IsWhiteMoving && presenter.LastMove != mine.GetNotation());
+            Offered();
+
+            presenter.UndoCommand.Execute();
+
+            RunUntil(() => presenter.LastMove == string.Empty && presenter.IsWhiteMoving);
+            Assert.Equal(7, Offered().Count);
+            Assert.False(presenter.UndoCommand.CanExecute());
+        }
+
+        [Fact]
+        public void HintShowsTheEnginesMoveOnTheBoard()
+        {
+            Start(p => { p.HumanColor = PlayerColor.White; Level0(p); });
+            MoveList moves = Offered();
+            var highlights = (List<Square>)typeof(BoardView).GetField("highlights", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(board);
+
+            presenter.RequestHintCommand.Execute();
+
+            RunUntil(() => highlights.Count == 2);
+            Assert.Contains(moves, m => highlights.Contains(m.FindSourceSquare()) && highlights.Contains(m.FindTargetSquare()));
+        }
+
+        [Fact]
+        public void DrawOfferIsAnsweredByTheOtherSide()
+        {
+            Start(p => { p.HumanColor = PlayerColor.White; Level0(p); });
+            Offered();
+            presenter.OfferDrawCommand.Execute();
+            Assert.Equal(new[] { LocalizedStrings.Draw }, dialogs.Messages);
+            Assert.Equal(LocalizedStrings.Draw, presenter.GameStatus);
+
+            dialogs.Messages.Clear();
+            views.Answers[typeof(GameParametersPresenter)] = o =>
+            {
+                ((GameParametersPresenter)o).OpponentType = PresenterMode.Secondary;
+                return FileDialogResult.Accepted;
+            };
+            presenter.NewGameCommand.Execute();
+            Offered();
+            presenter.OfferDrawCommand.Execute();
+            Assert.Equal(new[] { LocalizedStrings.HumanWhiteOffersDraw, LocalizedStrings.DrawHasBeenRejected }, dialogs.Messages);
+        }
+
+        [Fact]
+        public void FlagFallEndsTheGame()
+        {
+            Start(p => { p.TimeControl = ToggleState.On; p.BlitzTimeIndex = 0; });
+            Offered();
+            presenter.Deactivate();
+            var saved = (DictionaryNode)new NodeStreamSerializer(new MemoryStream(lastGame.Data)).Exit();
+            var times = new PlayerClocks();
+            times[PlayerColor.Black] = TimeSpan.FromSeconds(59.9);
+            saved[3] = times.GetNode();
+            ((DictionaryNode)saved[7])[5] = times.GetNode();
+            lastGame.Data = Bytes(saved);
+            Start();
+
+            RunUntil(() => { presenter.Tick(); return dialogs.Messages.Count > 0; });
+
+            Assert.Equal(new[] { LocalizedStrings.BlackTimeIsOver }, dialogs.Messages);
+            Assert.Equal(TimeSpan.Zero, presenter.BlackTimer);
+            Assert.False(presenter.IsBlackMoving || presenter.IsWhiteMoving);
+        }
+
+        [Fact]
+        public void TakingTheLastPieceWinsTheGame()
+        {
+            Match match = new Match(new TestPlayers(EngineCatalog.Instance), EngineCatalog.Instance);
+            match.StartGame(RuleType.Checkers);
+            match.SetController(PlayerColor.Black, PlayerType.Human);
+            match.SetController(PlayerColor.White, PlayerType.Human);
+            match.NotifyMoveMade(RulesTests.Position("c3", "d4"), PlayerColor.Black);
+            match.Restart();
+            lastGame.Data = Bytes(match.GetNode());
+            Start();
+
+            Play(Offered()[0]);
+
+            RunUntil(() => dialogs.Messages.Count > 0);
+            Assert.Equal(new[] { LocalizedStrings.BlackHasWon }, dialogs.Messages);
+            Assert.Equal(LocalizedStrings.BlackHasWon, presenter.GameStatus);
+        }
+
+        [Fact]
+        public void SavedGameOpensAgain()
+        {
+            Start(Level0);
+            RunUntil(() => presenter.IsBlackMoving);
+            string opening = presenter.LastMove;
+            var file = new MemoryStream();
+            dialogs.File = file;
+            presenter.SaveGameCommand.Execute();
+            views.Answers[typeof(GameParametersPresenter)] = o => FileDialogResult.Accepted;
+            presenter.NewGameCommand.Execute();
+            RunUntil(() => presenter.LastMove != opening);
+
+            dialogs.File = new MemoryStream(file.ToArray());
+            presenter.OpenGameCommand.Execute();
+
+            Assert.Equal(opening, presenter.LastMove);
+            Assert.True(presenter.IsBlackMoving);
+            Assert.Equal(7, Offered().Count);
+        }
+
+        [Fact]
+        public void LastGameAndBoardOptionsAreKeptBetweenRuns()
+        {
+            Start(Level0);
+            RunUntil(() => presenter.IsBlackMoving);
+            string opening = presenter.LastMove;
+            presenter.RotateBoardCommand.Execute();
+            presenter.ShowPossibleMovesCommand.Execute();
+            presenter.ShowTicksCommand.Execute();
+            presenter.SoundsCommand.Execute();
+            presenter.ShowLastMoveCommand.Execute();
+            presenter.Deactivate();
+
+            Start();
+
+            Assert.Equal(opening, presenter.LastMove);
+            Assert.True(presenter.IsBlackMoving);
+            Assert.True(presenter.IsRotated && board.IsFlipped);
+            Assert.False(presenter.ShowLastMove || board.ShowLabels || board.ShowTimers || board.ShowCoordinates);
+        }
+
+        [Fact]
+        public void UnreadableLastGameGivesANewGame()
+        {
+            lastGame.Data = new byte[] { 10, 1, 0, 0, 0, 1, 0, 0, 0, 99 };
+
+            Start(p => { p.HumanColor = PlayerColor.White; Level0(p); });
+
+            Assert.Equal(7, Offered().Count);
+            Assert.Empty(dialogs.Messages);
+        }
+
+        [Fact]
+        public void ExitFromTheMenuSavesTheGame()
+        {
+            var form = (GameForm)PresenterViewFactory.Factories.CreatePresenter(presenter = new BoardPresenter(views, new DictionaryNode()));
+            presenter.Attach(board, dialogs, dialogs, dialogs, lastGame, settings, new DispatcherAdapter(board));
+            IMainWindow window = form;
+            window.Activated += presenter.Activate;
+            window.Deactivated += presenter.Deactivate;
+            window.Activated += () => form.BeginInvoke(new MethodInvoker(form.Menu.MenuItems[0].MenuItems[3].PerformClick));
+
+            Application.Run(form);
+
+            Assert.NotNull(lastGame.Data);
+            Assert.NotNull(settings.Data);
+        }
+
+        [Fact]
+        public void ChosenLanguageIsKeptAndUsedFromTheNextStart()
         {
             Start();
-            for (int i = 0; i < 30; i++) { RunUntil(() => false, 0.1); presenter.Tick(); }
-            views.Answers[typeof(GameParametersPresenter)] = o => { var p = (GameParametersPresenter)o; p.RulesType = RuleType.GiveawayCheckers; p.HumanColor = PlayerColor.White; p.ComputerLevel = 3; return FileDialogResult.Accepted; };
-            presenter.NewGameCommand.Execute();
-            for (int i = 0; i < 30; i++) { RunUntil(() => false, 0.1); presenter.Tick(); }
-            var game = EngineCatalog.Instance.CreateGame(RuleType.GiveawayCheckers);
-            var move = game.Moves[0];
-            board.Click(move.FindSourceSquare().File, move.FindSourceSquare().Rank);
-            board.Click(move.FindTargetSquare().File, move.FindTargetSquare().Rank);
-            var watch = Stopwatch.StartNew();
-            for (int i = 0; i < 80; i++)
+            CultureInfo russian = presenter.Languages.Single(language => language.Name == "ru");
+            CultureInfo before = Thread.CurrentThread.CurrentUICulture;
+            string english = StringResources.GameFormNewGame;
+
+            presenter.CreateLanguageCommand(russian).Execute();
+
+            Assert.Equal(new[] { LocalizedStrings.NewLanguageWillActivateAfterRestart }, dialogs.Messages);
+            try
             {
-                RunUntil(() => false, 0.1);
-                presenter.Tick();
+                new BoardPresenter(views, presenter.Settings).ApplyLanguage();
+                Assert.NotEqual(english, StringResources.GameFormNewGame);
             }
-            Assert.Equal(new string[0], dialogs.Messages);
-            Assert.Equal(2, presenter.LastMove.Length > 0 ? 2 : 0);
+            finally
+            {
+                Thread.CurrentThread.CurrentUICulture = before;
+            }
+        }
+
+        private static byte[] Bytes(IPersistable node)
+        {
+            var stream = new MemoryStream();
+            node.Save(new NodeStreamSerializer(stream));
+            return stream.ToArray();
         }
 
         internal class Dialogs : IMessageDialog, IOpenFileService, ISaveFileService

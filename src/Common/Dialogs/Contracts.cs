@@ -81,10 +81,12 @@ namespace Common.Dialogs
 
     /// <summary>
     /// A command made of an action and an optional can-execute test. Its change notice follows the
-    /// shared requery source, so bound controls re-read CanExecute while they are subscribed.
+    /// requery source of the subscribing thread (a window timer ticks on the thread that made it),
+    /// so bound controls re-read CanExecute while they are subscribed.
     /// </summary>
     internal class RelayCommand : System.Windows.Input.IRelayCommand
     {
+        [ThreadStatic]
         private static System.Windows.Input.IRequeryNotifier requery;
 
         private readonly SimpleAction execute;
