@@ -354,11 +354,10 @@ namespace Program.Tests
         internal class Dialogs : IMessageDialog, IOpenFileService, ISaveFileService
         {
             public readonly List<string> Messages = new List<string>();
-            public bool Answer;
             public Stream File;
 
             public void ShowInfo(string text, string caption) { Messages.Add(text); }
-            public bool Confirm(string text, string caption) { Messages.Add(text); return Answer; }
+            public bool Confirm(string text, string caption) { Messages.Add(text); return false; }
             public void ShowError(Exception error) { Messages.Add(error.Message); }
             public void ShowWarning(string text) { Messages.Add(text); }
             public Stream OpenFile(IEnumerable<FileFilter> filters) { return File; }

@@ -3,10 +3,10 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Threading;
-using App.Licensing;
 using System.Windows.Input;
 using App.Clock;
 using App.Events;
+using App.Licensing;
 using Common.Dialogs;
 using Common.Support.Formats;
 
@@ -176,20 +176,18 @@ namespace App.Presentation
         /// </summary>
         public void Activate()
         {
-            DictionaryNode settings = _settings;
-            if (settings.ContainsKey(ParametersKey))
+            if (_settings.ContainsKey(ParametersKey))
             {
-                _parameters.SetNode(settings[ParametersKey]);
-                IsRotated = GetFlag(settings, RotatedKey, _isRotated);
-                ShowLastMove = GetFlag(settings, ShowLastMoveKey, _showLastMove);
-                ShowPossibleMoves = GetFlag(settings, ShowPossibleMovesKey, _showPossibleMoves);
-                ShowTicks = GetFlag(settings, ShowTicksKey, _showTicks);
-                Sounds = GetFlag(settings, SoundsKey, _sounds);
+                _parameters.SetNode(_settings[ParametersKey]);
+                IsRotated = GetFlag(RotatedKey, _isRotated);
+                ShowLastMove = GetFlag(ShowLastMoveKey, _showLastMove);
+                ShowPossibleMoves = GetFlag(ShowPossibleMovesKey, _showPossibleMoves);
+                ShowTicks = GetFlag(ShowTicksKey, _showTicks);
+                Sounds = GetFlag(SoundsKey, _sounds);
             }
-            IPersistable game = null;
             try
             {
-                game = ReadDocument(_lastGame);
+                IPersistable game = ReadDocument(_lastGame);
                 if (game != null)
                 {
                     LoadGame(game);
@@ -210,14 +208,13 @@ namespace App.Presentation
             {
                 WriteDocument(_lastGame, _match.GetNode());
             }
-            DictionaryNode settings = _settings;
-            settings[ParametersKey] = _parameters.GetNode();
-            settings[RotatedKey] = NodeConverter.ToNode(_isRotated);
-            settings[ShowLastMoveKey] = NodeConverter.ToNode(_showLastMove);
-            settings[ShowPossibleMovesKey] = NodeConverter.ToNode(_showPossibleMoves);
-            settings[ShowTicksKey] = NodeConverter.ToNode(_showTicks);
-            settings[SoundsKey] = NodeConverter.ToNode(_sounds);
-            WriteDocument(_settingsStreams, settings);
+            _settings[ParametersKey] = _parameters.GetNode();
+            _settings[RotatedKey] = NodeConverter.ToNode(_isRotated);
+            _settings[ShowLastMoveKey] = NodeConverter.ToNode(_showLastMove);
+            _settings[ShowPossibleMovesKey] = NodeConverter.ToNode(_showPossibleMoves);
+            _settings[ShowTicksKey] = NodeConverter.ToNode(_showTicks);
+            _settings[SoundsKey] = NodeConverter.ToNode(_sounds);
+            WriteDocument(_settingsStreams, _settings);
         }
 
         /// <summary>Runs the clock of the side to move.</summary>
@@ -432,7 +429,7 @@ namespace App.Presentation
                     {
                         _dialogs.ShowError(error);
                     }
-                }, () => _match != null && _match.AreAllPlayersSet()));
+                }, () => _match.AreAllPlayersSet()));
             }
         }
 
@@ -442,7 +439,7 @@ namespace App.Presentation
             get
             {
                 return _undoCommand ?? (_undoCommand = new RelayCommand(() => _match.CompleteTurn(),
-                    () => _match != null && !_isOver && !_match.IsBusy && HasHumanMoved));
+                    () => !_isOver && !_match.IsBusy && HasHumanMoved));
             }
         }
 
@@ -621,7 +618,7 @@ namespace App.Presentation
 
         private bool IsHumanToMove
         {
-            get { return _match != null && !_isOver && _match.AreAllPlayersSet() && _match.IsHuman(_turn) && !_match.IsBusy; }
+            get { return !_isOver && _match.AreAllPlayersSet() && _match.IsHuman(_turn) && !_match.IsBusy; }
         }
 
         /// <summary>
@@ -665,7 +662,6 @@ namespace App.Presentation
             _match.Restart();
         }
 
-        /// <summary>Replaces the match by a saved one and goes on with it.</summary>
         /// <summary>
         /// Goes on with a saved match: a new one, followed from the start, reads it and so tells
         /// its observers the board, the clocks, the history and where the game stands.
@@ -732,10 +728,6 @@ namespace App.Presentation
 
         private void ApplyBoardOptions()
         {
-            if (_view == null)
-            {
-                return;
-            }
             // Black starts at the foot of the unturned board, and the clocks start with Black's
             // at the top: so the board is turned unless exactly one of the two turns it.
             _view.IsFlipped = _isRotated == _isBlackInBottom;
@@ -755,14 +747,14 @@ namespace App.Presentation
             return true;
         }
 
-        private static bool GetFlag(DictionaryNode settings, int key, bool fallback)
+        private bool GetFlag(int key, bool fallback)
         {
-            return settings.ContainsKey(key) ? NodeConverter.GetBool(settings[key]) : fallback;
+            return _settings.ContainsKey(key) ? NodeConverter.GetBool(_settings[key]) : fallback;
         }
 
         private static IPersistable ReadDocument(IDocumentStreams document)
         {
-            using (Stream stream = document == null ? null : document.OpenStream())
+            using (Stream stream = document.OpenStream())
             {
                 return stream == null ? null : new NodeStreamSerializer(stream).Exit();
             }
