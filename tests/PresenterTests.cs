@@ -29,6 +29,7 @@ namespace Program.Tests
         private readonly Document settings = new Document();
         private readonly Views views = new Views();
         private BoardPresenter presenter;
+        private MoveList offered;
 
         public PresenterTests()
         {
@@ -66,13 +67,13 @@ namespace Program.Tests
             Assert.True(done());
         }
 
-        /// <summary>The moves the board offers the player on it, once it offers some.</summary>
+        /// <summary>The moves the board offers the player on it, once it offers others than before.</summary>
         private MoveList Offered()
         {
             MoveList moves = null;
             RunUntil(() => board.CurrentInputMode == board.MoveInputMode
-                && (moves = (MoveList)typeof(MoveInputMode).GetField("moves", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(board.MoveInputMode)) != null);
-            return moves;
+                && (moves = (MoveList)typeof(MoveInputMode).GetField("moves", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(board.MoveInputMode)) != null && !ReferenceEquals(moves, offered));
+            return offered = moves;
         }
 
         private void Play(ActionSequence move)
@@ -134,7 +135,7 @@ namespace Program.Tests
         public void NewGameDialogAppliesItsParametersOnOkOnly()
         {
             Start(Level0);
-            RunUntil(() => presenter.IsBlackMoving);
+            Offered();
             string opening = presenter.LastMove;
             views.Answers[typeof(GameParametersPresenter)] = o =>
             {
@@ -161,6 +162,9 @@ namespace Program.Tests
             Assert.True(presenter.IsWhiteMoving);
             Assert.Equal(TimeSpan.FromMinutes(1), presenter.WhiteTimer);
             Assert.False(board.IsFlipped == presenter.IsBlackInBottom);
+            Play(Offered()[0]);
+            Offered();
+            Assert.Equal(2, PlayedMoves());
         }
 
         [Fact]
@@ -342,6 +346,16 @@ namespace Program.Tests
             {
                 Thread.CurrentThread.CurrentUICulture = before;
             }
+        }
+
+        /// <summary>The number of moves in the game as Save game writes it.</summary>
+        private int PlayedMoves()
+        {
+            var file = new MemoryStream();
+            dialogs.File = file;
+            presenter.SaveGameCommand.Execute();
+            var game = (DictionaryNode)((DictionaryNode)new NodeStreamSerializer(new MemoryStream(file.ToArray())).Exit())[2];
+            return ((ListNode)game[3]).Count;
         }
 
         private static byte[] Bytes(IPersistable node)

@@ -67,6 +67,23 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void ParametersDialogIsAcceptedByOkAndCancelledByCancel()
+        {
+            foreach (var answer in new Dictionary<string, Common.Dialogs.FileDialogResult>
+            {
+                { "btOk", Common.Dialogs.FileDialogResult.Accepted },
+                { "btCancel", Common.Dialogs.FileDialogResult.Cancelled },
+            })
+            {
+                using (var form = new GameParametersForm(new GameParametersPresenter(RuleType.Checkers)))
+                {
+                    form.Shown += (sender, e) => ((Button)form.Controls.Find(answer.Key, true)[0]).PerformClick();
+                    Assert.Equal(answer.Value, ((Common.Dialogs.IPresenter)form).GetResult());
+                }
+            }
+        }
+
+        [Fact]
         public void BoundCommandEnablesAndDisablesItsButton()
         {
             var command = new Command();
