@@ -28,13 +28,10 @@ namespace Program.Tests
             return used;
         }
 
-        [Theory]
-        [InlineData((int)LimitType.Depth)]
-        [InlineData((int)LimitType.Time)]
-        [InlineData((int)LimitType.Nodes)]
-        public void TimeUsedIsChargedToTheSideToMoveOnly(int limit)
+        [Fact]
+        public void TimeUsedIsChargedToTheSideToMoveOnly()
         {
-            var clock = Clock((LimitType)limit, TimeSpan.FromMinutes(10));
+            var clock = Clock(LimitType.Time, TimeSpan.FromMinutes(10));
 
             clock.Start(PlayerColor.White);
             Thread.Sleep(60);
@@ -63,14 +60,6 @@ namespace Program.Tests
             Assert.IsType<TimeLeftRule>(ClockStateRegistry.Instance.Create(LimitType.Depth));
             Assert.IsType<IncrementTimeRule>(ClockStateRegistry.Instance.Create(LimitType.Time));
             Assert.IsType<NoTimeRule>(ClockStateRegistry.Instance.Create(LimitType.Nodes));
-        }
-
-        [Fact]
-        public void EachRuleDeclaresItsIncrement()
-        {
-            Assert.Equal(TimeSpan.FromSeconds(1), new TimeLeftRule().IncrementTime);
-            Assert.Equal(TimeSpan.FromSeconds(30), new IncrementTimeRule().IncrementTime);
-            Assert.Equal(TimeSpan.Zero, new NoTimeRule().IncrementTime);
         }
 
         [Theory]

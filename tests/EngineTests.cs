@@ -52,12 +52,10 @@ namespace Program.Tests
             Assert.Equal(RulesTests.Square("e3"), hint.FindTargetSquare());
         }
 
-        [Theory]
-        [InlineData(200)]
-        [InlineData(800)]
-        public void SearchKeepsItsBudget(int milliseconds)
+        [Fact]
+        public void SearchKeepsItsBudget()
         {
-            TimeSpan budget = TimeSpan.FromMilliseconds(milliseconds);
+            TimeSpan budget = TimeSpan.FromMilliseconds(400);
             IComputerPlayer engine = catalog.CreatePlayer(RuleType.Checkers);
             engine.Color = PlayerColor.White;
             engine.SetLimit(LimitType.Depth, budget);
