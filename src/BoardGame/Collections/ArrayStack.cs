@@ -90,6 +90,15 @@ namespace BoardGame.Collections
             items[count++] = item;
         }
 
+        public void RemoveLast()
+        {
+            if (count == 0)
+            {
+                throw new InvalidOperationException("The stack is empty");
+            }
+            count--;
+        }
+
         public void Clear()
         {
             count = 0;

@@ -10,72 +10,50 @@ namespace BoardGame.Collections
     {
         private static readonly ArrayRecycler<T> Recycler = new ArrayRecycler<T>(16);
 
-        private T[] items;
-        private int count;
+        private ArrayStack<T> items;
 
         public static MoveList<T> Create()
         {
-            return new MoveList<T> { items = Recycler.Rent(), count = 0 };
+            return new MoveList<T> { items = new ArrayStack<T>(Recycler) };
         }
 
         public MoveList(MoveList<T> other)
         {
-            items = Recycler.Rent();
-            count = 0;
-            for (int i = 0; i < other.count; i++)
+            items = new ArrayStack<T>(Recycler);
+            for (int i = 0; i < other.Count; i++)
             {
-                Add(other.items[i]);
+                items.Push(other[i]);
             }
         }
 
         public int Count
         {
-            get { return count; }
+            get { return items.Count; }
         }
 
         public T this[int index]
         {
-            get
-            {
-                if (index < 0 || index >= count)
-                {
-                    throw new ArgumentOutOfRangeException("index");
-                }
-                return items[index];
-            }
+            get { return items[index]; }
         }
 
         public void Add(T item)
         {
-            if (count == items.Length)
-            {
-                T[] larger = new T[items.Length * 2];
-                Array.Copy(items, larger, count);
-                Recycler.Return(items);
-                items = larger;
-            }
-            items[count++] = item;
+            items.Push(item);
         }
 
         public void RemoveLast()
         {
-            if (count == 0)
-            {
-                throw new InvalidOperationException("The list is empty");
-            }
-            count--;
+            items.RemoveLast();
         }
 
         public T Last()
         {
-            return this[count - 1];
+            return items[items.Count - 1];
         }
 
         public void Dispose()
         {
-            Recycler.Return(items);
-            items = null;
-            count = 0;
+            items.Dispose();
         }
     }
 }
