@@ -279,6 +279,27 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void GameSavedWhileTheComputerThinksGoesOnWithoutChargingTheTimeBetween()
+        {
+            Start(Level0);
+            views.Answers[typeof(GameParametersPresenter)] = o => FileDialogResult.Accepted;
+            presenter.NewGameCommand.Execute();
+            var file = new MemoryStream();
+            dialogs.File = file;
+            presenter.SaveGameCommand.Execute();
+            var saved = (DictionaryNode)new NodeStreamSerializer(new MemoryStream(file.ToArray())).Exit();
+            ((DictionaryNode)saved[7])[4] = NodeConverter.ToNode(DateTime.Now.AddHours(-1));
+            dialogs.File = new MemoryStream(Bytes(saved));
+            presenter.OpenGameCommand.Execute();
+
+            presenter.Tick();
+
+            Assert.Equal(7, Offered().Count);
+            Assert.True(presenter.IsBlackMoving);
+            Assert.Empty(dialogs.Messages);
+        }
+
+        [Fact]
         public void LastGameAndBoardOptionsAreKeptBetweenRuns()
         {
             Start(Level0);

@@ -134,8 +134,8 @@ namespace App.Clock
 		}
 
 		/// <summary>
-		/// lastTick is not saved; SetNode resets it to now so time spent while saved is not
-		/// charged.
+		/// lastTick is not saved; SetNode restarts the turn and the tick at now, so time spent
+		/// while saved is charged to nobody.
 		/// </summary>
 		public IPersistable GetNode()
 		{
@@ -159,7 +159,7 @@ namespace App.Clock
             // Controls are filled in place into the existing two-slot array.
             NodeConverter.FillArray(controls, doc[ControlsKey], ClockStateRegistry.Instance.Restore);
             if (this.running)
-                this.lastTick = DateTime.Now;
+                this.lastTick = this.turnStart = DateTime.Now;
 		}
 	}
 }

@@ -664,7 +664,8 @@ namespace App.Presentation
 
         /// <summary>
         /// Goes on with a saved match: a new one, followed from the start, reads it and so tells
-        /// its observers the board, the clocks, the history and where the game stands.
+        /// its observers the board, the clocks, the history and where the game stands; a game
+        /// saved stopped, neither over nor waiting for a move, is resumed.
         /// </summary>
         private void LoadGame(IPersistable game)
         {
@@ -674,6 +675,10 @@ namespace App.Presentation
             GameStatus = string.Empty;
             _match.AddObserver(this);
             _match.SetNode(game);
+            if (!_isOver && !_match.IsWaiting)
+            {
+                _match.Resume();
+            }
             AddHintEngine();
         }
 
