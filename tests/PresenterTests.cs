@@ -9,6 +9,7 @@ using System.Threading;
 using System.Windows.Forms;
 using App.Base;
 using App.Clock;
+using App.Controls;
 using App.Presentation;
 using App.Theming;
 using Common.Dialogs;
@@ -174,10 +175,17 @@ namespace Program.Tests
             ActionSequence mine = Offered()[0];
             Play(mine);
             RunUntil(() => presenter.IsWhiteMoving && presenter.LastMove != mine.GetNotation());
+            string reply = presenter.LastMove;
+            ActionSequence second = Offered()[0];
+            Play(second);
+            RunUntil(() => presenter.IsWhiteMoving && presenter.LastMove != second.GetNotation() && presenter.LastMove != reply);
             Offered();
 
             presenter.UndoCommand.Execute();
 
+            Offered();
+            Assert.Equal(reply, presenter.LastMove);
+            presenter.UndoCommand.Execute();
             RunUntil(() => presenter.LastMove == string.Empty && presenter.IsWhiteMoving);
             Assert.Equal(7, Offered().Count);
             Assert.False(presenter.UndoCommand.CanExecute());
@@ -215,6 +223,7 @@ namespace Program.Tests
             Offered();
             presenter.OfferDrawCommand.Execute();
             Assert.Equal(new[] { LocalizedStrings.HumanWhiteOffersDraw, LocalizedStrings.DrawHasBeenRejected }, dialogs.Messages);
+            Assert.StartsWith(SideInTheDialog(PlayerColor.White), dialogs.Messages[0]);
         }
 
         [Fact]
@@ -234,6 +243,7 @@ namespace Program.Tests
             RunUntil(() => { presenter.Tick(); return dialogs.Messages.Count > 0; });
 
             Assert.Equal(new[] { LocalizedStrings.BlackTimeIsOver }, dialogs.Messages);
+            Assert.StartsWith(SideInTheDialog(PlayerColor.Black), dialogs.Messages[0]);
             Assert.Equal(TimeSpan.Zero, presenter.BlackTimer);
             Assert.False(presenter.IsBlackMoving || presenter.IsWhiteMoving);
         }
@@ -366,6 +376,16 @@ namespace Program.Tests
             finally
             {
                 Thread.CurrentThread.CurrentUICulture = before;
+            }
+        }
+
+        /// <summary>The name the parameters dialog gives the side of this colour.</summary>
+        private static string SideInTheDialog(PlayerColor color)
+        {
+            using (var form = new GameParametersForm(new GameParametersPresenter(RuleType.Checkers)))
+            {
+                form.BindProperties();
+                return form.Controls.Find("gpColor", true)[0].Controls.OfType<SelectRadioButton>().Single(radio => color.Equals(radio.Payload)).Text;
             }
         }
 

@@ -61,7 +61,7 @@ namespace App.Presentation
         private EnginePlayer _hintEngine;
         private readonly DictionaryNode _settings;
         private TrialInfo _trial;
-        private GameParametersPresenter _parameters = new GameParametersPresenter(RuleType.Checkers);
+        private GameParametersPresenter _parameters;
         private ActionSequence _lastMove;
         private PlayerColor _turn;
         private bool _isOver = true;
@@ -153,7 +153,8 @@ namespace App.Presentation
 
         /// <summary>
         /// Joins the presenter to its board, its dialogs, its documents and the dispatcher of the
-        /// user interface, and creates the match that plays on that board.
+        /// user interface, and creates the match that plays on that board and the parameters,
+        /// whose level names are read once, in the language in use.
         /// </summary>
         public void Attach(IBoardView view, IMessageDialog dialogs, IOpenFileService openFile, ISaveFileService saveFile,
             IDocumentStreams lastGame, IDocumentStreams settings, IDispatcher dispatcher)
@@ -167,6 +168,7 @@ namespace App.Presentation
             _dispatcher = dispatcher;
             EngineCatalog.Instance.Dispatcher = dispatcher;
             _match = new Match(new ComputerPlayerFactory(view, dialogs), EngineCatalog.Instance, dispatcher);
+            _parameters = new GameParametersPresenter(RuleType.Checkers);
             ApplyBoardOptions();
         }
 
@@ -563,7 +565,7 @@ namespace App.Presentation
         public void UndoMove(ActionSequence move, CompletionCallback completed)
         {
             ActionSequence[] history = _match.Moves;
-            _lastMove = history.Length > 1 ? history[history.Length - 2] : null;
+            _lastMove = history.Length > 0 ? history[history.Length - 1] : null;
             _turn = ColorUtil.Opponent(_turn);
             RaisePropertyChanged("LastMove");
             GameStatus = string.Empty;

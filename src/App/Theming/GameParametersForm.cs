@@ -141,7 +141,9 @@ namespace App.Theming
 
         public void BindProperties()
         {
-            App.Controls.ControlRegistry.ApplyResources(this, StringResources.ResourceManager);
+            // The layouts derived from this form have names of their own and take its texts.
+            this.Text = StringResources.GameParametersFormTitle;
+            App.Controls.ControlRegistry.AddControl("GameParametersForm", this.Controls, StringResources.ResourceManager);
         }
 
         protected override void Dispose(bool disposing)

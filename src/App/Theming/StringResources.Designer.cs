@@ -47,7 +47,7 @@ namespace App.Theming {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to When it&apos;s Black&apos;s turn to move its field is Red.
+        ///   Looks up a localized string similar to When it&apos;s White&apos;s turn to move its field is Red.
         /// </summary>
         internal static string GameControlBlackToMoveLabel {
             get {
@@ -56,7 +56,7 @@ namespace App.Theming {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to White to move field is yellow.
+        ///   Looks up a localized string similar to Black to move field is yellow.
         /// </summary>
         internal static string GameControlWhiteToMoveLabel {
             get {
