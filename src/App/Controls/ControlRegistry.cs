@@ -11,11 +11,18 @@ namespace App.Controls {
     /// texts of all its children under that key.
     /// </summary>
     public static void ApplyResources(Control control, ResourceManager resources) {
-      string text = resources.GetString(control.Name);
+      ApplyResources(control, control.Name, resources);
+    }
+
+    /// <summary>
+    /// The same under the given key, for a control whose texts are kept under another name.
+    /// </summary>
+    public static void ApplyResources(Control control, string key, ResourceManager resources) {
+      string text = resources.GetString(key);
       if (text != null) {
         control.Text = text;
       }
-      AddControl(control.Name, control.Controls, resources);
+      AddControl(key, control.Controls, resources);
     }
 
     /// <summary>

@@ -142,8 +142,7 @@ namespace App.Theming
         public void BindProperties()
         {
             // The layouts derived from this form have names of their own and take its texts.
-            this.Text = StringResources.GameParametersFormTitle;
-            App.Controls.ControlRegistry.AddControl("GameParametersForm", this.Controls, StringResources.ResourceManager);
+            App.Controls.ControlRegistry.ApplyResources(this, "GameParametersForm", StringResources.ResourceManager);
         }
 
         protected override void Dispose(bool disposing)
