@@ -177,6 +177,8 @@ namespace Program.Tests
             RunUntil(() => presenter.IsWhiteMoving && presenter.LastMove != mine.GetNotation());
             string reply = presenter.LastMove;
             ActionSequence second = Offered()[0];
+            var highlights = (List<Square>)typeof(BoardView).GetField("highlights", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(board);
+            List<Square> replied = highlights.ToList();
             Play(second);
             RunUntil(() => presenter.IsWhiteMoving && presenter.LastMove != second.GetNotation() && presenter.LastMove != reply);
             Offered();
@@ -185,9 +187,11 @@ namespace Program.Tests
 
             Offered();
             Assert.Equal(reply, presenter.LastMove);
+            Assert.Equal(replied, highlights);
             presenter.UndoCommand.Execute();
             RunUntil(() => presenter.LastMove == string.Empty && presenter.IsWhiteMoving);
             Assert.Equal(7, Offered().Count);
+            Assert.Empty(highlights);
             Assert.False(presenter.UndoCommand.CanExecute());
         }
 

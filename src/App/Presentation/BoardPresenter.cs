@@ -569,7 +569,15 @@ namespace App.Presentation
             _turn = ColorUtil.Opponent(_turn);
             RaisePropertyChanged("LastMove");
             GameStatus = string.Empty;
-            _view.AnimateTakeBack(move, completed);
+            ActionSequence left = _lastMove ?? new ActionSequence();
+            _view.AnimateTakeBack(move, () =>
+            {
+                if (_showLastMove)
+                {
+                    _view.ShowMove(left);
+                }
+                completed();
+            });
         }
 
         public void EndGame(GameState state, GameEndType endType, int moveNumber, PlayerClocks clocks)
