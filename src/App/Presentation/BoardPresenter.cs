@@ -552,14 +552,20 @@ namespace App.Presentation
             RaisePropertyChanged("LastMove");
             GameStatus = move.Comment ?? string.Empty;
             SetTimers(clocks);
-            _view.AnimateMove(move, () =>
+            _view.AnimateMove(move, ShowLastMoveThen(move, completed));
+        }
+
+        /// <summary>Once the board is drawn, marks the given last move if Show Last Move is on, then goes on.</summary>
+        private CompletionCallback ShowLastMoveThen(ActionSequence lastMove, CompletionCallback completed)
+        {
+            return () =>
             {
                 if (_showLastMove)
                 {
-                    _view.ShowMove(move);
+                    _view.ShowMove(lastMove);
                 }
                 completed();
-            });
+            };
         }
 
         public void UndoMove(ActionSequence move, CompletionCallback completed)
@@ -569,15 +575,7 @@ namespace App.Presentation
             _turn = ColorUtil.Opponent(_turn);
             RaisePropertyChanged("LastMove");
             GameStatus = string.Empty;
-            ActionSequence left = _lastMove ?? new ActionSequence();
-            _view.AnimateTakeBack(move, () =>
-            {
-                if (_showLastMove)
-                {
-                    _view.ShowMove(left);
-                }
-                completed();
-            });
+            _view.AnimateTakeBack(move, ShowLastMoveThen(_lastMove ?? new ActionSequence(), completed));
         }
 
         public void EndGame(GameState state, GameEndType endType, int moveNumber, PlayerClocks clocks)
