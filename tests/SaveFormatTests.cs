@@ -62,6 +62,29 @@ namespace Program.Tests
             var truncated = new MemoryStream(data, 0, data.Length - 3);
 
             Assert.Throws<NodeFormatException>(() => new NodeStreamSerializer(truncated).Exit());
+            // Cut after the kind byte of the map, before its count.
+            Assert.Throws<NodeFormatException>(() => new NodeStreamSerializer(new MemoryStream(data, 0, 1)).Exit());
+        }
+
+        [Fact]
+        public void StreamGivingOneByteAtATimeIsReadWhole()
+        {
+            var read = new NodeStreamSerializer(new Trickle(Write(Settings()))).Exit();
+
+            Assert.Equal(Write(Settings()), Write(read));
+        }
+
+        /// <summary>
+        /// A stream that gives at most one byte for each read, as a pipe may.
+        /// </summary>
+        private class Trickle : MemoryStream
+        {
+            public Trickle(byte[] data) : base(data) { }
+
+            public override int Read(byte[] buffer, int offset, int count)
+            {
+                return base.Read(buffer, offset, Math.Min(count, 1));
+            }
         }
     }
 }

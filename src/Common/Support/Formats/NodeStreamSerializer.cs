@@ -75,7 +75,7 @@ namespace Common.Support.Formats
         byte[] ReadBlock()
         {
             byte[] length = new byte[4];
-            this.stream.Read(length, 0, length.Length);
+            this.ReadFully(length);
             int size = BitConverter.ToInt32(length, 0);
             // A negative size is rejected, and on seekable streams so is a size larger than the
             // bytes left. This stops a corrupt header from driving an oversized read.
@@ -110,8 +110,22 @@ namespace Common.Support.Formats
         int ReadInt()
         {
             byte[] bytes = new byte[4];
-            this.stream.Read(bytes, 0, bytes.Length);
+            this.ReadFully(bytes);
             return BitConverter.ToInt32(bytes, 0);
+        }
+
+        void ReadFully(byte[] bytes)
+        {
+            // A stream may give fewer bytes than asked for in one read; a zero read before the
+            // buffer is full means the stream is truncated, so it throws.
+            for (int done = 0, read; done < bytes.Length; done += read)
+            {
+                read = this.stream.Read(bytes, done, bytes.Length - done);
+                if (read <= 0)
+                {
+                    throw new NodeFormatException("Unexpected end of stream");
+                }
+            }
         }
 
         /// <summary>
