@@ -111,6 +111,48 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void ClearedGameStartsAgainWithNoMoves()
+        {
+            IGame game = EngineCatalog.Instance.CreateGame(RuleType.Checkers);
+            game.ApplyMoveTime(0, TimeSpan.Zero);
+            game.ApplyMoveTime(0, TimeSpan.Zero);
+
+            game.ClearHistory();
+
+            Assert.Empty(game.History);
+            Assert.Equal(1, game.TotalMoves);
+        }
+
+        [Fact]
+        public void OnlyTheLandingOnTheFarRankIsCrowned()
+        {
+            // Two men jump north-east at once: a1 over b2 to c3, d6 over e7 to f8.
+            Bitboard board = new Bitboard();
+            board.Shift(Position("a1 d6", "b2 e7"));
+            var path = BoardGame.Collections.MoveList<Bitboard>.Create();
+            var coder = MoveSequenceCoder<Bitboard>.Create();
+            var probe = new Checkers.Rules.ChangeProbe<Bitboard>();
+
+            SlidingMoveGenerator.AddRayMoves(Diagonals.NorthEast, PlayerColor.Black, board.LightPieces, board.DarkPieces, 0u, board.Occupancy, 0xF0000000u, board,
+                new VerticalMoveFunctor<DiagonalPair>(DiagonalPair.Up), ref path, ref coder, ref probe);
+            coder.Decode(ref path);
+
+            board.UndoMove(path.Last());
+            Assert.True(Position("c3 Kf8", "") == board.GetShift());
+        }
+
+        [Fact]
+        public void ActionEqualsNullOnlyWhenItIsNull()
+        {
+            BoardAction action = BoardAction.Capture(new BoardUnit(PlayerColor.White, Direction.NorthEast), Square("b2"));
+            BoardAction none = null;
+
+            Assert.True(none == null);
+            Assert.False(action == none);
+            Assert.True(none != action);
+        }
+
+        [Fact]
         public void MatchIsSavedAfterMovesAndAnUndoAndReadBack()
         {
             var players = new TestPlayers(EngineCatalog.Instance);

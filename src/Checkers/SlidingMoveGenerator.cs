@@ -178,7 +178,7 @@ internal static class SlidingMoveGenerator {
             // king layer.
             var newBoard = new TBoard();
             newBoard.SetPieces(color, pieces | validMoves);
-            newBoard.SetKings(movablePieces1 | validMoves);
+            newBoard.SetKings(movablePieces1 | validMoves & promotionSquares);
             newBoard.SetPieces(DirectionHelper.Opponent(color), moveablePieces);
             // moves is used as a stack: push so the coder sees the whole path, then pop so the
             // caller's list is unchanged on return.

@@ -60,6 +60,9 @@ namespace App.Clock
 
         public static bool operator == (BoardAction moveA, BoardAction moveB)
         {
+            if (object.ReferenceEquals(moveA, null) || object.ReferenceEquals(moveB, null))
+                return object.ReferenceEquals(moveA, moveB);
+
             return moveA.Kind == moveB.Kind && moveA.MovedPiece == moveB.MovedPiece && moveA.SecondPiece == moveB.SecondPiece && moveA.From == moveB.From && moveA.To == moveB.To;
         }
 

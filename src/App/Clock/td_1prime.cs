@@ -243,6 +243,7 @@ namespace App.Clock {
 		}
 		public MoveList Moves { get { return ChooseMove22(player, board, TotalMoves); } }
 		public void ClearHistory() {
+			moveHistory.Clear();
 			board = CreateInitialBoard();
 			player = InitialPlayer();
 		}
