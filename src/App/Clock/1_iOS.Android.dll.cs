@@ -122,7 +122,7 @@ namespace App.Clock
 		}
 		public override bool Equals(object other)
 		{
-			return Equals((MoveList)other);
+			return Equals(other as MoveList);
 		}
 		public static bool operator !=(MoveList left,MoveList right)
 		{
@@ -141,6 +141,7 @@ namespace App.Clock
 		/// </summary>
 		public bool Equals(MoveList other)
 		{
+			if(Object.ReferenceEquals(other,null)){return false;}
 			if(Count!=other.Count){return false;}
 			if(SideToMove!=other.SideToMove){return false;}
 			for(int a=0;a<Count;a++)

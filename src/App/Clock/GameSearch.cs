@@ -133,7 +133,7 @@ namespace App.Clock
 				if (tableLookups == 0)
 					return 0;
 
-				return tableHits * 100 / tableLookups;
+				return (int)(tableHits * 100L / tableLookups);
 			}
 	    }
 
