@@ -2,8 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Reflection;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
 using System.Windows.Forms;
 using System.Windows.Input;
+using App.Base;
 using App.Clock;
 using App.Controls;
 using App.Presentation;
@@ -221,6 +224,90 @@ namespace Program.Tests
                 Assert.Empty(board.Selected);
                 board.Click(4, 2);
                 Assert.Equal(new[] { 1 }, board.Selected);
+            }
+        }
+
+        /// <summary>A strip of sixteen slots of 10x10 pixels that records what it invalidates.</summary>
+        internal class Grid : ItemGridControl
+        {
+            public readonly List<Rectangle> Invalidated = new List<Rectangle>();
+
+            public Grid()
+            {
+                Size = new Size(160, 10);
+                CreateControl();
+            }
+
+            public bool Repainted(int slot)
+            {
+                return Invalidated.Exists(r => r.Contains(slot * 10 + 5, 5));
+            }
+
+            /// <summary>The colour in the middle of the slot, each channel rounded to full or none.</summary>
+            public Color ColorOfSlot(int slot)
+            {
+                using (var bitmap = new Bitmap(Width, Height))
+                {
+                    using (var g = Graphics.FromImage(bitmap))
+                        OnPaint(new PaintEventArgs(g, ClientRectangle));
+                    Color c = bitmap.GetPixel(slot * 10 + 5, 5);
+                    return Color.FromArgb(c.R / 128 * 255, c.G / 128 * 255, c.B / 128 * 255);
+                }
+            }
+
+            protected override void OnInvalidated(InvalidateEventArgs e)
+            {
+                Invalidated.Add(e.InvalidRect);
+                base.OnInvalidated(e);
+            }
+        }
+
+        /// <summary>A theme that draws every unit as a square of one colour.</summary>
+        internal class Theme : RealProxy
+        {
+            private readonly ArgbImage tile = new ArgbImage(10, 10);
+
+            public Theme(Color color) : base(typeof(IBoardTheme))
+            {
+                for (int x = 0; x < 10; x++)
+                    for (int y = 0; y < 10; y++)
+                        tile.SetColor(x, y, new Pixel(color.R, color.G, color.B));
+            }
+
+            public override IMessage Invoke(IMessage msg)
+            {
+                return new ReturnMessage(tile, null, 0, null, (IMethodCallMessage)msg);
+            }
+        }
+
+        [Fact]
+        public void ItemGridDrawsItsItemsWithTheThemeLastGiven()
+        {
+            using (var grid = new Grid { DataSource = new[] { new BoardUnit(PlayerColor.Black, Direction.NorthEast) } })
+            {
+                grid.PreviewTheme((IBoardTheme)new Theme(Color.Red).GetTransparentProxy());
+                Assert.Equal(Color.Red.ToArgb(), grid.ColorOfSlot(0).ToArgb());
+                grid.PreviewTheme((IBoardTheme)new Theme(Color.Blue).GetTransparentProxy());
+                Assert.Equal(Color.Blue.ToArgb(), grid.ColorOfSlot(0).ToArgb());
+                grid.ApplyTheme((IBoardTheme)new Theme(Color.Lime).GetTransparentProxy());
+                Assert.Equal(Color.Lime.ToArgb(), grid.ColorOfSlot(0).ToArgb());
+            }
+        }
+
+        [Fact]
+        public void ItemGridRepaintsTheItemsThatAnInsertOrARemovalShifts()
+        {
+            var man = new BoardUnit(PlayerColor.Black, Direction.NorthEast);
+            var units = new ObservableList<BoardUnit> { man, man, man };
+            using (var grid = new Grid { DataSource = units })
+            {
+                grid.Invalidated.Clear();
+                units.Insert(1, new BoardUnit(PlayerColor.White, Direction.East));
+                Assert.All(new[] { 1, 2, 3 }, slot => Assert.True(grid.Repainted(slot)));
+
+                grid.Invalidated.Clear();
+                units.RemoveAt(0);
+                Assert.All(new[] { 0, 1, 2, 3 }, slot => Assert.True(grid.Repainted(slot)));
             }
         }
     }

@@ -81,17 +81,17 @@ namespace App.Theming {
         private void DataSource_CollectionChanged(object sender, CollectionChangedEventArgs e) {
             switch (e.Action) {
                 case CollectionChangeAction.Add:
-                    // Only the slots at the changed indices are repainted. Items after an insert
-                    // or removal shift position but are not invalidated here.
-                    for (int i = 0; i < e.NewItems.Count; i++)
-                        Invalidate(NthRectangle(e.NewStartingIndex + i));
+                    // The slots from the changed index on are repainted, since the items after an
+                    // insert or removal shift position.
+                    for (int i = e.NewStartingIndex; i < MaxItemCount; i++)
+                        Invalidate(NthRectangle(i));
                     break;
                 case CollectionChangeAction.Reset:
                     Refresh();
                     break;
                 case CollectionChangeAction.Remove:
-                    for (int i = 0; i < e.OldItems.Count; i++)
-                        Invalidate(NthRectangle(e.OldStartingIndex + i));
+                    for (int i = e.OldStartingIndex; i < MaxItemCount; i++)
+                        Invalidate(NthRectangle(i));
                     break;
                 default:
                     break;
@@ -173,8 +173,8 @@ namespace App.Theming {
 
         private ArgbImage BitmapFor(BoardUnit which) {
             ArgbImage result;
-            // The cache is keyed with PositionKeyComparer. It is cleared only on a size change,
-            // not on a theme change.
+            // The cache is keyed with PositionKeyComparer. It is cleared on a size or theme
+            // change.
             if (_bitmaps.TryGetValue(which, out result))
                 return result;
 
@@ -184,15 +184,17 @@ namespace App.Theming {
         }
 
         /// <summary>
-        /// Only the provider is stored here. Nothing is repainted and the image cache is kept,
-        /// unlike in PreviewTheme, which refreshes.
+        /// Only the provider is stored and the tiles of the old one dropped here. Nothing is
+        /// repainted, unlike in PreviewTheme, which refreshes.
         /// </summary>
         public void ApplyTheme(IBoardTheme drawProvider) {
             _drawProvider = drawProvider;
+            _bitmaps.Clear();
         }
 
         public void PreviewTheme(IBoardTheme drawProvider) {
             _drawProvider = drawProvider;
+            _bitmaps.Clear();
             Refresh();
         }
     }
