@@ -189,7 +189,8 @@ namespace Chess.Ui.Skin {
       using(var input = global::System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("UICommon.Winforms.Images." + name)) {
         if(input == null)
           throw new Exception("Couldn't load " + name);
-        return new Bitmap(input);
+        using(var image = new Bitmap(input))
+          return new Bitmap(image);
       }
     }
 
