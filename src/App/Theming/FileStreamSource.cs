@@ -24,7 +24,7 @@ namespace App.Theming {
     public Stream OpenStream() {
       if(!File.Exists(FilePath))
         return null;
-      return new FileStream(FilePath, FileMode.Open);
+      return new FileStream(FilePath, FileMode.Open, FileAccess.Read);
     }
 
     /// <summary>
