@@ -82,7 +82,7 @@ namespace App.Theming
         {
             animationPlayer.Reset();
             position.Clear();
-            highlights.Clear();
+            RemoveHighlights();
             ClearSelection();
             ClearMarks();
             ClearHints();
@@ -316,9 +316,8 @@ namespace App.Theming
         }
         public void AnimateTakeBack(ActionSequence sequence,CompletionCallback callback)
         {
-            // An empty sequence returns without scheduling, so the callback is never called for
-            // it.
-            if (sequence.IsEmpty) return;
+            // An empty sequence has nothing to undo and only calls back.
+            if (sequence.IsEmpty) { Schedule(callback); return; }
 
             Schedule(()=>
             {
@@ -1220,6 +1219,7 @@ namespace App.Theming
                 yield return null;
             }
             pieceStamp.Paste(target,pt.X,pt.Y);
+            InvalidateSquare(square);
             yield return null;
             
         }
