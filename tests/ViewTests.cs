@@ -1,9 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Drawing.Imaging;
 using System.Reflection;
 using System.Windows.Forms;
 using System.Windows.Input;
+using App.Base;
 using App.Clock;
 using App.Controls;
 using App.Presentation;
@@ -111,6 +113,49 @@ namespace Program.Tests
                 ControlRegistry.AddControl("GameControl", panel.Controls, StringResources.ResourceManager);
                 Assert.Equal(StringResources.GameControlWhiteToMoveLabel, label.Text);
                 Assert.Equal("designer text", other.Text);
+            }
+        }
+
+        [Fact]
+        public void ImageRegionsLandWhereTheyAreAsked()
+        {
+            var source = RgbImage.Create(2, 2);
+            source.Fill(new Pixel(200, 100, 50));
+            var target = RgbImage.Create(4, 4);
+            target.CopyFrom(source, 0, 0, 2, 2, 1, 2);
+            Assert.Equal(new[] { 0, 200, 200, 0 }, new int[] { target.GetRed(0, 0), target.GetRed(1, 2), target.GetRed(2, 3), target.GetRed(3, 3) });
+
+            // A piece pasted partly above and left of the layer shows its lower right part.
+            var piece = new ArgbImage(4, 4);
+            piece.SetColor(2, 2, new Pixel(200, 100, 50, 255));
+            var stamp = new Stamp(10, 10, 4, 4);
+            stamp.Paste(piece, 8, 8);
+            var board = RgbImage.Create(4, 4);
+            stamp.DrawTo(board, 0, 0, 10, 10, 4, 4);
+            Assert.Equal(200 * 255 >> 8, board.GetRed(0, 0));
+        }
+
+        [Fact]
+        public void BitmapsKeepTheirColoursAndTransparency()
+        {
+            using (var bitmap = new Bitmap(1, 1, PixelFormat.Format24bppRgb))
+            {
+                bitmap.SetPixel(0, 0, Color.FromArgb(200, 100, 50));
+                var image = new ArgbImage(1, 1);
+                using (var locked = new LockedBitmap(bitmap))
+                {
+                    ImageOps.CopyPixels(locked, image, 0, 0);
+                    Assert.Equal(200, image.GetRed(0, 0));
+                    image.SetColor(0, 0, new Pixel(10, 20, 30, 255));
+                    ImageOps.CopyPixels(image, locked, 0, 0);
+                }
+                Assert.Equal(Color.FromArgb(10, 20, 30).ToArgb(), bitmap.GetPixel(0, 0).ToArgb());
+            }
+
+            using (var bitmap = new Bitmap(2, 2))
+            {
+                ImageOps.CropBitmap(bitmap, new Rectangle(0, 0, 1, 1)).Dispose();
+                Assert.Equal(0, bitmap.GetPixel(1, 1).A);
             }
         }
 

@@ -42,7 +42,11 @@ namespace App.Base
             this._width = ReadInt32(stream);
             this._height = ReadInt32(stream);
             this._pixels = new byte[this._width * this._height * 4];
-            stream.Read(this._pixels, 0, this._pixels.Length);
+            int count = 1;
+            for (int read = 0; read < this._pixels.Length && count > 0; read += count)
+            {
+                count = stream.Read(this._pixels, read, this._pixels.Length - read);
+            }
         }
 
         /// <summary>
@@ -533,7 +537,7 @@ namespace App.Base
         public void Paste(ArgbImage source, int sourceX, int sourceY, int width, int height, int x, int y)
         {
             System.Drawing.Rectangle rectangle = this.ClipToImage(x, y, width, height);
-            this._image.Paste(source, sourceX, sourceY, rectangle.Width, rectangle.Height, rectangle.Left, rectangle.Top);
+            this._image.Paste(source, sourceX + rectangle.Left - (x - this._origin.X), sourceY + rectangle.Top - (y - this._origin.Y), rectangle.Width, rectangle.Height, rectangle.Left, rectangle.Top);
         }
 
         private ArgbImage _image;
@@ -585,15 +589,15 @@ namespace App.Base
         {
             // Rows are stride bytes apart, and each pixel takes three bytes.
             int index = y * this._data.Stride + x * 3;
-            return new Pixel(this._bytes[index], this._bytes[index + 1], this._bytes[index + 2], 255);
+            return new Pixel(this._bytes[index + 2], this._bytes[index + 1], this._bytes[index], 255);
         }
 
         public void SetColor(int x, int y, Pixel color)
         {
             int index = y * this._data.Stride + x * 3;
-            this._bytes[index] = color.Red;
+            this._bytes[index] = color.Blue;
             this._bytes[index + 1] = color.Green;
-            this._bytes[index + 2] = color.Blue;
+            this._bytes[index + 2] = color.Red;
         }
 
         public void Dispose()
@@ -661,7 +665,7 @@ namespace App.Base
             }
             for (int i = 0; i < height; i++)
             {
-                System.Array.Copy(source._bytes, (i + sourceY) * source._stride + sourceX * 3, this._bytes, i * this._stride, width * 3);
+                System.Array.Copy(source._bytes, (i + sourceY) * source._stride + sourceX * 3, this._bytes, (i + targetY) * this._stride + targetX * 3, width * 3);
             }
         }
 

@@ -172,7 +172,7 @@ namespace App.Base
 		{
 			// The whole source is read as 24 bits per pixel, three bytes per pixel, whatever its
 			// stored format.
-			BitmapData sourceData = sourceBitmap.LockBits(new Rectangle(0, 0, sourceBitmap.Width, sourceBitmap.Height), ImageLockMode.ReadWrite, PixelFormat.Format24bppRgb);
+			BitmapData sourceData = sourceBitmap.LockBits(new Rectangle(0, 0, sourceBitmap.Width, sourceBitmap.Height), ImageLockMode.ReadOnly, PixelFormat.Format24bppRgb);
 			// The buffer spans stride times height, so the row padding from the stride is copied
 			// too and later row offsets stay valid.
 			byte[] sourceBytes = new byte[sourceData.Stride * sourceData.Height];
