@@ -117,6 +117,58 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void DialogClosedByItsOwnerIsGone()
+        {
+            using (var form = new GameParametersForm(new GameParametersPresenter(RuleType.Checkers)))
+            {
+                form.Show();
+                form.Close();
+                Assert.False(form.Visible);
+            }
+        }
+
+        internal class Popup : PopupMenu
+        {
+            public Popup(Control owner) : base(owner) { }
+
+            public void Place() { OnActivated(EventArgs.Empty); }
+        }
+
+        [Fact]
+        public void PopupOpensOverItsOwnerAndAnswersForThatShowingOnly()
+        {
+            using (var form = new Form { StartPosition = FormStartPosition.Manual, Location = new Point(10, 10), Size = new Size(400, 300) })
+            {
+                var owner = new Panel { Location = new Point(100, 80), Size = new Size(200, 150) };
+                form.Controls.Add(owner);
+                form.Show();
+                using (var popup = new Popup(owner))
+                {
+                    var items = new[] { new KeyValuePair<object, string>(1, "One") };
+                    bool press = true;
+                    // No window manager runs here to activate the popup, so it is placed by hand.
+                    popup.VisibleChanged += (sender, e) =>
+                    {
+                        if (popup.Visible)
+                            popup.BeginInvoke(new MethodInvoker(() =>
+                            {
+                                popup.Place();
+                                if (press)
+                                    ((Button)popup.Controls[0]).PerformClick();
+                                else
+                                    popup.Reset();
+                            }));
+                    };
+                    Assert.Equal(1, popup.ShowItems(items));
+                    Assert.Equal(owner.PointToScreen(Point.Empty).X + (owner.Width - popup.ClientSize.Width) / 2, popup.Left);
+
+                    press = false;
+                    Assert.Null(popup.ShowItems(items));
+                }
+            }
+        }
+
+        [Fact]
         public void ImageRegionsLandWhereTheyAreAsked()
         {
             var source = RgbImage.Create(2, 2);

@@ -62,7 +62,7 @@ namespace App.Base {
     }
 
     public new void Close() {
-      Show();
+      base.Close();
     }
 
     Common.Dialogs.FileDialogResult Common.Dialogs.IPresenter.GetResult() {

@@ -96,9 +96,7 @@ namespace App.Base
             base.OnActivated(e);
             // Size and position are set on activation, once the buttons have been built.
             ClientSize = menuSize;
-            // Uses owner.Location as the point to convert, which matches the owner's top-left only
-            // when its location is (0, 0) within its parent.
-            Point p = owner.PointToScreen(owner.Location);
+            Point p = owner.PointToScreen(Point.Empty);
             Location = new Point(p.X + (owner.Width - menuSize.Width) / 2,
               p.Y + (owner.Height - menuSize.Height) / 2 - 20);
         }
@@ -115,6 +113,9 @@ namespace App.Base
         public object ShowItems(IEnumerable<KeyValuePair<object, string>> menuItems)
         {
             items = menuItems;
+            selectedKey = null;
+            for (int i = Controls.Count - 1; i >= 0; i--)
+                Controls[i].Dispose();
             Controls.Clear();
 
             if (items != null)
