@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using App.Clock;
 using Common.Support.Formats;
 using Xunit;
 
@@ -53,6 +54,14 @@ namespace Program.Tests
             Assert.IsType<EmptyNode>(list[1]);
             Assert.False(NodeConverter.GetBool(NodeConverter.Cast<DictionaryNode>(read[10])[-1]));
             Assert.Equal(Write(Settings()), Write(read));
+        }
+
+        [Fact]
+        public void EmptyClockSlotIsSavedAsEmptyAgain()
+        {
+            var registry = ClockStateRegistry.Instance;
+
+            Assert.IsType<EmptyNode>(registry.Save(registry.Restore(new EmptyNode())));
         }
 
         [Fact]

@@ -53,6 +53,9 @@ namespace App.Events
 		/// </summary>
 		public IPersistable Save(TItem item)
 		{
+			// A null slot saves as an empty node, which Restore reads back as null.
+			if (item == null)
+				return new EmptyNode();
 			var id = GetId(item);
 			return new DictionaryNode
 			       {
