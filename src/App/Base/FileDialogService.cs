@@ -32,7 +32,7 @@ namespace App.Base
                 // Null means the user cancelled; otherwise the caller owns the open stream and
                 // must dispose it.
                 return (dialog.ShowDialog() != DialogResult.OK) ? null : (Stream)new FileStream(dialog.FileName,
-                  FileMode.Open);
+                  FileMode.Open, FileAccess.Read);
             }
         }
 
