@@ -18,6 +18,10 @@ namespace App.Base
 
         #endregion
 
+		// The sound being played, pinned so the asynchronous playback can read it after Play
+		// returns; it is released by the next Play or by StopSound.
+		private static GCHandle playingSound;
+
         public static void Play(Stream stream)
 		{
 			byte[] data = new byte[stream.Length];
@@ -39,10 +43,14 @@ namespace App.Base
 			catch
             {
 			}
+			if (playingSound.IsAllocated)
+				playingSound.Free();
 		}
 		
 		public static void Play(byte[] sound)
 		{
+			GCHandle previous = playingSound;
+			playingSound = GCHandle.Alloc(sound, GCHandleType.Pinned);
 			try
 			{
 				// Flags 5 pass the bytes as an in-memory sound and play it asynchronously; the
@@ -52,6 +60,8 @@ namespace App.Base
 			catch
             {
 			}
+			if (previous.IsAllocated)
+				previous.Free();
 		}
 	}
 }
