@@ -15,10 +15,11 @@ namespace App.Controls {
 
     /// <summary>
     /// Fonts are rescaled only after ResumeLayout has recorded a reference size; before that both
-    /// sizes are zero and the call is skipped.
+    /// sizes are zero and the fonts are left as they are.
     /// </summary>
     protected override void OnResize(EventArgs e) {
       if (originalHeight == 0 || originalWidth == 0) {
+        base.OnResize(e);
         return;
       }
 
