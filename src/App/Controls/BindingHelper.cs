@@ -15,7 +15,7 @@ namespace App.Controls {
     /// Binds the Value of each control to the named presenter property, both ways.
     /// </summary>
     public static void BindValues(INotifyPropertyChanged source, IDictionary<object, string> targets, ValueBinding binding = null) {
-      BindNamedPropertyToWpfElement("Value", source, targets, binding);
+      BindProperty("Value", source, targets, binding);
     }
 
     /// <summary>
@@ -24,7 +24,7 @@ namespace App.Controls {
     /// writes its value back to a writable presenter property. Forward converts on the way to the
     /// control and Backward on the way back; a missing conversion passes the value unchanged.
     /// </summary>
-    public static void BindNamedPropertyToWpfElement(string property, INotifyPropertyChanged source, IDictionary<object, string> targets, ValueBinding binding = null) {
+    public static void BindProperty(string property, INotifyPropertyChanged source, IDictionary<object, string> targets, ValueBinding binding = null) {
       ValueTransform forward = binding == null ? null : binding.Forward;
       ValueTransform backward = binding == null ? null : binding.Backward;
       foreach (KeyValuePair<object, string> target in targets) {

@@ -41,14 +41,14 @@ namespace App.Theming {
 
       // Labels are bound to presenter properties by name. These strings are checked only at run
       // time, so they must match the presenter's property names exactly.
-      BindingHelper.BindNamedPropertyToWpfElement("Text", _presenter, new Dictionary<object, string>() { {lblCopyright, "Copyright"},
+      BindingHelper.BindProperty("Text", _presenter, new Dictionary<object, string>() { {lblCopyright, "Copyright"},
         { lblProgramName, "ProgramName"},
         {lblSiteAdverticement, "SiteAdvertisement"},
         {lblTrialText, "RegisterText"},
         {lblVersion, "Version"}});
 
       // The register button shows only while IsInTrial is true.
-      BindingHelper.BindNamedPropertyToWpfElement("Visible", _presenter, new Dictionary<object, string>() { {btRegister, "IsInTrial"} });
+      BindingHelper.BindProperty("Visible", _presenter, new Dictionary<object, string>() { {btRegister, "IsInTrial"} });
       BindingHelper.BindCommand(new Dictionary<IExecutableCommand, System.Windows.Input.IRelayCommand>(){{btRegister, _presenter.RegisterCommand}});
     }
 

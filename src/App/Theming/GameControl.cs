@@ -83,7 +83,7 @@ namespace App.Theming {
 
             // Each player's last-move label is shown only while the other side is to move, so it
             // shares a panel slot with that side's "to move" label.
-            BindingHelper.BindNamedPropertyToWpfElement("Visible", _presenter, new Dictionary<object, string>()
+            BindingHelper.BindProperty("Visible", _presenter, new Dictionary<object, string>()
             {
                 {lblWhiteToMove, "IsWhiteMoving"},
                 {lblBlackLastMove, "IsWhiteMoving"},
@@ -93,14 +93,14 @@ namespace App.Theming {
 
             // The time label of the side to move gets a different font from the idle one; the 6pt
             // regular font set above is the base value passed in.
-            BindingHelper.BindNamedPropertyToWpfElement("Font", _presenter, new Dictionary<object, string>()
+            BindingHelper.BindProperty("Font", _presenter, new Dictionary<object, string>()
             {
                 {lblWhiteTime, "IsWhiteMoving"},
                 {lblBlackTime, "IsBlackMoving"}
             },
                                           new FontValue(lblWhiteTime.Font));
 
-            BindingHelper.BindNamedPropertyToWpfElement("ForeColor", _presenter, new Dictionary<object, string>()
+            BindingHelper.BindProperty("ForeColor", _presenter, new Dictionary<object, string>()
             {
                 {lblWhiteTime, "WhiteTimerState"},
                 {lblBlackTime, "BlackTimerState"}

@@ -79,7 +79,7 @@ namespace App.Theming
                               }, new App.Base.ValueBinding(new App.Base.ValueTransform(TimeSpanToStringConverter), null));
             // Panels show or hide with presenter flags, so blitz time, engine level and colour
             // choice appear only when they apply.
-            App.Controls.BindingHelper.BindNamedPropertyToWpfElement("Visible", _presenter, new Dictionary<object, string>
+            App.Controls.BindingHelper.BindProperty("Visible", _presenter, new Dictionary<object, string>
                                           {
                                               {pEngineParams, "IsComputerLevelSelectable"},
                                               {pBlitzTime, "IsBlitz"},
