@@ -112,7 +112,7 @@ namespace Program.Tests
                 var other = new TextLabel { Name = "lblNoText", Text = "designer text" };
                 inner.Controls.Add(label);
                 panel.Controls.AddRange(new Control[] { inner, other });
-                ControlRegistry.AddControl("GameControl", panel.Controls, StringResources.ResourceManager);
+                ControlRegistry.ApplyResourcesToControls("GameControl", panel.Controls, StringResources.ResourceManager);
                 Assert.Equal(StringResources.GameControlWhiteToMoveLabel, label.Text);
                 Assert.Equal("designer text", other.Text);
             }

@@ -22,20 +22,20 @@ namespace App.Controls {
       if (text != null) {
         control.Text = text;
       }
-      AddControl(key, control.Controls, resources);
+      ApplyResourcesToControls(key, control.Controls, resources);
     }
 
     /// <summary>
     /// Sets the text of each control, and of the controls inside it, that has a resource named
     /// "key_ControlName"; the others keep theirs.
     /// </summary>
-    public static void AddControl(string key, Control.ControlCollection controls, ResourceManager resources) {
+    public static void ApplyResourcesToControls(string key, Control.ControlCollection controls, ResourceManager resources) {
       foreach (Control control in controls) {
         string text = resources.GetString(key + "_" + control.Name);
         if (text != null) {
           control.Text = text;
         }
-        AddControl(key, control.Controls, resources);
+        ApplyResourcesToControls(key, control.Controls, resources);
       }
     }
   }

@@ -127,7 +127,7 @@ namespace App.Theming {
 		{
 			// Registers the child controls under this key with the string resources. The
 			// constructor already calls this, so calling it again registers them twice.
-			ControlRegistry.AddControl("GameControl", Controls, StringResources.ResourceManager);
+			ControlRegistry.ApplyResourcesToControls("GameControl", Controls, StringResources.ResourceManager);
 		}
 
 		void OnPresenterPropertyChanged(object sender, PropertyChangedEventArgs e)
