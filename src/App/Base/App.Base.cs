@@ -726,10 +726,10 @@ namespace App.Base
         }
 
         /// <summary>
-        /// Despite its name, this writes this image's bytes into the bitmap. The bitmap must have
+        /// Writes this image's bytes into the bitmap. The bitmap must have
         /// the same size, so that its stride and buffer length match.
         /// </summary>
-        public void ReadFrom(System.Drawing.Bitmap bitmap)
+        public void WriteTo(System.Drawing.Bitmap bitmap)
         {
             System.Drawing.Imaging.BitmapData bitmapData = bitmap.LockBits(new System.Drawing.Rectangle(0, 0, bitmap.Width, bitmap.Height), System.Drawing.Imaging.ImageLockMode.WriteOnly, System.Drawing.Imaging.PixelFormat.Format24bppRgb);
             Marshal.Copy(this._bytes, 0, bitmapData.Scan0, this._bytes.Length);
