@@ -73,7 +73,10 @@ namespace App.Base {
       base.Close();
     }
 
-    public void Reset2() {
+    /// <summary>
+    /// Called by the designer code after ResumeLayout; there is nothing left to lay out.
+    /// </summary>
+    public void CompleteLayout() {
 
     }
 

@@ -12,7 +12,10 @@ namespace App.Controls {
     Bitmap scaledImage;
     Image backgroundImage;
 
-    public void Reset() {
+    /// <summary>
+    /// Called by the designer code after ResumeLayout; there is nothing left to lay out.
+    /// </summary>
+    public void CompleteLayout() {
     }
 
     public Image BackgroundImage {

@@ -425,9 +425,9 @@ namespace App.Theming
             this.Text = "New game";
             ((System.ComponentModel.ISupportInitialize)(this.tbDifficultyLevel)).EndInit();
             this.pEngineParams.ResumeLayout(false);
-            this.pEngineParams.Reset();
+            this.pEngineParams.CompleteLayout();
             this.pBlitzTime.ResumeLayout(false);
-            this.pBlitzTime.Reset();
+            this.pBlitzTime.CompleteLayout();
             ((System.ComponentModel.ISupportInitialize)(this.tbBlitzTime)).EndInit();
             this.gpColor.ResumeLayout(false);
             this.ResumeLayout(false);

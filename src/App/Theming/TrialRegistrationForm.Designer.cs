@@ -184,7 +184,7 @@ namespace App.Theming
             this.Name = "RegisterForm";
             this.Text = "Trial";
             this.ResumeLayout(false);
-            this.Reset2();
+            this.CompleteLayout();
         }
         #endregion
     }
