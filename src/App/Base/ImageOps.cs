@@ -544,20 +544,20 @@ namespace App.Base
 			}
 			else
 			{
-				Pixel[,] pixelBuffer2 = new Pixel[sourceWidth, destHeight];
-				BitmapAdapter bufferAdapter2 = new BitmapAdapter(pixelBuffer2);
+				Pixel[,] pixelBuffer = new Pixel[sourceWidth, destHeight];
+				BitmapAdapter bufferAdapter = new BitmapAdapter(pixelBuffer);
 				for (int i = 0; i < sourceWidth; i++)
 				{
 					for (int j = 0; j < destHeight; j++)
 					{
-						pixelBuffer2[i, j] = ApplyVertical(verticalWeights[j], source, i);
+						pixelBuffer[i, j] = ApplyVertical(verticalWeights[j], source, i);
 					}
 				}
 				for (int i = 0; i < destHeight; i++)
 				{
 					for (int j = 0; j < destWidth; j++)
 					{
-						destination.SetColor(j, i, ApplyHorizontal(horizontalWeights[j], bufferAdapter2, i));
+						destination.SetColor(j, i, ApplyHorizontal(horizontalWeights[j], bufferAdapter, i));
 					}
 				}
 			}
