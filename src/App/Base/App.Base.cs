@@ -401,7 +401,6 @@ namespace App.Base
                 this._current = this._queue.First.Value.Steps.GetEnumerator();
                 this._queue.RemoveFirst();
             }
-            object step = this._current.Current;
         }
 
         public void Start()

@@ -483,11 +483,9 @@ namespace App.Base
 			{
 				using (LockedBitmap lockedDest = new LockedBitmap(destImage))
 				{
-					IColorGrid sourceImage2 = sourceImage;
-					LockedBitmap destImage2 = lockedDest;
 					// Both bitmaps stay locked only while the filter runs; the result is taken
 					// before the using blocks unlock them.
-					return ResampleLanczos(sourceImage2, destImage2, LanczosKernel.Instance).GetBitmap();
+					return ResampleLanczos(sourceImage, lockedDest, LanczosKernel.Instance).GetBitmap();
 				}
 			}
 		}

@@ -48,9 +48,7 @@ namespace App.Base
 
             // An unregistered type throws KeyNotFoundException from the dictionary lookup.
             PresenterCreator creator = creators[presenter.GetType()];
-            IPresenter ui = creator.Invoke(presenter);
-
-            return ui;
+            return creator.Invoke(presenter);
         }
 
         /// <summary>
