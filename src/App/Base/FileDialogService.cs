@@ -31,7 +31,7 @@ namespace App.Base
                 dialog.Filter = filterText.ToString();
                 // Null means the user cancelled; otherwise the caller owns the open stream and
                 // must dispose it.
-                return (dialog.ShowDialog() != DialogResult.OK) ? null : (Stream)new FileStream(dialog.FileName,
+                return (dialog.ShowDialog() != DialogResult.OK) ? null : new FileStream(dialog.FileName,
                   FileMode.Open, FileAccess.Read);
             }
         }
@@ -48,7 +48,7 @@ namespace App.Base
 
                 // FileMode.Create overwrites an existing file; a null return means the dialog was
                 // cancelled.
-                return (sfd.ShowDialog() != DialogResult.OK) ? null : (Stream)new FileStream(sfd.FileName,
+                return (sfd.ShowDialog() != DialogResult.OK) ? null : new FileStream(sfd.FileName,
                   FileMode.Create);
             }
         }

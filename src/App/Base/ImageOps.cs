@@ -306,8 +306,8 @@ namespace App.Base
 			{
 				// Each channel is scaled by (1 + percentage); 0.5 doubles 100 to 150, and -1 maps
 				// every value to 0.
-				double value = (double)i * (1.0 + percentage);
-				if (value > (double)maxValue)
+				double value = i * (1.0 + percentage);
+				if (value > maxValue)
 				{
 					value = maxValue;
 				}
@@ -338,7 +338,7 @@ namespace App.Base
 			{
 				// Values spread out from or pull in toward 128; with 0.5, 200 becomes 128 + 72 *
 				// 1.5 = 236, and with -1 every entry becomes 128.
-				double value = (double)middle + (double)((long)i - (long)middle) * (1.0 + percentage);
+				double value = middle + (i - middle) * (1.0 + percentage);
 				if (value > maxValue)
 				{
 					value = maxValue;
@@ -360,7 +360,7 @@ namespace App.Base
 		{
 			double filterScale;
 			double support;
-			double ratio = (double)destSize / (double)sourceSize;
+			double ratio = (double)destSize / sourceSize;
 			// When enlarging, the kernel keeps its native width; when shrinking it is widened by
 			// 1/ratio so each output pixel covers the whole source footprint.
 			if (ratio > 1.0)
@@ -380,7 +380,7 @@ namespace App.Base
 				// support source pixels around center.
 				double center = i / ratio;
 				int left = (int)Math.Round(center + 0.5 - support);
-				int right = (int)Math.Round((double)left + 2.0 * support);
+				int right = (int)Math.Round(left + 2.0 * support);
 				// Clamping after the right edge is computed trims the window at the borders, and
 				// normalization below spreads the full weight over what remains.
 				if (left < 0)
@@ -398,7 +398,7 @@ namespace App.Base
 				double sum = 0.0;
 				for (int j = left; j <= right; j++)
 				{
-					double value = filter.Apply(((double)center - (double)j) * filterScale);
+					double value = filter.Apply((center - j) * filterScale);
 					values[j - left] = value;
 					sum += value;
 				}

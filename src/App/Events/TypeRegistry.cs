@@ -60,7 +60,7 @@ namespace App.Events
 			return new DictionaryNode
 			       {
 			           {TypeKey, NodeConverter.ToNode(id)},
-			           {DataKey, NodeConverter.ToNode((INodeSlot)item)},
+			           {DataKey, NodeConverter.ToNode(item)},
 			       };
 		}
 
