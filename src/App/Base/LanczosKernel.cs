@@ -43,7 +43,7 @@ namespace App.Base
 			}
 			if (x < Scale)
 			{
-				x *= 3.1415926535897931;
+				x *= Math.PI;
 				// Computes 3 * sin(pi x) * sin(pi x / 3) / (pi x)^2.
 				return Scale * Math.Sin(x) * Math.Sin(x / Scale) / (x * x);
 			}
