@@ -61,9 +61,9 @@ namespace Licensing.Crypto {
     public BigNumber(Byte[] bytes) {
       dataLength = bytes.Length >> 2;
 
-      int _Sd_Remainder = bytes.Length & 3;
+      int remainder = bytes.Length & 3;
 
-      if (_Sd_Remainder != 0) {
+      if (remainder != 0) {
         dataLength++;
       }
 
@@ -73,11 +73,11 @@ namespace Licensing.Crypto {
 
       data = new uint[MaxLength];
 
-      for (int _Sd_i = (bytes.Length - 1), _Sd_j = 0; _Sd_i >= 3; _Sd_i -= 4, _Sd_j++) {
-        data[_Sd_j] = ((uint)bytes[_Sd_i - 3] << 24) + ((uint)bytes[_Sd_i - 2] << 16) + ((uint)bytes[_Sd_i - 1] << 8) + bytes[_Sd_i];
+      for (int i = (bytes.Length - 1), j = 0; i >= 3; i -= 4, j++) {
+        data[j] = ((uint)bytes[i - 3] << 24) + ((uint)bytes[i - 2] << 16) + ((uint)bytes[i - 1] << 8) + bytes[i];
       }
 
-      switch (_Sd_Remainder) {
+      switch (remainder) {
         case 1:
           data[dataLength - 1] = bytes[0];
           break;
@@ -95,158 +95,158 @@ namespace Licensing.Crypto {
     }
 
     public BigNumber(String text, int radix) {
-      BigNumber _Sd_BigInt = new BigNumber(1);
-      BigNumber _Sd_BigInt2 = new BigNumber();
+      BigNumber placeValue = new BigNumber(1);
+      BigNumber sum = new BigNumber();
 
       text = text.ToUpper().Trim();
 
-      int _Sd_Limit = 0;
+      int firstDigit = 0;
 
       if (text[0] == '-') {
-        _Sd_Limit = 1;
+        firstDigit = 1;
       }
 
-      for (int _Sd_i = text.Length - 1; _Sd_i >= _Sd_Limit; _Sd_i--) {
-        int _Sd_Value = Digits.IndexOf(text[_Sd_i]);
+      for (int i = text.Length - 1; i >= firstDigit; i--) {
+        int digit = Digits.IndexOf(text[i]);
 
-        if (_Sd_Value >= radix || _Sd_Value < 0) {
+        if (digit >= radix || digit < 0) {
           throw (new OverflowException());
         }
 
         if (text[0] == '-') {
-          _Sd_Value = -_Sd_Value;
+          digit = -digit;
         }
 
-        _Sd_BigInt2 = Add(_Sd_BigInt2, Multiply(_Sd_BigInt, new BigNumber((ulong)_Sd_Value)));
+        sum = Add(sum, Multiply(placeValue, new BigNumber((ulong)digit)));
 
-        if (_Sd_i - 1 >= _Sd_Limit) {
-          _Sd_BigInt = Multiply(_Sd_BigInt, new BigNumber((ulong)radix));
+        if (i - 1 >= firstDigit) {
+          placeValue = Multiply(placeValue, new BigNumber((ulong)radix));
         }
       }
 
       if (text[0] == '-') {
-        if ((_Sd_BigInt2.data[69] & 0x80000000) == 0) {
+        if ((sum.data[69] & 0x80000000) == 0) {
           throw (new OverflowException());
         }
       }
       else {
-        if ((_Sd_BigInt2.data[69] & 0x80000000) != 0) {
+        if ((sum.data[69] & 0x80000000) != 0) {
           throw (new OverflowException());
         }
       }
 
       data = new uint[MaxLength];
 
-      for (int _Sd_i = 0; _Sd_i < _Sd_BigInt2.dataLength; _Sd_i++) {
-        data[_Sd_i] = _Sd_BigInt2.data[_Sd_i];
+      for (int i = 0; i < sum.dataLength; i++) {
+        data[i] = sum.data[i];
       }
 
-      dataLength = _Sd_BigInt2.dataLength;
+      dataLength = sum.dataLength;
     }
 
     public static BigNumber Modulo(BigNumber left, BigNumber right) {
-      BigNumber _Sd_Quotient = new BigNumber();
-      BigNumber _Sd_Remainder = new BigNumber(left);
+      BigNumber quotient = new BigNumber();
+      BigNumber remainder = new BigNumber(left);
 
       if (IsLessThan(left, right)) {
-        return _Sd_Remainder;
+        return remainder;
       }
 
       if (right.dataLength == 1) {
-        DivideSingleWord(left, right, _Sd_Quotient, _Sd_Remainder);
+        DivideSingleWord(left, right, quotient, remainder);
       }
       else {
-        DivideMultiWord(left, right, _Sd_Quotient, _Sd_Remainder);
+        DivideMultiWord(left, right, quotient, remainder);
       }
 
-      return _Sd_Remainder;
+      return remainder;
     }
 
     private static void DivideMultiWord(BigNumber dividend, BigNumber divisor, BigNumber quotient, BigNumber remainder) {
-      uint[] _Sd_Quotient = new uint[MaxLength];
+      uint[] quotientWords = new uint[MaxLength];
 
-      int _Sd_x = dividend.dataLength + 1;
-      uint[] _Sd_Temp1 = new uint[_Sd_x];
+      int bufferLength = dividend.dataLength + 1;
+      uint[] buffer = new uint[bufferLength];
 
-      uint _Sd_mask = 0x80000000;
-      uint _Sd_val = divisor.data[divisor.dataLength - 1];
+      uint mask = 0x80000000;
+      uint topWord = divisor.data[divisor.dataLength - 1];
 
-      int _Sd_ShiftCount = 0;
-      int _Sd_Quotient_Index = 0;
+      int shiftCount = 0;
+      int quotientLength = 0;
 
-      while (_Sd_mask != 0 && (_Sd_val & _Sd_mask) == 0) {
-        _Sd_ShiftCount++;
-        _Sd_mask >>= 1;
+      while (mask != 0 && (topWord & mask) == 0) {
+        shiftCount++;
+        mask >>= 1;
       }
 
-      for (int _Sd_i = 0; _Sd_i < dividend.dataLength; _Sd_i++) {
-        _Sd_Temp1[_Sd_i] = dividend.data[_Sd_i];
+      for (int i = 0; i < dividend.dataLength; i++) {
+        buffer[i] = dividend.data[i];
       }
 
-      ShiftLeftInPlace(_Sd_Temp1, _Sd_ShiftCount);
-      divisor = ShiftLeft(divisor, _Sd_ShiftCount);
+      ShiftLeftInPlace(buffer, shiftCount);
+      divisor = ShiftLeft(divisor, shiftCount);
 
-      int _Sd_j = _Sd_x - divisor.dataLength;
+      int j = bufferLength - divisor.dataLength;
 
-      int _Sd_Pos = _Sd_x - 1;
+      int pos = bufferLength - 1;
 
-      ulong _Sd_BigInt = divisor.data[divisor.dataLength - 1];
-      ulong _Sd_BigInt2 = divisor.data[divisor.dataLength - 2];
-      int _Sd_BigInt3 = (divisor.dataLength + 1);
-      uint[] _Sd_BigInt4 = new uint[_Sd_BigInt3];
+      ulong firstDivisorWord = divisor.data[divisor.dataLength - 1];
+      ulong secondDivisorWord = divisor.data[divisor.dataLength - 2];
+      int windowLength = (divisor.dataLength + 1);
+      uint[] windowWords = new uint[windowLength];
 
-      for (; _Sd_j > 0; _Sd_j--) {
-        ulong _Sd_BigInt5 = ((ulong)_Sd_Temp1[_Sd_Pos] << 32) + _Sd_Temp1[_Sd_Pos - 1];
-        ulong _Sd_BigInt6 = _Sd_BigInt5 / _Sd_BigInt;
-        ulong _Sd_BigInt7 = _Sd_BigInt5 % _Sd_BigInt;
-        bool _Sd_BigInt8 = false;
-        while (!_Sd_BigInt8) {
-          _Sd_BigInt8 = true;
+      for (; j > 0; j--) {
+        ulong dividendPart = ((ulong)buffer[pos] << 32) + buffer[pos - 1];
+        ulong estimate = dividendPart / firstDivisorWord;
+        ulong estimateRemainder = dividendPart % firstDivisorWord;
+        bool done = false;
+        while (!done) {
+          done = true;
 
-          if (_Sd_BigInt6 == 0x100000000 || _Sd_BigInt6 * _Sd_BigInt2 > ((_Sd_BigInt7 << 32) + _Sd_Temp1[_Sd_Pos - 2])) {
-            _Sd_BigInt6--;
-            _Sd_BigInt7 += _Sd_BigInt;
-            if (_Sd_BigInt7 < 0x100000000) {
-              _Sd_BigInt8 = false;
+          if (estimate == 0x100000000 || estimate * secondDivisorWord > ((estimateRemainder << 32) + buffer[pos - 2])) {
+            estimate--;
+            estimateRemainder += firstDivisorWord;
+            if (estimateRemainder < 0x100000000) {
+              done = false;
             }
           }
         }
 
-        for (int _Sd_i = 0; _Sd_i < _Sd_BigInt3; _Sd_i++) {
-          _Sd_BigInt4[_Sd_i] = _Sd_Temp1[_Sd_Pos - _Sd_i];
+        for (int i = 0; i < windowLength; i++) {
+          windowWords[i] = buffer[pos - i];
         }
 
-        BigNumber _Sd_BigInt9 = new BigNumber(_Sd_BigInt4);
-        BigNumber _Sd_BigInt0 = Multiply(divisor, new BigNumber(_Sd_BigInt6));
+        BigNumber window = new BigNumber(windowWords);
+        BigNumber product = Multiply(divisor, new BigNumber(estimate));
 
-        while (IsGreaterThan(_Sd_BigInt0, _Sd_BigInt9)) {
-          _Sd_BigInt6--;
-          _Sd_BigInt0 = Subtract(_Sd_BigInt0, divisor);
+        while (IsGreaterThan(product, window)) {
+          estimate--;
+          product = Subtract(product, divisor);
         }
 
-        BigNumber _Sd_BigInt1 = Subtract(_Sd_BigInt9, _Sd_BigInt0);
+        BigNumber difference = Subtract(window, product);
 
-        for (int _Sd_i = 0; _Sd_i < _Sd_BigInt3; _Sd_i++) {
-          _Sd_Temp1[_Sd_Pos - _Sd_i] = _Sd_BigInt1.data[divisor.dataLength - _Sd_i];
+        for (int i = 0; i < windowLength; i++) {
+          buffer[pos - i] = difference.data[divisor.dataLength - i];
         }
 
-        _Sd_Quotient[_Sd_Quotient_Index++] = (uint)_Sd_BigInt6;
-        _Sd_Pos--;
+        quotientWords[quotientLength++] = (uint)estimate;
+        pos--;
       }
 
-      quotient.dataLength = _Sd_Quotient_Index;
+      quotient.dataLength = quotientLength;
 
-      int _Sd_k = 0;
-      int _Sd_l = quotient.dataLength - 1;
+      int k = 0;
+      int l = quotient.dataLength - 1;
 
-      while (_Sd_l >= 0) {
-        quotient.data[_Sd_k] = _Sd_Quotient[_Sd_l];
-        _Sd_l--;
-        _Sd_k++;
+      while (l >= 0) {
+        quotient.data[k] = quotientWords[l];
+        l--;
+        k++;
       }
 
-      for (; _Sd_k < MaxLength; _Sd_k++) {
-        quotient.data[_Sd_k] = 0;
+      for (; k < MaxLength; k++) {
+        quotient.data[k] = 0;
       }
 
       while (quotient.dataLength > 1 && quotient.data[quotient.dataLength - 1] == 0) {
@@ -257,132 +257,132 @@ namespace Licensing.Crypto {
         quotient.dataLength = 1;
       }
 
-      remainder.dataLength = ShiftRightInPlace(_Sd_Temp1, _Sd_ShiftCount);
+      remainder.dataLength = ShiftRightInPlace(buffer, shiftCount);
 
-      for (_Sd_k = 0; _Sd_k < remainder.dataLength; _Sd_k++) {
-        remainder.data[_Sd_k] = _Sd_Temp1[_Sd_k];
+      for (k = 0; k < remainder.dataLength; k++) {
+        remainder.data[k] = buffer[k];
       }
 
-      for (; _Sd_k < MaxLength; _Sd_k++) {
-        remainder.data[_Sd_k] = 0;
+      for (; k < MaxLength; k++) {
+        remainder.data[k] = 0;
       }
     }
 
     public static BigNumber ShiftLeft(BigNumber value, int shiftCount) {
-      BigNumber _Sd_BigInt = new BigNumber(value);
-      _Sd_BigInt.dataLength = ShiftLeftInPlace(_Sd_BigInt.data, shiftCount);
-      return _Sd_BigInt;
+      BigNumber result = new BigNumber(value);
+      result.dataLength = ShiftLeftInPlace(result.data, shiftCount);
+      return result;
     }
 
     private static int ShiftLeftInPlace(uint[] buffer, int shiftCount) {
-      int _Sd_Shift = 32;
-      int _Sd_NumPos = buffer.Length;
+      int shift = 32;
+      int length = buffer.Length;
 
-      while (_Sd_NumPos > 1 && buffer[_Sd_NumPos - 1] == 0) _Sd_NumPos--;
+      while (length > 1 && buffer[length - 1] == 0) length--;
 
-      int _Sd_pos = shiftCount;
+      int remaining = shiftCount;
 
-      while (_Sd_pos > 0) {
-        if (_Sd_pos < _Sd_Shift) {
-          _Sd_Shift = _Sd_pos;
+      while (remaining > 0) {
+        if (remaining < shift) {
+          shift = remaining;
         }
 
-        UInt64 _Sd_Carry = 0;
-        for (int _Sd_i = 0; _Sd_i < _Sd_NumPos; _Sd_i++) {
-          UInt64 _Sd_Carry2 = (UInt64)buffer[_Sd_i] << _Sd_Shift;
-          _Sd_Carry2 |= _Sd_Carry;
+        UInt64 carry = 0;
+        for (int i = 0; i < length; i++) {
+          UInt64 shifted = (UInt64)buffer[i] << shift;
+          shifted |= carry;
 
-          buffer[_Sd_i] = (UInt32)(_Sd_Carry2 & 0xFFFFFFFF);
-          _Sd_Carry = _Sd_Carry2 >> 32;
+          buffer[i] = (UInt32)(shifted & 0xFFFFFFFF);
+          carry = shifted >> 32;
         }
 
-        if (_Sd_Carry != 0 && _Sd_NumPos + 1 <= buffer.Length) {
-          buffer[_Sd_NumPos] = (UInt32)_Sd_Carry;
-          _Sd_NumPos++;
+        if (carry != 0 && length + 1 <= buffer.Length) {
+          buffer[length] = (UInt32)carry;
+          length++;
         }
 
-        _Sd_pos -= _Sd_Shift;
+        remaining -= shift;
       }
 
-      return _Sd_NumPos;
+      return length;
     }
 
     private static int ShiftRightInPlace(uint[] buffer, int shiftCount) {
-      int _Sd_Shift = 32;
-      int _Sd_Shift2 = 0;
-      int _Sd_NumPos = buffer.Length;
+      int shift = 32;
+      int backShift = 0;
+      int length = buffer.Length;
 
-      while (_Sd_NumPos > 1 && buffer[_Sd_NumPos - 1] == 0) _Sd_NumPos--;
+      while (length > 1 && buffer[length - 1] == 0) length--;
 
-      int _Sd_pos = shiftCount;
-      while (_Sd_pos > 0) {
-        if (_Sd_pos < _Sd_Shift) {
-          _Sd_Shift = _Sd_pos;
-          _Sd_Shift2 = 32 - _Sd_Shift;
+      int remaining = shiftCount;
+      while (remaining > 0) {
+        if (remaining < shift) {
+          shift = remaining;
+          backShift = 32 - shift;
         }
 
-        UInt64 _Sd_Carry = 0;
-        for (int _Sd_i = _Sd_NumPos - 1; _Sd_i >= 0; _Sd_i--) {
-          UInt64 _Sd_Carry2 = (UInt64)buffer[_Sd_i] >> _Sd_Shift;
-          _Sd_Carry2 |= _Sd_Carry;
-          _Sd_Carry = (UInt64)buffer[_Sd_i] << _Sd_Shift2;
-          buffer[_Sd_i] = (UInt32)_Sd_Carry2;
+        UInt64 carry = 0;
+        for (int i = length - 1; i >= 0; i--) {
+          UInt64 shifted = (UInt64)buffer[i] >> shift;
+          shifted |= carry;
+          carry = (UInt64)buffer[i] << backShift;
+          buffer[i] = (UInt32)shifted;
         }
 
-        _Sd_pos -= _Sd_Shift;
+        remaining -= shift;
       }
 
-      while (_Sd_NumPos > 1 && buffer[_Sd_NumPos - 1] == 0) _Sd_NumPos--;
+      while (length > 1 && buffer[length - 1] == 0) length--;
 
-      return _Sd_NumPos;
+      return length;
     }
 
     private static void DivideSingleWord(BigNumber dividend, BigNumber divisor, BigNumber quotient, BigNumber remainder) {
-      uint[] _Sd_Quotient = new UInt32[MaxLength];
-      int _Sd_x = 0;
+      uint[] quotientWords = new UInt32[MaxLength];
+      int quotientLength = 0;
 
-      for (int _Sd_i = 0; _Sd_i < MaxLength; _Sd_i++) {
-        remainder.data[_Sd_i] = dividend.data[_Sd_i];
+      for (int i = 0; i < MaxLength; i++) {
+        remainder.data[i] = dividend.data[i];
       }
 
       remainder.dataLength = dividend.dataLength;
 
       while (remainder.dataLength > 1 && remainder.data[remainder.dataLength - 1] == 0) remainder.dataLength--;
 
-      ulong _Sd_BigInt = divisor.data[0];
-      int _Sd_y = remainder.dataLength - 1;
-      ulong _Sd_BigInt2 = remainder.data[_Sd_y];
-      ulong _Sd_BigInt3;
+      ulong divisorWord = divisor.data[0];
+      int pos = remainder.dataLength - 1;
+      ulong dividendPart = remainder.data[pos];
+      ulong firstQuotientWord;
 
-      if (_Sd_BigInt2 >= _Sd_BigInt) {
-        _Sd_BigInt3 = _Sd_BigInt2 / _Sd_BigInt;
-        _Sd_Quotient[_Sd_x++] = (UInt32)_Sd_BigInt3;
-        remainder.data[_Sd_y] = (UInt32)(_Sd_BigInt2 % _Sd_BigInt);
+      if (dividendPart >= divisorWord) {
+        firstQuotientWord = dividendPart / divisorWord;
+        quotientWords[quotientLength++] = (UInt32)firstQuotientWord;
+        remainder.data[pos] = (UInt32)(dividendPart % divisorWord);
       }
 
-      _Sd_y--;
-      while (_Sd_y >= 0) {
-        _Sd_BigInt2 = ((ulong)remainder.data[_Sd_y + 1] << 32) + remainder.data[_Sd_y];
-        ulong _Sd_BigInt4 = _Sd_BigInt2 / _Sd_BigInt;
+      pos--;
+      while (pos >= 0) {
+        dividendPart = ((ulong)remainder.data[pos + 1] << 32) + remainder.data[pos];
+        ulong quotientWord = dividendPart / divisorWord;
 
-        _Sd_Quotient[_Sd_x++] = (uint)_Sd_BigInt4;
-        remainder.data[_Sd_y + 1] = 0;
-        remainder.data[_Sd_y--] = (uint)(_Sd_BigInt2 % _Sd_BigInt);
+        quotientWords[quotientLength++] = (uint)quotientWord;
+        remainder.data[pos + 1] = 0;
+        remainder.data[pos--] = (uint)(dividendPart % divisorWord);
       }
 
-      quotient.dataLength = _Sd_x;
+      quotient.dataLength = quotientLength;
 
-      int _Sd_k = 0;
-      int _Sd_l = quotient.dataLength - 1;
+      int k = 0;
+      int l = quotient.dataLength - 1;
 
-      while (_Sd_l >= 0) {
-        quotient.data[_Sd_k] = _Sd_Quotient[_Sd_l];
-        _Sd_l--;
-        _Sd_k++;
+      while (l >= 0) {
+        quotient.data[k] = quotientWords[l];
+        l--;
+        k++;
       }
 
-      for (; _Sd_k < MaxLength; _Sd_k++) {
-        quotient.data[_Sd_k] = 0;
+      for (; k < MaxLength; k++) {
+        quotient.data[k] = 0;
       }
 
       while (quotient.dataLength > 1 && quotient.data[quotient.dataLength - 1] == 0) quotient.dataLength--;
@@ -403,11 +403,11 @@ namespace Licensing.Crypto {
         return true;
       }
 
-      int _Sd_Pos = left.dataLength > right.dataLength ? left.dataLength : right.dataLength;
+      int length = left.dataLength > right.dataLength ? left.dataLength : right.dataLength;
 
-      for (int _Sd_i = _Sd_Pos - 1; _Sd_i >= 0; _Sd_i--) {
-        if (left.data[_Sd_i] != right.data[_Sd_i]) {
-          if (left.data[_Sd_i] > right.data[_Sd_i]) {
+      for (int i = length - 1; i >= 0; i--) {
+        if (left.data[i] != right.data[i]) {
+          if (left.data[i] > right.data[i]) {
             return true;
           }
 
@@ -421,22 +421,22 @@ namespace Licensing.Crypto {
     public static bool IsLessThan(BigNumber left, BigNumber right) {
       const int _SignIndex = 69;
 
-      uint[] _Sd_a = left.data;
-      uint[] _Sd_b = right.data;
+      uint[] a = left.data;
+      uint[] b = right.data;
 
-      if ((_Sd_a[_SignIndex] & 0x80000000) != 0 && (_Sd_b[_SignIndex] & 0x80000000) == 0) {
+      if ((a[_SignIndex] & 0x80000000) != 0 && (b[_SignIndex] & 0x80000000) == 0) {
         return true;
       }
 
-      if ((_Sd_a[_SignIndex] & 0x80000000) == 0 && ((_Sd_b[_SignIndex] & 0x80000000) != 0)) {
+      if ((a[_SignIndex] & 0x80000000) == 0 && ((b[_SignIndex] & 0x80000000) != 0)) {
         return false;
       }
 
-      int _Sd_Pos = (left.dataLength > right.dataLength) ? left.dataLength : right.dataLength;
+      int length = (left.dataLength > right.dataLength) ? left.dataLength : right.dataLength;
 
-      for (int _Sd_i = _Sd_Pos - 1; _Sd_i >= 0; _Sd_i--) {
-        if (_Sd_a[_Sd_i] != _Sd_b[_Sd_i]) {
-          if (_Sd_a[_Sd_i] < _Sd_b[_Sd_i]) {
+      for (int i = length - 1; i >= 0; i--) {
+        if (a[i] != b[i]) {
+          if (a[i] < b[i]) {
             return true;
           }
 
@@ -452,133 +452,133 @@ namespace Licensing.Crypto {
     }
 
     public static BigNumber Divide(BigNumber left, BigNumber right) {
-      BigNumber _Sd_BigInt = new BigNumber();
-      BigNumber _Sd_BigInt2 = new BigNumber();
+      BigNumber quotient = new BigNumber();
+      BigNumber remainder = new BigNumber();
 
       if (IsLessThan(left, right)) {
-        return _Sd_BigInt;
+        return quotient;
       }
 
       if (right.dataLength == 1) {
-        DivideSingleWord(left, right, _Sd_BigInt, _Sd_BigInt2);
+        DivideSingleWord(left, right, quotient, remainder);
       }
       else {
-        DivideMultiWord(left, right, _Sd_BigInt, _Sd_BigInt2);
+        DivideMultiWord(left, right, quotient, remainder);
       }
 
-      return _Sd_BigInt;
+      return quotient;
     }
 
     public BigNumber ModPow(BigNumber exponent, BigNumber modulus) {
-      BigNumber _Sd_BigInt = new BigNumber(1);
-      BigNumber _Sd_BigInt2 = Modulo(this, modulus);
+      BigNumber result = new BigNumber(1);
+      BigNumber factor = Modulo(this, modulus);
 
-      BigNumber _Sd_BigInt3 = new BigNumber();
-      int _Sd_Pos = modulus.dataLength * 2;
+      BigNumber constant = new BigNumber();
+      int pos = modulus.dataLength * 2;
 
-      _Sd_BigInt3.data[_Sd_Pos] = 1;
-      _Sd_BigInt3.dataLength = _Sd_Pos + 1;
+      constant.data[pos] = 1;
+      constant.dataLength = pos + 1;
 
-      _Sd_BigInt3 = Divide(_Sd_BigInt3, modulus);
+      constant = Divide(constant, modulus);
 
-      int _Sd_ShiftCount = exponent.GetBitLength();
-      int _Sd_FindShiftCount = 0;
+      int bitCount = exponent.GetBitLength();
+      int bitsDone = 0;
 
-      for (int _Sd_i = 0; _Sd_i < exponent.dataLength; _Sd_i++) {
-        uint _Sd_mask = 0x1;
+      for (int i = 0; i < exponent.dataLength; i++) {
+        uint mask = 0x1;
 
-        for (int _Sd_j = 0; _Sd_j < 32; _Sd_j++) {
-          if ((exponent.data[_Sd_i] & _Sd_mask) != 0) {
-            _Sd_BigInt = BarrettReduction(Multiply(_Sd_BigInt, _Sd_BigInt2), modulus, _Sd_BigInt3);
+        for (int j = 0; j < 32; j++) {
+          if ((exponent.data[i] & mask) != 0) {
+            result = BarrettReduction(Multiply(result, factor), modulus, constant);
           }
 
-          _Sd_mask <<= 1;
-          _Sd_BigInt2 = BarrettReduction(Multiply(_Sd_BigInt2, _Sd_BigInt2), modulus, _Sd_BigInt3);
+          mask <<= 1;
+          factor = BarrettReduction(Multiply(factor, factor), modulus, constant);
 
-          if (_Sd_BigInt2.dataLength == 1 && _Sd_BigInt2.data[0] == 1) {
-            return _Sd_BigInt;
+          if (factor.dataLength == 1 && factor.data[0] == 1) {
+            return result;
           }
 
-          _Sd_FindShiftCount++;
+          bitsDone++;
 
-          if (_Sd_FindShiftCount == _Sd_ShiftCount) {
+          if (bitsDone == bitCount) {
             break;
           }
 
         }
       }
 
-      return _Sd_BigInt;
+      return result;
     }
 
     public byte[] ToBytes() {
-      int _Sd_BigInt = GetBitLength();
-      int _Sd_BigInt2 = (_Sd_BigInt >> 3);
+      int bitLength = GetBitLength();
+      int byteCount = (bitLength >> 3);
 
-      if ((_Sd_BigInt & 0x7) != 0) {
-        _Sd_BigInt2++;
+      if ((bitLength & 0x7) != 0) {
+        byteCount++;
       }
 
-      byte[] _Sd_PaddedBigInt = new byte[_Sd_BigInt2];
-      int _Sd_PadPos = 0;
-      uint _Sd_Tmp;
+      byte[] bytes = new byte[byteCount];
+      int pos = 0;
+      uint part;
 
-      uint _Sd_BigInt3 = data[dataLength - 1];
+      uint word = data[dataLength - 1];
 
-      if ((_Sd_Tmp = (_Sd_BigInt3 >> 24) & 0xFF) != 0) {
-        _Sd_PaddedBigInt[_Sd_PadPos++] = (byte)_Sd_Tmp;
+      if ((part = (word >> 24) & 0xFF) != 0) {
+        bytes[pos++] = (byte)part;
       }
 
-      if ((_Sd_Tmp = (_Sd_BigInt3 >> 16) & 0xFF) != 0 || _Sd_PadPos > 0) {
-        _Sd_PaddedBigInt[_Sd_PadPos++] = (byte)_Sd_Tmp;
+      if ((part = (word >> 16) & 0xFF) != 0 || pos > 0) {
+        bytes[pos++] = (byte)part;
       }
 
-      if ((_Sd_Tmp = (_Sd_BigInt3 >> 8) & 0xFF) != 0 || _Sd_PadPos > 0) {
-        _Sd_PaddedBigInt[_Sd_PadPos++] = (byte)_Sd_Tmp;
+      if ((part = (word >> 8) & 0xFF) != 0 || pos > 0) {
+        bytes[pos++] = (byte)part;
       }
 
-      if ((_Sd_Tmp = (_Sd_BigInt3) & 0xFF) != 0 || _Sd_PadPos > 0) {
-        _Sd_PaddedBigInt[_Sd_PadPos++] = (byte)_Sd_Tmp;
+      if ((part = (word) & 0xFF) != 0 || pos > 0) {
+        bytes[pos++] = (byte)part;
       }
 
-      for (int _Sd_j = dataLength - 2; _Sd_j >= 0; _Sd_j--) {
-        _Sd_BigInt3 = data[_Sd_j];
-        _Sd_PaddedBigInt[_Sd_PadPos + 3] = (byte)((_Sd_BigInt3) & 0xFF);
+      for (int j = dataLength - 2; j >= 0; j--) {
+        word = data[j];
+        bytes[pos + 3] = (byte)((word) & 0xFF);
 
-        _Sd_BigInt3 >>= 8;
-        _Sd_PaddedBigInt[_Sd_PadPos + 2] = (byte)((_Sd_BigInt3) & 0xFF);
+        word >>= 8;
+        bytes[pos + 2] = (byte)((word) & 0xFF);
 
-        _Sd_BigInt3 >>= 8;
-        _Sd_PaddedBigInt[_Sd_PadPos + 1] = (byte)((_Sd_BigInt3) & 0xFF);
+        word >>= 8;
+        bytes[pos + 1] = (byte)((word) & 0xFF);
 
-        _Sd_BigInt3 >>= 8;
-        _Sd_PaddedBigInt[_Sd_PadPos] = (byte)((_Sd_BigInt3) & 0xFF);
-        _Sd_PadPos += 4;
+        word >>= 8;
+        bytes[pos] = (byte)((word) & 0xFF);
+        pos += 4;
       }
-      return _Sd_PaddedBigInt;
+      return bytes;
     }
 
     public int GetBitLength() {
       while (dataLength > 1 && data[dataLength - 1] == 0) dataLength--;
 
-      uint _Sd_BigInt = data[dataLength - 1];
+      uint topWord = data[dataLength - 1];
 
-      uint _Sd_BigInt2 = 0x80000000;
-      int _Sd_BigInt3 = 32;
+      uint mask = 0x80000000;
+      int bits = 32;
 
-      while (_Sd_BigInt3 > 0) {
-        if ((_Sd_BigInt & _Sd_BigInt2) != 0) {
+      while (bits > 0) {
+        if ((topWord & mask) != 0) {
           break;
         }
 
-        _Sd_BigInt3--;
+        bits--;
 
-        _Sd_BigInt2 >>= 1;
+        mask >>= 1;
       }
 
-      _Sd_BigInt3 += ((dataLength - 1) << 5);
+      bits += ((dataLength - 1) << 5);
 
-      return _Sd_BigInt3;
+      return bits;
     }
 
     public string ToString(int radix) {
@@ -586,250 +586,250 @@ namespace Licensing.Crypto {
         throw (new ArgumentException("The radix parameter must be [2; 36]"));
       }
 
-      BigNumber _Sd_X1 = this;
+      BigNumber rest = this;
 
-      if (_Sd_X1.dataLength == 1 && _Sd_X1.data[0] == 0) {
+      if (rest.dataLength == 1 && rest.data[0] == 0) {
         return "0";
       }
 
-      StringBuilder _Sd_Result = new StringBuilder();
+      StringBuilder result = new StringBuilder();
 
-      BigNumber _Sd_Quotient = new BigNumber();
-      BigNumber _Sd_Remainder = new BigNumber();
+      BigNumber quotient = new BigNumber();
+      BigNumber remainder = new BigNumber();
 
-      BigNumber _Sd_DivideAmount = new BigNumber((ulong)radix);
+      BigNumber divisor = new BigNumber((ulong)radix);
 
-      while (_Sd_X1.dataLength > 1 || (_Sd_X1.dataLength == 1 && _Sd_X1.data[0] != 0)) {
-        DivideSingleWord(_Sd_X1, _Sd_DivideAmount, _Sd_Quotient, _Sd_Remainder);
-        _Sd_Result.Insert(0, Digits[(int)_Sd_Remainder.data[0]]);
-        _Sd_X1 = _Sd_Quotient;
+      while (rest.dataLength > 1 || (rest.dataLength == 1 && rest.data[0] != 0)) {
+        DivideSingleWord(rest, divisor, quotient, remainder);
+        result.Insert(0, Digits[(int)remainder.data[0]]);
+        rest = quotient;
       }
 
-      return _Sd_Result.ToString();
+      return result.ToString();
     }
 
     private BigNumber BarrettReduction(BigNumber value, BigNumber modulus, BigNumber constant) {
-      int _Sd_n = modulus.dataLength;
+      int n = modulus.dataLength;
 
-      int _Sd_k = _Sd_n + 1;
-      int _Sd_Start = _Sd_n - 1;
-      BigNumber _Sd_BigInt = new BigNumber();
+      int k = n + 1;
+      int start = n - 1;
+      BigNumber q1 = new BigNumber();
 
-      int _Sd_K = _Sd_Start;
-      int _Sd_BigInt2 = 0;
+      int valueIndex = start;
+      int q1Index = 0;
 
-      while (_Sd_K < value.dataLength) {
-        _Sd_BigInt.data[_Sd_BigInt2] = value.data[_Sd_K];
-        _Sd_K++;
-        _Sd_BigInt2++;
+      while (valueIndex < value.dataLength) {
+        q1.data[q1Index] = value.data[valueIndex];
+        valueIndex++;
+        q1Index++;
       }
 
-      _Sd_BigInt.dataLength = value.dataLength - (_Sd_Start);
+      q1.dataLength = value.dataLength - (start);
 
-      if (_Sd_BigInt.dataLength <= 0) {
-        _Sd_BigInt.dataLength = 1;
+      if (q1.dataLength <= 0) {
+        q1.dataLength = 1;
       }
 
-      BigNumber _Sd_BigInt3 = Multiply(_Sd_BigInt, constant);
-      BigNumber _Sd_BigInt4 = new BigNumber();
+      BigNumber q2 = Multiply(q1, constant);
+      BigNumber q3 = new BigNumber();
 
-      int _Sd_BigInt5 = _Sd_k;
-      int _Sd_BigInt6 = 0;
+      int q2Index = k;
+      int q3Index = 0;
 
-      while (_Sd_BigInt5 < _Sd_BigInt3.dataLength) {
-        _Sd_BigInt4.data[_Sd_BigInt6] = _Sd_BigInt3.data[_Sd_BigInt5];
-        _Sd_BigInt5++;
-        _Sd_BigInt6++;
+      while (q2Index < q2.dataLength) {
+        q3.data[q3Index] = q2.data[q2Index];
+        q2Index++;
+        q3Index++;
       }
 
-      _Sd_BigInt4.dataLength = _Sd_BigInt3.dataLength - (_Sd_k);
+      q3.dataLength = q2.dataLength - (k);
 
-      if (_Sd_BigInt4.dataLength <= 0) {
-        _Sd_BigInt4.dataLength = 1;
+      if (q3.dataLength <= 0) {
+        q3.dataLength = 1;
       }
 
-      BigNumber _Sd_BigInt7 = new BigNumber();
-      int _Sd_BigInt8 = (value.dataLength > _Sd_k) ? _Sd_k : value.dataLength;
+      BigNumber r1 = new BigNumber();
+      int copyLength = (value.dataLength > k) ? k : value.dataLength;
 
-      for (int _Sd_i = 0; _Sd_i < _Sd_BigInt8; _Sd_i++) {
-        _Sd_BigInt7.data[_Sd_i] = value.data[_Sd_i];
+      for (int i = 0; i < copyLength; i++) {
+        r1.data[i] = value.data[i];
       }
 
-      _Sd_BigInt7.dataLength = _Sd_BigInt8;
+      r1.dataLength = copyLength;
 
-      BigNumber _Sd_BigInt9 = new BigNumber();
+      BigNumber r2 = new BigNumber();
 
-      for (int _Sd_i = 0; _Sd_i < _Sd_BigInt4.dataLength; _Sd_i++) {
-        if (_Sd_BigInt4.data[_Sd_i] != 0) {
-          ulong _Sd_BigInt0 = 0;
+      for (int i = 0; i < q3.dataLength; i++) {
+        if (q3.data[i] != 0) {
+          ulong carry = 0;
 
-          int _Sd_j = 0;
-          int _Sd_BigInt1 = _Sd_i;
+          int j = 0;
+          int r2Index = i;
 
-          while (_Sd_j < modulus.dataLength && _Sd_BigInt1 < _Sd_k) {
-            ulong _Sd_BigInt10 = ((ulong)_Sd_BigInt4.data[_Sd_i]) * ((ulong)modulus.data[_Sd_j]) + _Sd_BigInt9.data[_Sd_BigInt1] + _Sd_BigInt0;
-            _Sd_BigInt9.data[_Sd_BigInt1] = (uint)(_Sd_BigInt10 & 0xFFFFFFFF);
-            _Sd_BigInt0 = _Sd_BigInt10 >> 32;
-            _Sd_j++;
-            _Sd_BigInt1++;
+          while (j < modulus.dataLength && r2Index < k) {
+            ulong product = ((ulong)q3.data[i]) * ((ulong)modulus.data[j]) + r2.data[r2Index] + carry;
+            r2.data[r2Index] = (uint)(product & 0xFFFFFFFF);
+            carry = product >> 32;
+            j++;
+            r2Index++;
           }
 
-          if (_Sd_BigInt1 < _Sd_k) {
-            _Sd_BigInt9.data[_Sd_BigInt1] = (uint)_Sd_BigInt0;
+          if (r2Index < k) {
+            r2.data[r2Index] = (uint)carry;
           }
         }
       }
 
-      _Sd_BigInt9.dataLength = _Sd_k;
+      r2.dataLength = k;
 
-      while (_Sd_BigInt9.dataLength > 1 && _Sd_BigInt9.data[_Sd_BigInt9.dataLength - 1] == 0) _Sd_BigInt9.dataLength--;
+      while (r2.dataLength > 1 && r2.data[r2.dataLength - 1] == 0) r2.dataLength--;
 
-      _Sd_BigInt7 = Subtract(_Sd_BigInt7, _Sd_BigInt9);
+      r1 = Subtract(r1, r2);
 
-      if ((_Sd_BigInt7.data[69] & 0x80000000) != 0) {
-        BigNumber _Sd_BigInt0 = new BigNumber();
+      if ((r1.data[69] & 0x80000000) != 0) {
+        BigNumber offset = new BigNumber();
 
-        _Sd_BigInt0.data[_Sd_k] = 0x00000001;
-        _Sd_BigInt0.dataLength = _Sd_k + 1;
+        offset.data[k] = 0x00000001;
+        offset.dataLength = k + 1;
 
-        _Sd_BigInt7 = Add(_Sd_BigInt7, _Sd_BigInt0);
+        r1 = Add(r1, offset);
       }
 
-      while (AreEqual(_Sd_BigInt7, modulus)) {
-        _Sd_BigInt7 = Subtract(_Sd_BigInt7, modulus);
+      while (AreEqual(r1, modulus)) {
+        r1 = Subtract(r1, modulus);
       }
 
-      return _Sd_BigInt7;
+      return r1;
     }
 
     public static BigNumber Subtract(BigNumber left, BigNumber right) {
-      BigNumber _Sd_Result = new BigNumber();
-      _Sd_Result.dataLength = left.dataLength > right.dataLength ? left.dataLength : right.dataLength;
+      BigNumber result = new BigNumber();
+      result.dataLength = left.dataLength > right.dataLength ? left.dataLength : right.dataLength;
 
-      long _Sd_Carry = 0;
+      long borrow = 0;
 
-      for (int _Sd_i = 0; _Sd_i < _Sd_Result.dataLength; _Sd_i++) {
-        long _Sd_BigInt = (long)left.data[_Sd_i] - (long)right.data[_Sd_i] - _Sd_Carry;
-        _Sd_Result.data[_Sd_i] = (UInt32)(_Sd_BigInt & 0xFFFFFFFF);
+      for (int i = 0; i < result.dataLength; i++) {
+        long difference = (long)left.data[i] - (long)right.data[i] - borrow;
+        result.data[i] = (UInt32)(difference & 0xFFFFFFFF);
 
-        if (_Sd_BigInt < 0) {
-          _Sd_Carry = 1;
+        if (difference < 0) {
+          borrow = 1;
         }
         else {
-          _Sd_Carry = 0;
+          borrow = 0;
         }
       }
 
-      if (_Sd_Carry != 0) {
-        for (int _Sd_i = _Sd_Result.dataLength; _Sd_i < MaxLength; _Sd_i++) {
-          _Sd_Result.data[_Sd_i] = 0xFFFFFFFF;
+      if (borrow != 0) {
+        for (int i = result.dataLength; i < MaxLength; i++) {
+          result.data[i] = 0xFFFFFFFF;
         }
 
-        _Sd_Result.dataLength = MaxLength;
+        result.dataLength = MaxLength;
       }
 
-      while (_Sd_Result.dataLength > 1 && _Sd_Result.data[_Sd_Result.dataLength - 1] == 0) _Sd_Result.dataLength--;
+      while (result.dataLength > 1 && result.data[result.dataLength - 1] == 0) result.dataLength--;
 
       const int _SignIndex = 69;
 
-      if ((left.data[_SignIndex] & 0x80000000) != (right.data[_SignIndex] & 0x80000000) && (_Sd_Result.data[_SignIndex] & 0x80000000) != (left.data[_SignIndex] & 0x80000000)) {
+      if ((left.data[_SignIndex] & 0x80000000) != (right.data[_SignIndex] & 0x80000000) && (result.data[_SignIndex] & 0x80000000) != (left.data[_SignIndex] & 0x80000000)) {
         throw (new OverflowException());
       }
 
-      return _Sd_Result;
+      return result;
     }
 
     public static BigNumber Add(BigNumber left, BigNumber right) {
-      BigNumber _Sd_Result = new BigNumber();
-      _Sd_Result.dataLength = left.dataLength > right.dataLength ? left.dataLength : right.dataLength;
+      BigNumber result = new BigNumber();
+      result.dataLength = left.dataLength > right.dataLength ? left.dataLength : right.dataLength;
 
-      long _Sd_Carry = 0;
+      long carry = 0;
 
-      for (int _Sd_i = 0; _Sd_i < _Sd_Result.dataLength; _Sd_i++) {
-        long _Sd_Sum = (long)left.data[_Sd_i] + (long)right.data[_Sd_i] + _Sd_Carry;
-        _Sd_Carry = _Sd_Sum >> 32;
-        _Sd_Result.data[_Sd_i] = (UInt32)(_Sd_Sum & 0xFFFFFFFF);
+      for (int i = 0; i < result.dataLength; i++) {
+        long sum = (long)left.data[i] + (long)right.data[i] + carry;
+        carry = sum >> 32;
+        result.data[i] = (UInt32)(sum & 0xFFFFFFFF);
       }
 
-      if (_Sd_Carry != 0 && _Sd_Result.dataLength < MaxLength) {
-        _Sd_Result.data[_Sd_Result.dataLength] = (UInt32)(_Sd_Carry);
-        _Sd_Result.dataLength++;
+      if (carry != 0 && result.dataLength < MaxLength) {
+        result.data[result.dataLength] = (UInt32)(carry);
+        result.dataLength++;
       }
 
-      while (_Sd_Result.dataLength > 1 && _Sd_Result.data[_Sd_Result.dataLength - 1] == 0) _Sd_Result.dataLength--;
+      while (result.dataLength > 1 && result.data[result.dataLength - 1] == 0) result.dataLength--;
 
       const int _SignIndex = 69;
 
-      if ((left.data[_SignIndex] & 0x80000000) == (right.data[_SignIndex] & 0x80000000) && (_Sd_Result.data[_SignIndex] & 0x80000000) != (left.data[_SignIndex] & 0x80000000)) {
+      if ((left.data[_SignIndex] & 0x80000000) == (right.data[_SignIndex] & 0x80000000) && (result.data[_SignIndex] & 0x80000000) != (left.data[_SignIndex] & 0x80000000)) {
         throw (new OverflowException());
       }
 
-      return _Sd_Result;
+      return result;
     }
 
     public static BigNumber Multiply(BigNumber left, BigNumber right) {
       const int _SignIndex = 69;
 
-      bool _Sd_sign = false;
-      bool _Sd_sign2 = false;
+      bool leftSign = false;
+      bool rightSign = false;
 
-      BigNumber _Sd_Result = new BigNumber();
+      BigNumber result = new BigNumber();
 
-      for (int _Sd_i = 0; _Sd_i < left.dataLength; _Sd_i++) {
-        if (left.data[_Sd_i] != 0) {
-          ulong _Sd_Carry = 0;
+      for (int i = 0; i < left.dataLength; i++) {
+        if (left.data[i] != 0) {
+          ulong carry = 0;
 
-          int _Sd_j = 0;
-          int _Sd_k = _Sd_i;
+          int j = 0;
+          int k = i;
 
-          while (_Sd_j < right.dataLength) {
-            ulong _Sd_BigInt = ((ulong)left.data[_Sd_i]) * ((ulong)right.data[_Sd_j]) + _Sd_Result.data[_Sd_k] + _Sd_Carry;
-            _Sd_Result.data[_Sd_k] = (UInt32)(_Sd_BigInt & 0xFFFFFFFF);
-            _Sd_Carry = _Sd_BigInt >> 32;
+          while (j < right.dataLength) {
+            ulong product = ((ulong)left.data[i]) * ((ulong)right.data[j]) + result.data[k] + carry;
+            result.data[k] = (UInt32)(product & 0xFFFFFFFF);
+            carry = product >> 32;
 
-            _Sd_j++;
-            _Sd_k++;
+            j++;
+            k++;
           }
 
-          if (_Sd_Carry != 0) {
-            _Sd_Result.data[_Sd_i + right.dataLength] = (uint)_Sd_Carry;
+          if (carry != 0) {
+            result.data[i + right.dataLength] = (uint)carry;
           }
         }
       }
 
-      _Sd_Result.dataLength = left.dataLength + right.dataLength;
+      result.dataLength = left.dataLength + right.dataLength;
 
-      if (_Sd_Result.dataLength > MaxLength) {
-        _Sd_Result.dataLength = MaxLength;
+      if (result.dataLength > MaxLength) {
+        result.dataLength = MaxLength;
       }
 
-      while (_Sd_Result.dataLength > 1 && _Sd_Result.data[_Sd_Result.dataLength - 1] == 0) {
-        _Sd_Result.dataLength--;
+      while (result.dataLength > 1 && result.data[result.dataLength - 1] == 0) {
+        result.dataLength--;
       }
 
-      if ((_Sd_Result.data[_SignIndex] & 0x80000000) != 0) {
-        if ((_Sd_sign != _Sd_sign2) && (_Sd_Result.data[_SignIndex]) == 0x80000000) {
-          if (_Sd_Result.dataLength == 1) {
-            return _Sd_Result;
+      if ((result.data[_SignIndex] & 0x80000000) != 0) {
+        if ((leftSign != rightSign) && (result.data[_SignIndex]) == 0x80000000) {
+          if (result.dataLength == 1) {
+            return result;
           }
           else {
-            bool _Sd_IsMaxNeg = true;
+            bool isMaxNegative = true;
 
-            for (int _Sd_i = 0; _Sd_i < _Sd_Result.dataLength - 1 && _Sd_IsMaxNeg != false; _Sd_i++) {
-              if (_Sd_Result.data[_Sd_i] != 0) {
-                _Sd_IsMaxNeg = false;
+            for (int i = 0; i < result.dataLength - 1 && isMaxNegative != false; i++) {
+              if (result.data[i] != 0) {
+                isMaxNegative = false;
               }
             }
 
-            if (_Sd_IsMaxNeg) {
-              return _Sd_Result;
+            if (isMaxNegative) {
+              return result;
             }
           }
         }
 
         throw (new OverflowException());
       }
-      return _Sd_Result;
+      return result;
     }
   }
 }
