@@ -447,7 +447,7 @@ namespace Licensing.Crypto {
       return false;
     }
 
-    public static bool AreEqual(BigNumber left, BigNumber right) {
+    public static bool IsSameOrGreaterThan(BigNumber left, BigNumber right) {
       return (left == right) || IsGreaterThan(left, right);
     }
 
@@ -695,7 +695,7 @@ namespace Licensing.Crypto {
         r1 = Add(r1, offset);
       }
 
-      while (AreEqual(r1, modulus)) {
+      while (IsSameOrGreaterThan(r1, modulus)) {
         r1 = Subtract(r1, modulus);
       }
 
