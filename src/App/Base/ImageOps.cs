@@ -232,7 +232,7 @@ namespace App.Base
 			return ResampleLanczos(source, width, height);
 		}
 
-		public static ArgbImage ClampChannels(ArgbImage image, int maxAlpha)
+		public static ArgbImage ClampAlpha(ArgbImage image, int maxAlpha)
 		{
 			int width = image.Width;
 			int height = image.Height;

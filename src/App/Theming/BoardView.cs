@@ -1183,7 +1183,7 @@ namespace App.Theming
             while(step<totalSteps)
             {                
                 int alpha=fadeOut ? 255-step*alphaStep : step*alphaStep;
-                ArgbImage p=ImageOps.ClampChannels(figure,alpha);                
+                ArgbImage p=ImageOps.ClampAlpha(figure,alpha);                
                 pieceStamp.Paste(p,location.X,location.Y);
                 InvalidateSquare(square);
                 yield return null;
@@ -1211,8 +1211,8 @@ namespace App.Theming
             for(int i=0;i<totalSteps;i++)
             {                
                 int alpha=i*alphaStep;
-                ArgbImage s=ImageOps.ClampChannels(source,255-alpha);
-                ArgbImage t=ImageOps.ClampChannels(target,alpha);
+                ArgbImage s=ImageOps.ClampAlpha(source,255-alpha);
+                ArgbImage t=ImageOps.ClampAlpha(target,alpha);
                 pieceStamp.Paste(s,pt.X,pt.Y);
                 pieceStamp.Paste(t,pt.X,pt.Y);
                 InvalidateSquare(square);
