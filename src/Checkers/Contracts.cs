@@ -53,7 +53,7 @@ internal interface IRuleSet<TBoard, TBits> {
 internal interface IBoardFiller<TBoard, TBits> {
     void RecordStep(PlayerColor player, TBits from, TBits to, bool promote);
     void RecordJump(PlayerColor player, TBits from, TBits to);
-    void CollectMoves222(PlayerColor player, TBoard board, ref BoardGame.Collections.MoveList<TBoard> path);
+    void RecordCapture(PlayerColor player, TBoard board, ref BoardGame.Collections.MoveList<TBoard> path);
 }
 
 /// <summary>

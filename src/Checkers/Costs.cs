@@ -34,9 +34,9 @@ namespace Checkers.Rules
         /// Indices follow generation order, so they are only meaningful against the same player and
         /// board.
         /// </summary>
-        protected override TPiecePosition GetBitMove22(App.Clock.PlayerColor player, TPiecePosition board, int index)
+        protected override TPiecePosition GetBitMove(App.Clock.PlayerColor player, TPiecePosition board, int index)
         {
-            using (MoveList<TPiecePosition> moves = GetMoveIterator22(player, board))
+            using (MoveList<TPiecePosition> moves = GetMoveIterator(player, board))
             {
                 // Negative indices are not caught here and are left to the list indexer.
                 if (index >= moves.Count)
@@ -60,14 +60,14 @@ namespace Checkers.Rules
         }
 
         /// <summary>
-        /// The order of checks decides which result wins. A status from ValidateMove22 comes first,
+        /// The order of checks decides which result wins. A status from GetQuickStatus comes first,
         /// then the no-move case, then the repetition checks. A position seen twice more ends the
         /// game; a position seen once more only attaches a message.
         /// </summary>
-        public override App.Clock.GameState EvaluateState2222(TPiecePosition board, App.Clock.PlayerColor player, int ply)
+        public override App.Clock.GameState EvaluateState(TPiecePosition board, App.Clock.PlayerColor player, int ply)
         {
             App.Clock.IRuleEngine<TPiecePosition, TPiecePosition, MoveList<TPiecePosition>> rules = this;
-            App.Clock.MoveStatus status = rules.ValidateMove22(player, board, ply);
+            App.Clock.MoveStatus status = rules.GetQuickStatus(player, board, ply);
             if (status != App.Clock.MoveStatus.Illegal)
             {
                 return new App.Clock.GameState(status, null);
@@ -75,7 +75,7 @@ namespace Checkers.Rules
 
             if (!ChangesPosition(player, board))
             {
-                return new App.Clock.GameState(rules.CheckGameStatus22(player, board), null);
+                return new App.Clock.GameState(rules.GetNoMoveStatus(player, board), null);
             }
 
             if (IsRepetition(board, 1))
@@ -90,10 +90,10 @@ namespace Checkers.Rules
         }
 
         /// <summary>
-        /// Builds display step sequences in the same generation order as GetMoveIterator22.
-        /// MoveFromBits2222 relies on this to pair an index in one list with an entry in the other.
+        /// Builds display step sequences in the same generation order as GetMoveIterator.
+        /// MoveFromBits relies on this to pair an index in one list with an entry in the other.
         /// </summary>
-        public override App.Clock.MoveList ChooseMove22(App.Clock.PlayerColor player, TPiecePosition board, int ply)
+        public override App.Clock.MoveList GetMoveList(App.Clock.PlayerColor player, TPiecePosition board, int ply)
         {
             App.Clock.MoveList moves = new App.Clock.MoveList(player, ply);
             ChangeWriter<TPiecePosition> writer = new ChangeWriter<TPiecePosition>(moves);
@@ -106,9 +106,9 @@ namespace Checkers.Rules
         /// Finds the position in the generated list and returns the display sequence at the same
         /// index. This only works while both generators emit moves in the same order.
         /// </summary>
-        public override App.Clock.ActionSequence MoveFromBits2222(App.Clock.PlayerColor player, TPiecePosition board, TPiecePosition next)
+        public override App.Clock.ActionSequence MoveFromBits(App.Clock.PlayerColor player, TPiecePosition board, TPiecePosition next)
         {
-            using (MoveList<TPiecePosition> moves = GetMoveIterator22(player, board))
+            using (MoveList<TPiecePosition> moves = GetMoveIterator(player, board))
             {
                 int index = moves.IndexOf(next);
                 if (index < 0)
@@ -117,7 +117,7 @@ namespace Checkers.Rules
                 }
                 // The ply passed here is zero because only the index lookup is needed from this
                 // list.
-                App.Clock.MoveList _moveCosts = ChooseMove22(player, board, 0);
+                App.Clock.MoveList _moveCosts = GetMoveList(player, board, 0);
                 return _moveCosts[index];
             }
         }
@@ -126,7 +126,7 @@ namespace Checkers.Rules
         /// Starts from a default position and applies the action sequence to it. The board argument
         /// is not used, so the result depends only on the actions.
         /// </summary>
-        public override TPiecePosition MoveToBits2222(App.Clock.PlayerColor player, TPiecePosition board, App.Clock.ActionSequence actions)
+        public override TPiecePosition MoveToBits(App.Clock.PlayerColor player, TPiecePosition board, App.Clock.ActionSequence actions)
         {
             TPiecePosition _coming;
             _coming = new TPiecePosition();
@@ -162,7 +162,7 @@ namespace Checkers.Rules
             }
         }
 
-        public App.Clock.MoveStatus ValidateMove22(App.Clock.PlayerColor player, TPiecePosition board, int ply)
+        public App.Clock.MoveStatus GetQuickStatus(App.Clock.PlayerColor player, TPiecePosition board, int ply)
         {
             if (!board.HasMoreCaptures)
             {
@@ -175,7 +175,7 @@ namespace Checkers.Rules
             return App.Clock.MoveStatus.Illegal;
         }
 
-        public App.Clock.MoveStatus CheckGameStatus22(App.Clock.PlayerColor player, TPiecePosition board)
+        public App.Clock.MoveStatus GetNoMoveStatus(App.Clock.PlayerColor player, TPiecePosition board)
         {
             if (player == App.Clock.PlayerColor.White)
             {
@@ -184,13 +184,13 @@ namespace Checkers.Rules
             return App.Clock.MoveStatus.Timeout;
         }
 
-        public string FormatMove22(App.Clock.PlayerColor player, TPiecePosition board, int index, TPiecePosition next)
+        public string FormatMove(App.Clock.PlayerColor player, TPiecePosition board, int ply, TPiecePosition next)
         {
-            App.Clock.ActionSequence actions = MoveFromBits2222(player, board, next);
+            App.Clock.ActionSequence actions = MoveFromBits(player, board, next);
             return actions.GetNotation();
         }
 
-        public MoveList<TPiecePosition> GetMoveIterator22(App.Clock.PlayerColor player, TPiecePosition board)
+        public MoveList<TPiecePosition> GetMoveIterator(App.Clock.PlayerColor player, TPiecePosition board)
         {
             MoveList<TPiecePosition> moves = MoveList<TPiecePosition>.Create();
             TRuleSet ruleSet = this.ruleSet;
@@ -222,7 +222,7 @@ namespace Checkers.Rules
             this.changed = true;
         }
 
-        public void CollectMoves222(App.Clock.PlayerColor player, TPiecePosition board, ref BoardGame.Collections.MoveList<TPiecePosition> path)
+        public void RecordCapture(App.Clock.PlayerColor player, TPiecePosition board, ref BoardGame.Collections.MoveList<TPiecePosition> path)
         {
             this.changed = true;
         }
@@ -247,7 +247,7 @@ namespace Checkers.Rules
         private int cursor;
 
         /// <summary>
-        /// The cursor starts at -1 so that the first TryNext2 moves it onto index 0.
+        /// The cursor starts at -1 so that the first TryNext moves it onto index 0.
         /// </summary>
         public static MoveList<TPiecePosition> Create()
         {
@@ -283,7 +283,7 @@ namespace Checkers.Rules
         /// The cursor is advanced before the bounds check. After the end is reached it keeps
         /// growing on each call, and further calls still return false.
         /// </summary>
-        public bool TryNext2(out TPiecePosition move)
+        public bool TryNext(out TPiecePosition move)
         {
             cursor++;
             if (cursor < moves.Count)
@@ -360,7 +360,7 @@ namespace Checkers.Rules
         /// Folds each position along the capture path into one combined position. That result is
         /// pushed as a single move.
         /// </summary>
-        public void CollectMoves222(App.Clock.PlayerColor player, TPiecePosition board, ref BoardGame.Collections.MoveList<TPiecePosition> path)
+        public void RecordCapture(App.Clock.PlayerColor player, TPiecePosition board, ref BoardGame.Collections.MoveList<TPiecePosition> path)
         {
             TPiecePosition result;
             result = default(TPiecePosition);
@@ -433,7 +433,7 @@ namespace Checkers.Rules
         /// The local board copy is advanced after each step, so the masks always compare
         /// consecutive positions.
         /// </summary>
-        public void CollectMoves222(App.Clock.PlayerColor player, TPiecePosition board, ref BoardGame.Collections.MoveList<TPiecePosition> path)
+        public void RecordCapture(App.Clock.PlayerColor player, TPiecePosition board, ref BoardGame.Collections.MoveList<TPiecePosition> path)
         {
             App.Clock.ActionSequence sequence = new App.Clock.ActionSequence();
             App.Clock.PlayerColor opponent = App.Clock.ColorUtil.Opponent(player);
@@ -476,7 +476,7 @@ namespace Checkers.Rules
 
     /// <summary>
     /// Variant of the rules with the win and loss results swapped. These methods hide the base ones
-    /// with new; the class implements IRuleEngine again, so EvaluateState2222 in the base class,
+    /// with new; the class implements IRuleEngine again, so EvaluateState in the base class,
     /// which calls them through that interface, reaches these versions.
     /// </summary>
     internal class ReversedGameRules<TPiecePosition, TRuleSet> : GameRules<TPiecePosition, TRuleSet>
@@ -488,7 +488,7 @@ namespace Checkers.Rules
         where TRuleSet : IRuleSet<TPiecePosition, uint>, new()
     {
 
-        public new App.Clock.MoveStatus CheckGameStatus22(App.Clock.PlayerColor player, TPiecePosition board)
+        public new App.Clock.MoveStatus GetNoMoveStatus(App.Clock.PlayerColor player, TPiecePosition board)
         {
             if (player == App.Clock.PlayerColor.White)
             {
@@ -498,7 +498,7 @@ namespace Checkers.Rules
         }
 
 
-        public new App.Clock.MoveStatus ValidateMove22(App.Clock.PlayerColor player, TPiecePosition board, int ply)
+        public new App.Clock.MoveStatus GetQuickStatus(App.Clock.PlayerColor player, TPiecePosition board, int ply)
         {
             if (!board.HasMoreCaptures)
             {

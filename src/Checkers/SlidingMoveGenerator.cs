@@ -202,7 +202,7 @@ internal static class SlidingMoveGenerator {
                 moves.Add(newBoard);
                 // No continuation exists, so the path ending in this step is handed to the
                 // collector as a finished sequence.
-                collection.CollectMoves222(color, board, ref moves);
+                collection.RecordCapture(color, board, ref moves);
                 moves.RemoveLast();
             }
         }
@@ -260,7 +260,7 @@ internal static class SlidingMoveGenerator {
             // the captured kings.
             newBoard.SetKings(movablePieces1 | finalValidMoves & promotionSquares);
             moves.Add(newBoard);
-            collection.CollectMoves222(color, board, ref moves);
+            collection.RecordCapture(color, board, ref moves);
             moves.RemoveLast();
         }
     }
@@ -306,7 +306,7 @@ internal static class SlidingMoveGenerator {
         }
         else {
             moves.Add(newBoard);
-            collection.CollectMoves222(color, board, ref moves);
+            collection.RecordCapture(color, board, ref moves);
             moves.RemoveLast();
         }
     }
@@ -417,7 +417,7 @@ internal static class SlidingMoveGenerator {
                 newBoard.SetKings(pieces | move | movablePieces);
                 newBoard.SetPieces(DirectionHelper.Opponent(color), moveablePieces);
                 moves.Add(newBoard);
-                collection.CollectMoves222(color, board, ref moves);
+                collection.RecordCapture(color, board, ref moves);
                 moves.RemoveLast();
                 remainingMoves ^= move;
             }

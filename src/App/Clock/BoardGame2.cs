@@ -121,14 +121,14 @@ namespace App.Clock {
 		protected const int PlayerKey = 2;
 		protected const int HistoryKey = 3;
 		
-		public abstract MoveList ChooseMove22(PlayerColor movingPlayer, TBoard currentBoard, int moveNumber);
+		public abstract MoveList GetMoveList(PlayerColor movingPlayer, TBoard currentBoard, int moveNumber);
 		protected abstract TBoard CreateInitialBoard();
 		protected abstract PlayerColor InitialPlayer();
 		public abstract void ShiftBack(Displacement displacement, PlayerColor movingPlayer);
-		public abstract Move MoveFromBits2222(PlayerColor movingPlayer, TBoard currentBoard, TMove bitMove);
-		public abstract TMove MoveToBits2222(PlayerColor movingPlayer, TBoard currentBoard, Move move);
-		public abstract GameState EvaluateState2222(TBoard currentBoard, PlayerColor movingPlayer, int moveNumber);
-		protected abstract TMove GetBitMove22(PlayerColor movingPlayer, TBoard currentBoard, int index);
+		public abstract Move MoveFromBits(PlayerColor movingPlayer, TBoard currentBoard, TMove bitMove);
+		public abstract TMove MoveToBits(PlayerColor movingPlayer, TBoard currentBoard, Move move);
+		public abstract GameState EvaluateState(TBoard currentBoard, PlayerColor movingPlayer, int moveNumber);
+		protected abstract TMove GetBitMove(PlayerColor movingPlayer, TBoard currentBoard, int index);
 		
 		public GameSnapshot Timers {
 			get { return new GameSnapshot {
@@ -141,7 +141,7 @@ namespace App.Clock {
 		public virtual bool CanPass() { return false; }
 		
 		public GameState State { get {
-			return EvaluateState2222(board, player, TotalMoves);
+			return EvaluateState(board, player, TotalMoves);
 		} }
 		
 		public int MoveNumber { get {
@@ -169,7 +169,7 @@ namespace App.Clock {
 		/// history entry is added before the turn passes.
 		/// </summary>
 		public void ApplyMove(int index) {
-			TMove move = GetBitMove22(player, board, index);
+			TMove move = GetBitMove(player, board, index);
 			board.MakeMove(player, move);
 			moveHistory.AddLast(move);
 			player = ColorUtil.Opponent(player);
@@ -184,7 +184,7 @@ namespace App.Clock {
 			moveHistory.RemoveLast();
 			player = ColorUtil.Opponent(player);
 			board.UnmakeMove(player, move);
-			return MoveFromBits2222(player, board, move);
+			return MoveFromBits(player, board, move);
 		}
 		/// <summary>
 		/// True whenever at least one move is recorded.
@@ -206,7 +206,7 @@ namespace App.Clock {
 				TMove bitMove = node.Value;
 				c = ColorUtil.Opponent(c);
 				b.UnmakeMove(c, bitMove);
-				moves[count - 1 - done] = MoveFromBits2222(c, b, bitMove);
+				moves[count - 1 - done] = MoveFromBits(c, b, bitMove);
 				done++;
 			} }
 			return moves;
@@ -221,7 +221,7 @@ namespace App.Clock {
 			TBoard b = CreateInitialBoard();
 			PlayerColor c = InitialPlayer();
 			for (int i = 0; i < moves.Length; i++) {
-				TMove bitMove = MoveToBits2222(c, b, moves[i]);
+				TMove bitMove = MoveToBits(c, b, moves[i]);
 				moveHistory.AddLast(bitMove);
 				b.MakeMove(c, bitMove);
 				c = ColorUtil.Opponent(c);
@@ -241,7 +241,7 @@ namespace App.Clock {
 			board.Shift(displacement);
 			player = movingPlayer;
 		}
-		public MoveList Moves { get { return ChooseMove22(player, board, TotalMoves); } }
+		public MoveList Moves { get { return GetMoveList(player, board, TotalMoves); } }
 		public void ClearHistory() {
 			moveHistory.Clear();
 			board = CreateInitialBoard();

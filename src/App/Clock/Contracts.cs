@@ -78,17 +78,17 @@ namespace App.Clock
         where TIterator : IMoveIterator<TMove>
     {
         /// <summary>The cheap state check: Illegal while the game goes on.</summary>
-        MoveStatus ValidateMove22(PlayerColor player, TBoard board, int ply);
+        MoveStatus GetQuickStatus(PlayerColor player, TBoard board, int ply);
 
         /// <summary>The full state check, with the repetition rule.</summary>
-        GameState EvaluateState2222(TBoard board, PlayerColor player, int ply);
+        GameState EvaluateState(TBoard board, PlayerColor player, int ply);
 
-        TIterator GetMoveIterator22(PlayerColor player, TBoard board);
+        TIterator GetMoveIterator(PlayerColor player, TBoard board);
 
         /// <summary>The result when the side to move has no move.</summary>
-        MoveStatus CheckGameStatus22(PlayerColor player, TBoard board);
+        MoveStatus GetNoMoveStatus(PlayerColor player, TBoard board);
 
-        string FormatMove22(PlayerColor player, TBoard board, int ply, TMove move);
+        string FormatMove(PlayerColor player, TBoard board, int ply, TMove move);
     }
 
     /// <summary>
@@ -102,7 +102,7 @@ namespace App.Clock
         /// <summary>True when the position has exactly one move.</summary>
         bool IsExhausted { get; }
 
-        bool TryNext2(out TMove move);
+        bool TryNext(out TMove move);
     }
 
     /// <summary>

@@ -212,7 +212,7 @@ namespace App.Clock
             {
                 Bitboard move = search.Search(game.CurrentPlayer, game.CurrentBoard, game.TotalMoves, limit, maximum, cancel);
                 Int32 index;
-                using (Checkers.Rules.MoveList<Bitboard> moves = game.GetMoveIterator22(game.CurrentPlayer, game.CurrentBoard))
+                using (Checkers.Rules.MoveList<Bitboard> moves = game.GetMoveIterator(game.CurrentPlayer, game.CurrentBoard))
                 {
                     index = moves.IndexOf(move);
                 }

@@ -228,7 +228,7 @@ namespace App.Clock
 		short AlphaBeta(int alpha, int depth, short alpha2, short beta2, TMove lastMove, ref TMove bestMove)
 		{
 			// The first two plies use the fuller state check; deeper plies use the cheaper one.
-			var state = depth > 2 ? rules.ValidateMove22(sideToMove, position, plyBase + depth) : rules.EvaluateState2222(position, sideToMove, plyBase + depth).Status;
+			var state = depth > 2 ? rules.GetQuickStatus(sideToMove, position, plyBase + depth) : rules.EvaluateState(position, sideToMove, plyBase + depth).Status;
 			if (state != MoveStatus.Illegal)
 				return ScoreForState(state, depth);
 
@@ -255,11 +255,11 @@ namespace App.Clock
 
 			var toReturn = NoScore;
 		    
-			using (var coresWrapper = rules.GetMoveIterator22(sideToMove, position))
+			using (var coresWrapper = rules.GetMoveIterator(sideToMove, position))
             {
                 if (coresWrapper.HasMore)
                 {
-                    return ScoreForState(rules.CheckGameStatus22(sideToMove, position), depth);
+                    return ScoreForState(rules.GetNoMoveStatus(sideToMove, position), depth);
                 }
 
                 var cores = coresWrapper.IsExhausted;
@@ -286,7 +286,7 @@ namespace App.Clock
                     }
                     else
                     {
-                        if (!coresWrapper.TryNext2(out move))
+                        if (!coresWrapper.TryNext(out move))
                             break;
 
                         if (gotRecord && move.Equals(record.Board))
@@ -360,7 +360,7 @@ namespace App.Clock
 			var move = lastMove;
 			for (var i = 0; i <= searchDepth; i++)
 			{
-				builder.Append(rules.FormatMove22(aiColor, cores, plyBase, move)).Append(" ");
+				builder.Append(rules.FormatMove(aiColor, cores, plyBase, move)).Append(" ");
 				
 				// cores is a copy of board, so playing moves here leaves board as it was.
 				cores.MakeMove(aiColor, move);
