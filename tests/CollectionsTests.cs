@@ -14,7 +14,7 @@ namespace Program.Tests
             public int Id;
             public int Hash;
 
-            public int Count() { return Hash; }
+            public int GetHash() { return Hash; }
             public bool Equals(Key other) { return Id == other.Id; }
         }
 

@@ -133,7 +133,7 @@ namespace Program.Tests
             var coder = MoveSequenceCoder<Bitboard>.Create();
             var probe = new Checkers.Rules.ChangeProbe<Bitboard>();
 
-            SlidingMoveGenerator.AddRayMoves(Diagonals.NorthEast, PlayerColor.Black, board.LightPieces, board.DarkPieces, 0u, board.Occupancy, 0xF0000000u, board,
+            SlidingMoveGenerator.AddRayMoves(Diagonals.NorthEast, PlayerColor.Black, board.LightPieces, board.DarkPieces, 0u, board.EmptySquares, 0xF0000000u, board,
                 new VerticalMoveFunctor<DiagonalPair>(DiagonalPair.Up), ref path, ref coder, ref probe);
             coder.Decode(ref path);
 

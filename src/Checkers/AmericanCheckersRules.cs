@@ -39,9 +39,9 @@ internal struct AmericanCheckersRules : IRuleSet<Bitboard, uint> {
             for (; kings != 0; kings &= kings - 1) {
                 uint king = BitUtils.LowestSetBit(kings);
                 foreach (ILayerShifter<uint> direction in Diagonals.Directions) {
-                    uint target = SlidingMoveGenerator.ApplyForwardMask(direction, king, board.Occupancy);
+                    uint target = SlidingMoveGenerator.ApplyForwardMask(direction, king, board.EmptySquares);
                     if (target != 0)
-                        collection.RecordJump(color, king, target);
+                        collection.RecordKingStep(color, king, target);
                 }
             }
             return;
@@ -58,7 +58,7 @@ internal struct AmericanCheckersRules : IRuleSet<Bitboard, uint> {
     public static uint Jumpers(PlayerColor color, Bitboard board) {
         DiagonalPair forward = Forward(color);
         uint opponents = board.GetPieces(ColorUtil.Opponent(color));
-        uint empty = board.Occupancy;
+        uint empty = board.EmptySquares;
         uint jumpers = 0;
         foreach (ILayerShifter<uint> direction in Diagonals.Directions) {
             uint movers = direction == forward.LowerPlane || direction == forward.UpperPlane ? board.GetPieces(color) : board.GetKingSquares(color);
@@ -80,7 +80,7 @@ internal struct AmericanCheckersRules : IRuleSet<Bitboard, uint> {
         uint promotion = PromotionSquares(color);
         uint opponents = board.GetPieces(opponent);
         uint opponentKings = board.GetKingSquares(opponent);
-        uint empty = board.Occupancy;
+        uint empty = board.EmptySquares;
         var path = MoveList<Bitboard>.Create();
         var coder = MoveSequenceCoder<Bitboard>.Create();
 
@@ -99,7 +99,7 @@ internal struct AmericanCheckersRules : IRuleSet<Bitboard, uint> {
                 coder.Decode(ref path);
                 Bitboard current = SlidingMoveGenerator.ApplyMoves(board, ref path);
                 piece = SlidingMoveGenerator.GetOverlap(current, ref path, color);
-                empty = current.Occupancy & ~SlidingMoveGenerator.GetDifference(current, board, opponent);
+                empty = current.EmptySquares & ~SlidingMoveGenerator.GetDifference(current, board, opponent);
                 opponents = current.GetPieces(opponent);
                 opponentKings = current.GetKingSquares(opponent);
             }

@@ -77,7 +77,7 @@ namespace Checkers {
 
     #region ---- interface ICountable ----
 
-    public int Count() { return Bitboard32.HashBits(LightPieces, DarkPieces, Kings); }
+    public int GetHash() { return Bitboard32.HashBits(LightPieces, DarkPieces, Kings); }
 
     #endregion ---- interface ICountable ----
 
@@ -88,7 +88,7 @@ namespace Checkers {
     /// <summary>
     /// Set bits mark squares holding no piece of either side.
     /// </summary>
-    public uint Occupancy { get { return ~(LightPieces | DarkPieces); } }
+    public uint EmptySquares { get { return ~(LightPieces | DarkPieces); } }
     public uint OccupiedSquares { get { return LightPieces | DarkPieces; } }
     public void Clear() { LightPieces = 0; DarkPieces = 0; Kings = 0; }
     public uint GetMovableSquares(PlayerColor color) { return GetPieces(color) & ~Kings; }
@@ -180,8 +180,8 @@ namespace Checkers {
 
     public Square GetSize() { return Bitboard32.CreateDefaultSize(); }
 
-    public bool HasMoreCaptures { get { return LightPieces != 0; } }
-    public bool IsTerminal { get { return DarkPieces != 0; } }
+    public bool HasBlackPieces { get { return LightPieces != 0; } }
+    public bool HasWhitePieces { get { return DarkPieces != 0; } }
 
     public string Notation { get { return ToString(); } }
     public override string ToString() {
@@ -221,11 +221,11 @@ namespace Checkers {
 
     #region ---- interface INodeSlot ----
 
-    public IPersistable GetNode() { return new DictionaryNode { { LightKey, Bitboard32.ToSquare(LightPieces) }, { DarkKey, Bitboard32.ToSquare(DarkPieces) },
-    { KingsKey, Bitboard32.ToSquare(Kings) }, }; }
+    public IPersistable GetNode() { return new DictionaryNode { { LightKey, Bitboard32.ToNode(LightPieces) }, { DarkKey, Bitboard32.ToNode(DarkPieces) },
+    { KingsKey, Bitboard32.ToNode(Kings) }, }; }
     public void SetNode(IPersistable node) {
       var dictionary = NodeConverter.Cast<DictionaryNode>(node);
-      LightPieces = Bitboard32.FromSquare(dictionary[LightKey]); DarkPieces = Bitboard32.FromSquare(dictionary[DarkKey]); Kings = Bitboard32.FromSquare(dictionary[KingsKey]);
+      LightPieces = Bitboard32.FromNode(dictionary[LightKey]); DarkPieces = Bitboard32.FromNode(dictionary[DarkKey]); Kings = Bitboard32.FromNode(dictionary[KingsKey]);
     }
 
 

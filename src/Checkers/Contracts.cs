@@ -15,7 +15,7 @@ internal interface IBoard<TBits, TBoard> : IBoardOperations<TBoard> {
     /// <summary>
     /// Squares holding no piece of either side.
     /// </summary>
-    TBits Occupancy { get; }
+    TBits EmptySquares { get; }
     /// <summary>
     /// Squares holding a man (not a king) of the given side.
     /// </summary>
@@ -23,11 +23,11 @@ internal interface IBoard<TBits, TBoard> : IBoardOperations<TBoard> {
     /// <summary>
     /// True while the side PlayerColor.Black still has pieces.
     /// </summary>
-    bool HasMoreCaptures { get; }
+    bool HasBlackPieces { get; }
     /// <summary>
     /// True while the side PlayerColor.White still has pieces.
     /// </summary>
-    bool IsTerminal { get; }
+    bool HasWhitePieces { get; }
     void ApplyMove(ActionSequence sequence);
 }
 
@@ -52,7 +52,7 @@ internal interface IRuleSet<TBoard, TBits> {
 /// </summary>
 internal interface IBoardFiller<TBoard, TBits> {
     void RecordStep(PlayerColor player, TBits from, TBits to, bool promote);
-    void RecordJump(PlayerColor player, TBits from, TBits to);
+    void RecordKingStep(PlayerColor player, TBits from, TBits to);
     void RecordCapture(PlayerColor player, TBoard board, ref BoardGame.Collections.MoveList<TBoard> path);
 }
 

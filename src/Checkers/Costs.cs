@@ -164,11 +164,11 @@ namespace Checkers.Rules
 
         public App.Clock.MoveStatus GetQuickStatus(App.Clock.PlayerColor player, TPiecePosition board, int ply)
         {
-            if (!board.HasMoreCaptures)
+            if (!board.HasBlackPieces)
             {
                 return App.Clock.MoveStatus.Timeout;
             }
-            if (!board.IsTerminal)
+            if (!board.HasWhitePieces)
             {
                 return App.Clock.MoveStatus.GameOver;
             }
@@ -217,7 +217,7 @@ namespace Checkers.Rules
             this.changed = true;
         }
 
-        public void RecordJump(App.Clock.PlayerColor player, uint from, uint to)
+        public void RecordKingStep(App.Clock.PlayerColor player, uint from, uint to)
         {
             this.changed = true;
         }
@@ -271,7 +271,7 @@ namespace Checkers.Rules
             }
         }
 
-        public bool IsExhausted
+        public bool HasSingleMove
         {
             get
             {
@@ -312,7 +312,7 @@ namespace Checkers.Rules
             return moves.IndexOf(move); // порядковый номер хода в списке ходов
         }
 
-        public bool HasMore
+        public bool IsEmpty
         {
             get
             {
@@ -345,9 +345,9 @@ namespace Checkers.Rules
         }
 
         /// <summary>
-        /// A jump is stored with both squares set in the piece mask and in the king mask.
+        /// A king's step is stored with both squares set in the piece mask and in the king mask.
         /// </summary>
-        public void RecordJump(App.Clock.PlayerColor player, uint from, uint to)
+        public void RecordKingStep(App.Clock.PlayerColor player, uint from, uint to)
         {
             TPiecePosition p;
             p = default(TPiecePosition);
@@ -407,7 +407,7 @@ namespace Checkers.Rules
                         ));
             if (promote)
             {
-                sequence.Append(App.Clock.BoardAction.Castle(
+                sequence.Append(App.Clock.BoardAction.Promote(
                             new App.Clock.BoardUnit(player, App.Clock.Direction.NorthEast, false),
                             new App.Clock.BoardUnit(player, App.Clock.Direction.East, false),
                             App.Clock.Bitboard32.ToPoint(to)
@@ -416,7 +416,7 @@ namespace Checkers.Rules
             moves.Add(sequence);
         }
 
-        public void RecordJump(App.Clock.PlayerColor player, uint from, uint to)
+        public void RecordKingStep(App.Clock.PlayerColor player, uint from, uint to)
         {
             App.Clock.ActionSequence sequence = new App.Clock.ActionSequence();
             sequence.Append(App.Clock.BoardAction.Step(
@@ -461,7 +461,7 @@ namespace Checkers.Rules
                 // appears afterwards, so a piece that is already a king is not promoted again.
                 if (ownKings == 0 && next.GetKingSquares(player) != 0)
                 {
-                    sequence.Append(App.Clock.BoardAction.Castle(
+                    sequence.Append(App.Clock.BoardAction.Promote(
                                 new App.Clock.BoardUnit(player, App.Clock.Direction.NorthEast, false),
                                 new App.Clock.BoardUnit(player, App.Clock.Direction.East, false),
                                 App.Clock.Bitboard32.ToPoint(next.GetKingSquares(player))
@@ -500,11 +500,11 @@ namespace Checkers.Rules
 
         public new App.Clock.MoveStatus GetQuickStatus(App.Clock.PlayerColor player, TPiecePosition board, int ply)
         {
-            if (!board.HasMoreCaptures)
+            if (!board.HasBlackPieces)
             {
                 return App.Clock.MoveStatus.GameOver;
             }
-            if (!board.IsTerminal)
+            if (!board.HasWhitePieces)
             {
                 return App.Clock.MoveStatus.Timeout;
             }

@@ -478,7 +478,7 @@ internal static class SlidingMoveGenerator {
                 pieces = current.GetKingSquares(color) & overlap;
                 // Squares captured earlier on the path are removed from this mask for the next
                 // pass.
-                empty = current.Occupancy & ~captured;
+                empty = current.EmptySquares & ~captured;
                 opponents = current.GetPieces(opponent);
                 opponentKings = current.GetKingSquares(opponent);
             }
@@ -513,7 +513,7 @@ internal static class SlidingMoveGenerator {
         where TVerticalMoverWhite : IPlanePair<uint>
         where TVerticalMoverBlack : IPlanePair<uint> {
         uint movable = board.GetMovableSquares(color);
-        uint occupancy = board.Occupancy;
+        uint occupancy = board.EmptySquares;
         bool isBlack = color == PlayerColor.Black;
         // Movable squares that have a square of occupancy one ShiftDown step away on either plane.
         uint candidates = isBlack ? ApplyVerticalBackwardMask(whiteMover, movable, occupancy) : ApplyVerticalBackwardMask(blackMover, movable, occupancy);
@@ -538,14 +538,14 @@ internal static class SlidingMoveGenerator {
         }
     }
     /// <summary>
-    /// Kings only. One RecordJump is made per pair of king and reachable square, over all four
+    /// Kings only. One RecordKingStep is made per pair of king and reachable square, over all four
     /// diagonals.
     /// </summary>
     public static void AddSquareAttacks<TBoard, TMoveCollection, TSquareMover>(TSquareMover squareMover, PlayerColor color, TBoard board, ref TMoveCollection collection)
         where TBoard : IBoard<uint, TBoard>, IEquatable<TBoard>
         where TMoveCollection : IBoardFiller<TBoard, uint>
         where TSquareMover : IBoardPlanes<uint> {
-        uint occupancy = board.Occupancy;
+        uint occupancy = board.EmptySquares;
         uint kings = board.GetKingSquares(color);
         // Kings that have a square of occupancy one ShiftDown step away in any diagonal.
         uint candidates = ApplySquareBackwardMask(squareMover, kings, occupancy);
@@ -557,7 +557,7 @@ internal static class SlidingMoveGenerator {
 
             while (movablePiecePositions != 0) {
                 uint target = BitUtils.LowestSetBit(movablePiecePositions);
-                collection.RecordJump(color, piece, target);
+                collection.RecordKingStep(color, piece, target);
                 movablePiecePositions ^= target;
             }
 

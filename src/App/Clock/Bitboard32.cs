@@ -50,12 +50,12 @@ namespace App.Clock
             return new Square(8, 8);
         }
 
-        public static IPersistable ToSquare(uint bits)
+        public static IPersistable ToNode(uint bits)
         {
             return NodeConverter.ToNode(bits);
         }
 
-        public static uint FromSquare(IPersistable node)
+        public static uint FromNode(IPersistable node)
         {
             return NodeConverter.GetUInt(node);
         }

@@ -52,7 +52,7 @@ namespace App.Clock
         }
         
         //Factory method
-        static public BoardAction Castle(BoardUnit movedPiece, BoardUnit secondPiece, Square square)
+        static public BoardAction Promote(BoardUnit movedPiece, BoardUnit secondPiece, Square square)
         {
             // Both pieces take the same square as From and To.
             return new BoardAction(PieceType.Wall, movedPiece, square, secondPiece, square);

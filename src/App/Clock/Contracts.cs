@@ -97,10 +97,10 @@ namespace App.Clock
     internal interface IMoveIterator<TMove> : IDisposable
     {
         /// <summary>True when the position has no move.</summary>
-        bool HasMore { get; }
+        bool IsEmpty { get; }
 
         /// <summary>True when the position has exactly one move.</summary>
-        bool IsExhausted { get; }
+        bool HasSingleMove { get; }
 
         bool TryNext(out TMove move);
     }

@@ -257,12 +257,12 @@ namespace App.Clock
 		    
 			using (var coresWrapper = rules.GetMoveIterator(sideToMove, position))
             {
-                if (coresWrapper.HasMore)
+                if (coresWrapper.IsEmpty)
                 {
                     return ScoreForState(rules.GetNoMoveStatus(sideToMove, position), depth);
                 }
 
-                var cores = coresWrapper.IsExhausted;
+                var cores = coresWrapper.HasSingleMove;
 
                 // At the root a table hit with this iterator flag returns at once and marks the
                 // search resolved.

@@ -7,7 +7,7 @@ namespace BoardGame.Collections
     /// </summary>
     internal interface ICountable
     {
-        int Count();
+        int GetHash();
     }
 
     /// <summary>
@@ -45,7 +45,7 @@ namespace BoardGame.Collections
 
         public bool TryGet(K key, out V value)
         {
-            int first = (key.Count() & mask) * ways;
+            int first = (key.GetHash() & mask) * ways;
             for (int i = first; i < first + ways; i++)
             {
                 if (slots[i].Used && slots[i].Key.Equals(key))
@@ -63,7 +63,7 @@ namespace BoardGame.Collections
         /// </summary>
         public void Put(K key, V value)
         {
-            int first = (key.Count() & mask) * ways;
+            int first = (key.GetHash() & mask) * ways;
             int i = first;
             while (i < first + ways - 1 && !(slots[i].Used && slots[i].Key.Equals(key)))
             {
