@@ -22,14 +22,14 @@ internal sealed class MaterialEvaluator : ISearchEngine<Bitboard, Bitboard> {
     /// Taken off a won score for each ply between the root and the win, so a nearer win scores
     /// higher.
     /// </summary>
-    public int Evaluation { get { return 1; } }
+    public int PlyPenalty { get { return 1; } }
 
     /// <summary>
     /// Depth left for the position reached by a move, color being the side to move there. A
     /// forced move (the only one) costs no depth, and at the horizon a capture still open is
     /// played out (quiescence); the search caps both extensions.
     /// </summary>
-    public int Search(int depth, PlayerColor color, ref Bitboard board, bool singleMove, short alpha) {
+    public int GetNextDepth(int depth, PlayerColor color, ref Bitboard board, bool singleMove, short alpha) {
         if (singleMove)
             return depth;
         if (depth > 1)

@@ -132,7 +132,7 @@ namespace App.Clock {
 		
 		public GameSnapshot Timers {
 			get { return new GameSnapshot {
-				Board = GetPosition(), Move = GetDimensions(), Color = CurrentPlayer, State = State, IsDisplaced = CanPass()
+				Board = GetSize(), Move = GetShift(), Color = CurrentPlayer, State = State, IsDisplaced = CanPass()
 			}; }
 		}
 		
@@ -154,8 +154,8 @@ namespace App.Clock {
 		
 		public PlayerColor CurrentPlayer { get { return player; } }
 		
-		protected virtual Displacement GetDimensions() { return board.GetShift(); }
-		protected virtual Square GetPosition() { return board.GetSize(); }
+		protected virtual Displacement GetShift() { return board.GetShift(); }
+		protected virtual Square GetSize() { return board.GetSize(); }
 		
 		/// <summary>
 		/// The elapsed time is not used here.

@@ -114,10 +114,10 @@ namespace App.Clock
         short Evaluate(PlayerColor player, TBoard board, TMove lastMove);
 
         /// <summary>What each ply takes off the score of a won or lost game.</summary>
-        int Evaluation { get; }
+        int PlyPenalty { get; }
 
         /// <summary>The remaining depth below a move, given the depth above it.</summary>
-        int Search(int depth, PlayerColor player, ref TBoard board, bool singleMove, short alpha);
+        int GetNextDepth(int depth, PlayerColor player, ref TBoard board, bool singleMove, short alpha);
     }
 
     /// <summary>
@@ -126,16 +126,16 @@ namespace App.Clock
     internal interface IBoardGeometry
     {
         /// <summary>Moves searched.</summary>
-        int Columns { get; }
+        int MovesSearched { get; }
 
         /// <summary>Current depth.</summary>
-        int Rows { get; }
+        int Depth { get; }
 
         /// <summary>Transposition table hits, in percent.</summary>
-        int MinIndex { get; }
+        int TableHitRate { get; }
 
         /// <summary>Score of the best line.</summary>
-        int MaxIndex { get; }
+        int Score { get; }
 
         /// <summary>The best line.</summary>
         string Notation { get; }

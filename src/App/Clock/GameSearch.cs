@@ -115,17 +115,17 @@ namespace App.Clock
 			return result;
 		}
 
-		public int Columns
+		public int MovesSearched
 		{
 			get { return movesSearched; }
 		}
 
-	    public int Rows
+	    public int Depth
 	    {
 			get { return currentDepth; }
 	    }
 
-	    public int MinIndex
+	    public int TableHitRate
 	    {
 			// Table hit rate in percent; zero before any lookup.
 			get
@@ -137,7 +137,7 @@ namespace App.Clock
 			}
 	    }
 
-	    public int MaxIndex
+	    public int Score
 	    {
 			get { return score; }
 	    }
@@ -164,7 +164,7 @@ namespace App.Clock
 		    rootReply = default(TMove);
 			position = board;
 			searchDepth = treeDepth;
-			// Extensions from evaluator.Search may go at most 8 plies past the nominal depth.
+			// Extensions from evaluator.GetNextDepth may go at most 8 plies past the nominal depth.
 			depthLimit = treeDepth + 8;
 
 			// Full window, from NoScore to 32767.
@@ -195,13 +195,13 @@ namespace App.Clock
 		    switch (state)
 			{
 		        case MoveStatus.GameOver:
-					// Wins found sooner score higher: each extra ply takes evaluator.Evaluation
+					// Wins found sooner score higher: each extra ply takes evaluator.PlyPenalty
 					// off 25000.
-					value = (short)(25000 - (depth - 1) * evaluator.Evaluation);
+					value = (short)(25000 - (depth - 1) * evaluator.PlyPenalty);
 					break;
 
 				case MoveStatus.Timeout:
-					value = (short)(-25000 + (depth - 1) * evaluator.Evaluation);
+					value = (short)(-25000 + (depth - 1) * evaluator.PlyPenalty);
 					break;
 
 				case MoveStatus.Abandoned:
@@ -243,7 +243,7 @@ namespace App.Clock
 				// least as wide.
 				if (record.Depth >= alpha && record.Alpha <= alpha2 && record.Beta >= beta2)
 				{
-					bestMove = record.Board;
+					bestMove = record.BestMove;
 					return ScoreFromRecord(record, depth);
 				}
 			}
@@ -268,7 +268,7 @@ namespace App.Clock
                 // search resolved.
                 if (depth == 1 && gotRecord && cores)
                 {
-                    bestMove = record.Board;
+                    bestMove = record.BestMove;
                     resolvedFromTable = true;
                     return ScoreFromRecord(record, depth);
                 }
@@ -281,7 +281,7 @@ namespace App.Clock
                 {
                     if (first)
                     {
-                        move = record.Board;
+                        move = record.BestMove;
                         first = false;
                     }
                     else
@@ -289,7 +289,7 @@ namespace App.Clock
                         if (!coresWrapper.TryNext(out move))
                             break;
 
-                        if (gotRecord && move.Equals(record.Board))
+                        if (gotRecord && move.Equals(record.BestMove))
                             continue;
                     }
 
@@ -300,7 +300,7 @@ namespace App.Clock
                     // before UnmakeMove, since position and sideToMove are shared search state.
                     position.MakeMove(sideToMove, move);
                     sideToMove = ColorUtil.Opponent(sideToMove);
-                    var value = (short)(-AlphaBeta(evaluator.Search(alpha, sideToMove, ref position, cores, alpha2), depth + 1, (short)(-(beta2)),
+                    var value = (short)(-AlphaBeta(evaluator.GetNextDepth(alpha, sideToMove, ref position, cores, alpha2), depth + 1, (short)(-(beta2)),
                                               (short)(-(alpha2)), move, ref currentMove));
                     sideToMove = ColorUtil.Opponent(sideToMove);
                     position.UnmakeMove(sideToMove, move);
@@ -337,7 +337,7 @@ namespace App.Clock
                 var shortValue = (short)(IsNegated(depth) ? -toReturn : toReturn);
                 var newRecord = new TranspositionEntry<TMove>
                                 {
-                                    Board = bestMove,
+                                    BestMove = bestMove,
                                     Score = shortValue,
                                     Depth = (byte)alpha,
                                     Alpha = alpha2,
@@ -371,7 +371,7 @@ namespace App.Clock
 				if (!tables[(int) aiColor].TryGet(cores, out record))
 					break;
 
-				move = record.Board;
+				move = record.BestMove;
 			}
 
 			principalVariation = builder.ToString();

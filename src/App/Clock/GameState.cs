@@ -49,7 +49,7 @@ namespace App.Clock
     /// </summary>
     internal struct TranspositionEntry<TMove>
     {
-        public TMove Board;
+        public TMove BestMove;
         public short Score;
         public byte Depth;
         public short Alpha;
