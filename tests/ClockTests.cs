@@ -198,8 +198,8 @@ namespace Program.Tests
             match.StartGame(RuleType.Checkers);
             match.SetController(PlayerColor.Black, PlayerType.Human);
             match.SetController(PlayerColor.White, PlayerType.Human);
-            match.RecordPlayerMove(PlayerColor.Black, limit, allowance);
-            match.RecordPlayerMove(PlayerColor.White, limit, allowance);
+            match.SetLimit(PlayerColor.Black, limit, allowance);
+            match.SetLimit(PlayerColor.White, limit, allowance);
             match.AddObserver(view);
             // Restart asks Black for a move; the player starts its clock as a board player does.
             match.Restart();
@@ -235,7 +235,7 @@ namespace Program.Tests
 
             public PlayerColor Color { get { return color; } set { color = value; } }
             public bool IsThinking { get { return false; } }
-            public void ComputeMove(MoveList moves, PlayerClocks clocks, int moveNumber, IMoveTimeLog timeLog) { timeLog.ClearDurations(); }
+            public void ComputeMove(MoveList moves, PlayerClocks clocks, int moveNumber, IMoveTimeLog timeLog) { timeLog.StartClock(); }
             public void SetDrawAcceptor(IDrawResponder responder) { }
             public void SetLimit(LimitType limit, TimeSpan time) { }
             public IPersistable GetNode() { return new DictionaryNode(); }
@@ -259,14 +259,14 @@ namespace Program.Tests
         private class StillGame : IGame
         {
             public int TotalMoves { get { return 1; } }
-            public bool IsOver { get { return false; } }
+            public bool HasHistory { get { return false; } }
             public ActionSequence[] History { get { return new ActionSequence[0]; } }
             public void ClearHistory() { }
-            public GameSnapshot Timers { get { return new GameSnapshot { Board = new Square(8, 8), Move = new BoardShift(), Color = PlayerColor.Black, State = State }; } }
+            public GameSnapshot Snapshot { get { return new GameSnapshot { Size = new Square(8, 8), Position = new BoardShift(), Color = PlayerColor.Black, State = State }; } }
             public int MoveNumber { get { return 0; } }
             public void Shift(BoardShift shift, PlayerColor player) { }
-            public void ShiftBack(BoardShift shift, PlayerColor player) { }
-            public ActionSequence GetLastMove() { return new ActionSequence(); }
+            public void CheckPosition(BoardShift shift, PlayerColor player) { }
+            public ActionSequence TakeBackMove() { return new ActionSequence(); }
             public PlayerColor CurrentPlayer { get { return PlayerColor.Black; } }
             public GameState State { get { return new GameState(MoveStatus.Illegal, null); } }
             public GameState ApplyMoveTime(int index, TimeSpan elapsed) { return State; }

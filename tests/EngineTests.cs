@@ -28,7 +28,7 @@ namespace Program.Tests
         public void EngineTakesTheFreeKing()
         {
             Match match = NewMatch(PlayerType.Human, PlayerType.Computer, TimeSpan.FromMilliseconds(300));
-            match.NotifyMoveMade(RulesTests.Position(Black, White), PlayerColor.White);
+            match.SetPosition(RulesTests.Position(Black, White), PlayerColor.White);
             match.Restart();
 
             ui.RunUntil(() => match.Moves.Length == 1, TimeSpan.FromSeconds(5));
@@ -78,7 +78,7 @@ namespace Program.Tests
             ((TestHuman)match.GetPlayer(PlayerColor.White)).Play(0);
             ui.RunUntil(() => match.Moves.Length == 1, TimeSpan.FromSeconds(5));
 
-            match.CompleteTurn();
+            match.Undo();
             ui.RunUntil(() => false, TimeSpan.FromSeconds(1));
 
             Assert.Empty(match.Moves);
@@ -92,8 +92,8 @@ namespace Program.Tests
             match.StartGame(RuleType.Checkers);
             match.SetController(PlayerColor.Black, black);
             match.SetController(PlayerColor.White, white);
-            match.RecordPlayerMove(PlayerColor.Black, LimitType.Depth, limit);
-            match.RecordPlayerMove(PlayerColor.White, LimitType.Depth, limit);
+            match.SetLimit(PlayerColor.Black, LimitType.Depth, limit);
+            match.SetLimit(PlayerColor.White, LimitType.Depth, limit);
             return match;
         }
 
@@ -125,7 +125,7 @@ namespace Program.Tests
             public int Index = -1;
 
             public void RecordDuration(int index, TimeSpan duration) { Index = index; }
-            public void ClearDurations() { }
+            public void StartClock() { }
         }
     }
 }

@@ -259,7 +259,7 @@ namespace Program.Tests
             match.StartGame(RuleType.Checkers);
             match.SetController(PlayerColor.Black, PlayerType.Human);
             match.SetController(PlayerColor.White, PlayerType.Human);
-            match.NotifyMoveMade(RulesTests.Position("c3", "d4"), PlayerColor.Black);
+            match.SetPosition(RulesTests.Position("c3", "d4"), PlayerColor.Black);
             match.Restart();
             lastGame.Data = Bytes(match.GetNode());
             Start();

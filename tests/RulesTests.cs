@@ -30,10 +30,10 @@ namespace Program.Tests
             for (int i = 0; i < count; i++)
             {
                 game.Shift(Position("e1 Ke5 a3", "f2 d4 f6 h8"), PlayerColor.Black);
-                BoardShift shown = game.Timers.Move;
+                BoardShift shown = game.Snapshot.Position;
                 shown.ApplyMove(game.Moves[i]);
                 game.ApplyMoveTime(i, TimeSpan.Zero);
-                Assert.True(shown == game.Timers.Move, "move " + i + ": " + game.Timers.Move);
+                Assert.True(shown == game.Snapshot.Position, "move " + i + ": " + game.Snapshot.Position);
             }
         }
 
@@ -53,7 +53,7 @@ namespace Program.Tests
 
             Assert.Equal(1, game.Moves.Count);
             game.ApplyMoveTime(0, TimeSpan.Zero);
-            Assert.True(Position("e5", "h8") == game.Timers.Move);
+            Assert.True(Position("e5", "h8") == game.Snapshot.Position);
         }
 
         [Fact]
@@ -64,7 +64,7 @@ namespace Program.Tests
 
             Assert.Equal(1, game.Moves.Count);
             game.ApplyMoveTime(0, TimeSpan.Zero);
-            Assert.True(Position("Kd8", "e7") == game.Timers.Move);
+            Assert.True(Position("Kd8", "e7") == game.Snapshot.Position);
             Assert.Equal(PlayerColor.White, game.CurrentPlayer);
         }
 
@@ -165,7 +165,7 @@ namespace Program.Tests
             {
                 ((TestHuman)match.GetPlayer(match.CurrentColor)).Play(index);
             }
-            match.CompleteTurn();
+            match.Undo();
             Assert.Equal(2, match.Moves.Length);
 
             var stream = new MemoryStream();
@@ -228,7 +228,7 @@ namespace Program.Tests
 
         public void ComputeMove(MoveList moves, PlayerClocks clocks, int moveNumber, IMoveTimeLog timeLog)
         {
-            timeLog.ClearDurations();
+            timeLog.StartClock();
             Pending = timeLog;
         }
 

@@ -258,8 +258,8 @@ namespace Program.Tests
         {
             var board = new Board();
             game = EngineCatalog.Instance.CreateGame(RuleType.Checkers);
-            board.SetSize(game.Timers.Board);
-            board.Shift(game.Timers.Move);
+            board.SetSize(game.Snapshot.Size);
+            board.Shift(game.Snapshot.Position);
             board.SetMoveList(game.Moves);
             return board;
         }
@@ -296,7 +296,7 @@ namespace Program.Tests
             using (var board = StartingPosition(out game))
             {
                 var moves = new List<ActionSequence>(game.Moves);
-                foreach (var piece in game.Timers.Move)
+                foreach (var piece in game.Snapshot.Position)
                     if (piece.Value.Color == game.CurrentPlayer && !moves.Exists(m => m.FindSourceSquare() == piece.Key))
                     {
                         board.Click(piece.Key.File, piece.Key.Rank);

@@ -150,7 +150,7 @@ namespace Checkers.Rules
         /// Rejects a setup that leaves either colour with no pieces. White is checked first, so a
         /// board with neither colour reports the white message.
         /// </summary>
-        public override void ShiftBack(App.Clock.BoardShift shift, App.Clock.PlayerColor player)
+        public override void CheckPosition(App.Clock.BoardShift shift, App.Clock.PlayerColor player)
         {
             if (shift.WhiteCount == 0)
             {

@@ -124,15 +124,15 @@ namespace App.Clock {
 		public abstract MoveList GetMoveList(PlayerColor movingPlayer, TBoard currentBoard, int moveNumber);
 		protected abstract TBoard CreateInitialBoard();
 		protected abstract PlayerColor InitialPlayer();
-		public abstract void ShiftBack(Displacement displacement, PlayerColor movingPlayer);
+		public abstract void CheckPosition(Displacement displacement, PlayerColor movingPlayer);
 		public abstract Move MoveFromBits(PlayerColor movingPlayer, TBoard currentBoard, TMove bitMove);
 		public abstract TMove MoveToBits(PlayerColor movingPlayer, TBoard currentBoard, Move move);
 		public abstract GameState EvaluateState(TBoard currentBoard, PlayerColor movingPlayer, int moveNumber);
 		protected abstract TMove GetBitMove(PlayerColor movingPlayer, TBoard currentBoard, int index);
 		
-		public GameSnapshot Timers {
+		public GameSnapshot Snapshot {
 			get { return new GameSnapshot {
-				Board = GetSize(), Move = GetShift(), Color = CurrentPlayer, State = State, IsDisplaced = CanPass()
+				Size = GetSize(), Position = GetShift(), Color = CurrentPlayer, State = State, IsDisplaced = CanPass()
 			}; }
 		}
 		
@@ -178,8 +178,8 @@ namespace App.Clock {
 		/// With empty history, this returns a default Move and changes nothing. Otherwise the turn
 		/// goes back first, so the move is unmade by the player who made it.
 		/// </summary>
-		public Move GetLastMove() {
-			if (!IsOver) return new Move();
+		public Move TakeBackMove() {
+			if (!HasHistory) return new Move();
 			TMove move = moveHistory.Last.Value;
 			moveHistory.RemoveLast();
 			player = ColorUtil.Opponent(player);
@@ -189,7 +189,7 @@ namespace App.Clock {
 		/// <summary>
 		/// True whenever at least one move is recorded.
 		/// </summary>
-		public bool IsOver { get { return moveHistory.Last != null; } }
+		public bool HasHistory { get { return moveHistory.Last != null; } }
 		public TBoard CurrentBoard { get { return board; } }
 		/// <summary>
 		/// Walks back from the current position on a copy of the board. Each bit move is converted

@@ -13,7 +13,7 @@ namespace App.Clock
         int TotalMoves { get; }
 
         /// <summary>True once a move has been recorded.</summary>
-        bool IsOver { get; }
+        bool HasHistory { get; }
 
         /// <summary>The moves played, oldest first.</summary>
         ActionSequence[] History { get; }
@@ -22,7 +22,7 @@ namespace App.Clock
         void ClearHistory();
 
         /// <summary>The board as the views set it up.</summary>
-        GameSnapshot Timers { get; }
+        GameSnapshot Snapshot { get; }
 
         /// <summary>The number of pieces on the initial board.</summary>
         int MoveNumber { get; }
@@ -31,10 +31,10 @@ namespace App.Clock
         void Shift(BoardShift shift, PlayerColor player);
 
         /// <summary>Checks a position that is about to be set up; throws RuleViolationException.</summary>
-        void ShiftBack(BoardShift shift, PlayerColor player);
+        void CheckPosition(BoardShift shift, PlayerColor player);
 
         /// <summary>Takes back the last move and returns it (an empty sequence when there is none).</summary>
-        ActionSequence GetLastMove();
+        ActionSequence TakeBackMove();
 
         PlayerColor CurrentPlayer { get; }
 
@@ -204,7 +204,7 @@ namespace App.Clock
         void RecordDuration(int index, TimeSpan duration);
 
         /// <summary>Starts the clock of the side to move.</summary>
-        void ClearDurations();
+        void StartClock();
     }
 
     /// <summary>

@@ -86,7 +86,7 @@ namespace App.Clock
 
         public void ComputeMove(MoveList moves, PlayerClocks clocks, Int32 moveNumber, IMoveTimeLog timeLog)
         {
-            timeLog.ClearDurations();
+            timeLog.StartClock();
             TimeSpan used = clocks[Color];
             Think(m_budget.ComputeBudget(moveNumber, used), m_budget.ApplyIncrement(used), (index, duration) =>
             {
@@ -143,7 +143,7 @@ namespace App.Clock
         public void UndoMove(ActionSequence move, CompletionCallback completed)
         {
             StopThinking();
-            m_game.GetLastMove();
+            m_game.TakeBackMove();
             completed();
         }
 

@@ -62,7 +62,7 @@ namespace App.Clock
         private Boolean m_suspended;
 
         // Set while a move duration is being recorded
-        private volatile Boolean m_inMethodCall;
+        private volatile Boolean m_recordingMove;
 
         private List<CompletionCallback> m_deferedTimerCallbacks;
 
@@ -153,7 +153,7 @@ namespace App.Clock
                 {
                     return false;
                 }
-                return m_game.IsOver && !IsBusy && !m_inMethodCall;
+                return m_game.HasHistory && !IsBusy && !m_recordingMove;
             }
         }
 
@@ -190,11 +190,11 @@ namespace App.Clock
             GetGame().ClearHistory();
         }
 
-        public BoardShift LastMove
+        public BoardShift Position
         {
             get
             {
-                return GetGame().Timers.Move;
+                return GetGame().Snapshot.Position;
             }
         }
 
@@ -210,14 +210,14 @@ namespace App.Clock
             }
         }
 
-        public void NotifyMoveMade(BoardShift shift, PlayerColor color)
+        public void SetPosition(BoardShift shift, PlayerColor color)
         {
             GetGame().Shift(shift, color);
         }
 
-        protected void RemoveMove(BoardShift shift, PlayerColor color)
+        protected void CheckPosition(BoardShift shift, PlayerColor color)
         {
-            GetGame().ShiftBack(shift, color);
+            GetGame().CheckPosition(shift, color);
         }
 
         public void Restart()
@@ -229,7 +229,7 @@ namespace App.Clock
 
         private void UndoLastMove(CompletionCallback onComplete)
         {
-            ActionSequence move = GetGame().GetLastMove();
+            ActionSequence move = GetGame().TakeBackMove();
             if (move.IsEmpty)
             {
                 return;
@@ -244,7 +244,7 @@ namespace App.Clock
             private set;
         }
 
-        public void CompleteTurn()
+        public void Undo()
         {
             IsBusy = true;
             Defer(() => UndoLastMove(() =>
@@ -358,7 +358,7 @@ namespace App.Clock
             ConcludeForColor(player, GameEndType.Drawn);
         }
 
-        public void PrepareTurn(PlayerColor color)
+        public void OfferDraw(PlayerColor color)
         {
             m_drawOfferer = color;
             m_drawOffered = true;
@@ -465,13 +465,13 @@ namespace App.Clock
             return true;
         }
 
-        public void RecordPlayerMove(PlayerColor color, LimitType limit, TimeSpan time)
+        public void SetLimit(PlayerColor color, LimitType limit, TimeSpan time)
         {
             GetPlayer(color).SetLimit(limit, time);
             m_clock.SetClock(color, limit, time);
         }
 
-        public void ClearDurations()
+        public void StartClock()
         {
             if (!AreAllPlayersSet())
             {
@@ -483,12 +483,12 @@ namespace App.Clock
 
         public void RecordDuration(Int32 index, TimeSpan duration)
         {
-            m_inMethodCall = true;
+            m_recordingMove = true;
             Defer(() =>
             {
                 m_dispatcher.Dispatch(() =>
                 {
-                    m_inMethodCall = false;
+                    m_recordingMove = false;
                     if (!AreAllPlayersSet())
                     {
                         return;
@@ -579,17 +579,17 @@ namespace App.Clock
             {
                 return;
             }
-            GameSnapshot snapshot = GetGame().Timers;
-            view.SetupBoard(snapshot.Board, snapshot.IsDisplaced, snapshot.Move, snapshot.Color);
+            GameSnapshot snapshot = GetGame().Snapshot;
+            view.SetupBoard(snapshot.Size, snapshot.IsDisplaced, snapshot.Position, snapshot.Color);
         }
 
         protected void ResetDisplacement()
         {
-            GameSnapshot gameDisplacement = GetGame().Timers;
+            GameSnapshot gameDisplacement = GetGame().Snapshot;
             m_clockTimes = default(PlayerClocks);
             ForEachParticipant(delegate(IGameView s)
             {
-                s.SetupBoard(gameDisplacement.Board, gameDisplacement.IsDisplaced, gameDisplacement.Move, gameDisplacement.Color);
+                s.SetupBoard(gameDisplacement.Size, gameDisplacement.IsDisplaced, gameDisplacement.Position, gameDisplacement.Color);
             });
             SetState(gameDisplacement.State);
         }
@@ -861,7 +861,7 @@ namespace App.Clock
             {
                 return false;
             }
-            if (LastMove != other.LastMove)
+            if (Position != other.Position)
             {
                 return false;
             }
@@ -873,13 +873,13 @@ namespace App.Clock
 
     internal class GameSnapshot
     {
-        public BoardShift Move
+        public BoardShift Position
         {
             get;
             set;
         }
 
-        public Square Board
+        public Square Size
         {
             get;
             set;

@@ -440,7 +440,7 @@ namespace App.Presentation
         {
             get
             {
-                return _undoCommand ?? (_undoCommand = new RelayCommand(() => _match.CompleteTurn(),
+                return _undoCommand ?? (_undoCommand = new RelayCommand(() => _match.Undo(),
                     () => !_isOver && !_match.IsBusy && HasHumanMoved));
             }
         }
@@ -462,7 +462,7 @@ namespace App.Presentation
         {
             get
             {
-                return _offerDrawCommand ?? (_offerDrawCommand = new RelayCommand(() => _match.PrepareTurn(_turn),
+                return _offerDrawCommand ?? (_offerDrawCommand = new RelayCommand(() => _match.OfferDraw(_turn),
                     () => IsHumanToMove && _match.IsReadyForMove));
             }
         }
@@ -653,13 +653,13 @@ namespace App.Presentation
             _match.SetController(other, _parameters.IsOpponentComputer ? PlayerType.Computer : PlayerType.Human);
             if (_parameters.IsBlitz)
             {
-                _match.RecordPlayerMove(human, LimitType.Time, _parameters.BlitzTime);
-                _match.RecordPlayerMove(other, LimitType.Time, _parameters.BlitzTime);
+                _match.SetLimit(human, LimitType.Time, _parameters.BlitzTime);
+                _match.SetLimit(other, LimitType.Time, _parameters.BlitzTime);
             }
             else
             {
-                _match.RecordPlayerMove(human, LimitType.Nodes, TimeSpan.Zero);
-                _match.RecordPlayerMove(other, _parameters.IsOpponentComputer ? LimitType.Depth : LimitType.Nodes,
+                _match.SetLimit(human, LimitType.Nodes, TimeSpan.Zero);
+                _match.SetLimit(other, _parameters.IsOpponentComputer ? LimitType.Depth : LimitType.Nodes,
                     _parameters.ComputerLevelTimePerMove);
             }
             _timeLimit = _parameters.IsBlitz ? _parameters.BlitzTime : TimeSpan.Zero;

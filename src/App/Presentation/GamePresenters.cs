@@ -640,7 +640,7 @@ namespace App.Presentation
             // The log is stored and cleared before subscribing and before the moves are shown. A
             // selection raised while the list is being set therefore finds the log ready.
             _timeLog = timeLog;
-            _timeLog.ClearDurations();
+            _timeLog.StartClock();
             _view.MoveSelected += OnMoveSelected;
             _view.SetMoveList(moves);
         }
