@@ -228,8 +228,8 @@ namespace App.Clock
 
         bool IsTimed { get; }
 
-        /// <summary>timeUsed is the current turn's time, timeLeft the side's whole time used.</summary>
-        TimeControlKind GetControlKind(TimeSpan timeUsed, TimeSpan timeLeft);
+        /// <summary>timeUsed is the current turn's time, totalUsed the side's whole time used.</summary>
+        TimeControlKind GetControlKind(TimeSpan timeUsed, TimeSpan totalUsed);
     }
 
     /// <summary>
@@ -237,9 +237,9 @@ namespace App.Clock
     /// </summary>
     internal interface ITimeBudget
     {
-        TimeSpan ComputeBudget(int nextMove, TimeSpan timeLeft);
+        TimeSpan ComputeBudget(int nextMove, TimeSpan timeUsed);
 
-        TimeSpan ApplyIncrement(TimeSpan timeLeft);
+        TimeSpan ComputeMaximum(TimeSpan timeUsed);
     }
 
     /// <summary>

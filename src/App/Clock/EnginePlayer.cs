@@ -88,7 +88,7 @@ namespace App.Clock
         {
             timeLog.StartClock();
             TimeSpan used = clocks[Color];
-            Think(m_budget.ComputeBudget(moveNumber, used), m_budget.ApplyIncrement(used), (index, duration) =>
+            Think(m_budget.ComputeBudget(moveNumber, used), m_budget.ComputeMaximum(used), (index, duration) =>
             {
                 // Match tells every player of a move but the one who made it.
                 m_game.ApplyMove(index);

@@ -25,7 +25,7 @@ namespace App.Clock
 			get { return false; }
 		}
 
-		public TimeControlKind GetControlKind(TimeSpan timeUsed, TimeSpan timeLeft)
+		public TimeControlKind GetControlKind(TimeSpan timeUsed, TimeSpan totalUsed)
 		{
 			return TimeControlKind.None;
 		}

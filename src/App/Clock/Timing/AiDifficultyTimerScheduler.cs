@@ -63,12 +63,12 @@ namespace App.Clock.Timing
             lateMoveDivisor = 20;
 		}
             
-		public TimeSpan ComputeBudget(int nextMove, TimeSpan timeLeft)
+		public TimeSpan ComputeBudget(int nextMove, TimeSpan timeUsed)
 		{
 	        // Beyond the curve every move gets one twentieth of the base time.
 	        if (nextMove > maxMovesInAdvance)
 	        {
-	            var base2 = ApplyIncrement(timeLeft);
+	            var base2 = ComputeMaximum(timeUsed);
 	            return new TimeSpan(base2.Ticks / lateMoveDivisor);
 	        }
 
@@ -84,17 +84,17 @@ namespace App.Clock.Timing
 	                ? curve[curve.Length - 1]
 	                : curve[index] + (curve[index + 1] - curve[index]) * (x - index);
             
-			return new TimeSpan((long)(ApplyIncrement(timeLeft).Ticks * percent));
+			return new TimeSpan((long)(ComputeMaximum(timeUsed).Ticks * percent));
 		}
 
-		public TimeSpan ApplyIncrement(TimeSpan timeLeft)
+		public TimeSpan ComputeMaximum(TimeSpan timeUsed)
 		{
-			return matchTime - timeLeft;
+			return matchTime - timeUsed;
 		}
 	}
 
 	/// <summary>
-	/// Budget rule that always returns the same interval, ignoring move number and time left.
+	/// Budget rule that always returns the same interval, ignoring move number and time used.
 	/// </summary>
 	class FixedDelayRule : ITimeBudget
 	{
@@ -105,12 +105,12 @@ namespace App.Clock.Timing
 			this.interval = interval;
 		}
         
-		public TimeSpan ComputeBudget(int nextMove, TimeSpan timeLeft)
+		public TimeSpan ComputeBudget(int nextMove, TimeSpan timeUsed)
 		{		
 			return interval;
 		}
 
-		public TimeSpan ApplyIncrement(TimeSpan timeLeft)
+		public TimeSpan ComputeMaximum(TimeSpan timeUsed)
 		{
 			return interval;
 		}

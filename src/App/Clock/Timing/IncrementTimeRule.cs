@@ -27,11 +27,11 @@ namespace App.Clock.Timing
 			get { return true; }
 		}
 
-		public TimeControlKind GetControlKind(System.TimeSpan timeUsed, System.TimeSpan timeLeft)
+		public TimeControlKind GetControlKind(System.TimeSpan timeUsed, System.TimeSpan totalUsed)
 		{
-	        // Measured against timeLeft, the clock's accumulated time for the player, rather than
+	        // Measured against totalUsed, the clock's accumulated time for the player, rather than
 	        // timeUsed.
-	        var leftSeconds = (RemainingTime - timeLeft).TotalSeconds;
+	        var leftSeconds = (RemainingTime - totalUsed).TotalSeconds;
             if (leftSeconds < -0.5)
                 return TimeControlKind.Delay;
 

@@ -25,7 +25,7 @@ namespace App.Clock.Timing
 			get { return true; }
 		}
 
-		public TimeControlKind GetControlKind(System.TimeSpan timeUsed, System.TimeSpan timeLeft)
+		public TimeControlKind GetControlKind(System.TimeSpan timeUsed, System.TimeSpan totalUsed)
 		{
 	        var leftSeconds = (RemainingTime - timeUsed).TotalSeconds;
             // More than half a second over the allowance counts as overrun.
