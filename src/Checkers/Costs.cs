@@ -128,10 +128,10 @@ namespace Checkers.Rules
         /// </summary>
         public override TPiecePosition MoveToBits(App.Clock.PlayerColor player, TPiecePosition board, App.Clock.ActionSequence actions)
         {
-            TPiecePosition _coming;
-            _coming = new TPiecePosition();
-            _coming.ApplyMove(actions);
-            return _coming;
+            TPiecePosition bitMove;
+            bitMove = new TPiecePosition();
+            bitMove.ApplyMove(actions);
+            return bitMove;
         }
 
         protected override TPiecePosition CreateInitialBoard()

@@ -122,7 +122,7 @@ namespace App.Clock
 
         #region IGameView members
 
-        public void SetupBoard(Square position, Boolean rotated, BoardShift shift, PlayerColor color)
+        public void SetupBoard(Square size, Boolean rotated, BoardShift shift, PlayerColor color)
         {
             StopThinking();
             m_game.Shift(shift, color);

@@ -585,13 +585,13 @@ namespace App.Clock
 
         protected void ResetDisplacement()
         {
-            GameSnapshot gameDisplacement = GetGame().Snapshot;
+            GameSnapshot snapshot = GetGame().Snapshot;
             m_clockTimes = default(PlayerClocks);
             ForEachParticipant(delegate(IGameView s)
             {
-                s.SetupBoard(gameDisplacement.Size, gameDisplacement.IsDisplaced, gameDisplacement.Position, gameDisplacement.Color);
+                s.SetupBoard(snapshot.Size, snapshot.IsDisplaced, snapshot.Position, snapshot.Color);
             });
-            SetState(gameDisplacement.State);
+            SetState(snapshot.State);
         }
 
         protected void NotifyTurnChanged(PlayerColor color)

@@ -66,7 +66,7 @@ namespace App.Clock
 
 		public int MaxDepth { get; set; }
 
-		public TMove Search(PlayerColor aiColor, TBoard board, int whiteScore, TimeSpan timeLimit, TimeSpan minimumLimit, IProgressReporter shouldBreak)
+		public TMove Search(PlayerColor aiColor, TBoard board, int moveNumber, TimeSpan timeLimit, TimeSpan maximumLimit, IProgressReporter shouldBreak)
 		{
 			var startTime = DateTime.Now;
 
@@ -78,7 +78,7 @@ namespace App.Clock
 			tableLookups = tableHits = movesSearched = 0;
 			progress = shouldBreak;
 			// The caller's move counter is stored as a ply offset for the rule checks.
-			plyBase = whiteScore;
+			plyBase = moveNumber;
 
 			short shortResult;
 			var result = default(TMove);
@@ -94,7 +94,7 @@ namespace App.Clock
 				return result;
 			}
 
-			using (var keeper = TimerFactory.Create(TimePolicy, timeLimit, minimumLimit, Stop))
+			using (var keeper = TimerFactory.Create(TimePolicy, timeLimit, maximumLimit, Stop))
 				for (var i = 2; ; i++)
 				{
 					currentDepth = i; // max tree depth
@@ -222,10 +222,10 @@ namespace App.Clock
 		public TMove BestMove { get; private set; }
 		
 		/// <summary>
-		/// alpha is remaining depth and depth is ply from the root; alpha2 and beta2 are the
+		/// depthLeft is remaining depth and depth is ply from the root; alpha and beta are the
 		/// window.
 		/// </summary>
-		short AlphaBeta(int alpha, int depth, short alpha2, short beta2, TMove lastMove, ref TMove bestMove)
+		short AlphaBeta(int depthLeft, int depth, short alpha, short beta, TMove lastMove, ref TMove bestMove)
 		{
 			// The first two plies use the fuller state check; deeper plies use the cheaper one.
 			var state = depth > 2 ? rules.GetQuickStatus(sideToMove, position, plyBase + depth) : rules.EvaluateState(position, sideToMove, plyBase + depth).Status;
@@ -241,7 +241,7 @@ namespace App.Clock
 				tableHits++;
 				// A stored result is reused only if it searched at least as deep with a window at
 				// least as wide.
-				if (record.Depth >= alpha && record.Alpha <= alpha2 && record.Beta >= beta2)
+				if (record.Depth >= depthLeft && record.Alpha <= alpha && record.Beta >= beta)
 				{
 					bestMove = record.BestMove;
 					return ScoreFromRecord(record, depth);
@@ -250,23 +250,23 @@ namespace App.Clock
 
 			// Depth exhausted or the extension cap reached: evaluate, turning the score into the
 			// side to move's view.
-			if (alpha == 0 || depth == depthLimit)
+			if (depthLeft == 0 || depth == depthLimit)
 				return !IsNegated(depth) ? evaluator.Evaluate(sideToMove, position, lastMove) : (short) -evaluator.Evaluate(sideToMove, position, lastMove);
 
 			var toReturn = NoScore;
 		    
-			using (var coresWrapper = rules.GetMoveIterator(sideToMove, position))
+			using (var moves = rules.GetMoveIterator(sideToMove, position))
             {
-                if (coresWrapper.IsEmpty)
+                if (moves.IsEmpty)
                 {
                     return ScoreForState(rules.GetNoMoveStatus(sideToMove, position), depth);
                 }
 
-                var cores = coresWrapper.HasSingleMove;
+                var singleMove = moves.HasSingleMove;
 
                 // At the root a table hit with this iterator flag returns at once and marks the
                 // search resolved.
-                if (depth == 1 && gotRecord && cores)
+                if (depth == 1 && gotRecord && singleMove)
                 {
                     bestMove = record.BestMove;
                     resolvedFromTable = true;
@@ -286,7 +286,7 @@ namespace App.Clock
                     }
                     else
                     {
-                        if (!coresWrapper.TryNext(out move))
+                        if (!moves.TryNext(out move))
                             break;
 
                         if (gotRecord && move.Equals(record.BestMove))
@@ -300,14 +300,14 @@ namespace App.Clock
                     // before UnmakeMove, since position and sideToMove are shared search state.
                     position.MakeMove(sideToMove, move);
                     sideToMove = ColorUtil.Opponent(sideToMove);
-                    var value = (short)(-AlphaBeta(evaluator.GetNextDepth(alpha, sideToMove, ref position, cores, alpha2), depth + 1, (short)(-(beta2)),
-                                              (short)(-(alpha2)), move, ref currentMove));
+                    var value = (short)(-AlphaBeta(evaluator.GetNextDepth(depthLeft, sideToMove, ref position, singleMove, alpha), depth + 1, (short)(-(beta)),
+                                              (short)(-(alpha)), move, ref currentMove));
                     sideToMove = ColorUtil.Opponent(sideToMove);
                     position.UnmakeMove(sideToMove, move);
 
                     // An interrupted subtree reports NoScore upward; the root instead keeps the
                     // best value found so far.
-                    if (ShouldStop(alpha))
+                    if (ShouldStop(depthLeft))
                         return depth == 1 ? toReturn : NoScore;
 
                     if (value > toReturn)
@@ -317,12 +317,12 @@ namespace App.Clock
 
                         // Beta cutoff: the opponent will avoid this line, so remaining moves are
                         // not searched.
-                        if (toReturn >= beta2)
+                        if (toReturn >= beta)
                             break;
 
-                        if (toReturn > alpha2)
+                        if (toReturn > alpha)
                         {
-                            alpha2 = toReturn;
+                            alpha = toReturn;
                             if (depth == 1)
                             {
                                 score = value;
@@ -339,9 +339,9 @@ namespace App.Clock
                                 {
                                     BestMove = bestMove,
                                     Score = shortValue,
-                                    Depth = (byte)alpha,
-                                    Alpha = alpha2,
-                                    Beta = beta2
+                                    Depth = (byte)depthLeft,
+                                    Alpha = alpha,
+                                    Beta = beta
                                 };
 
                 tables[(int)sideToMove].Put(position, newRecord);
@@ -356,19 +356,19 @@ namespace App.Clock
         void BuildPrincipalVariation(PlayerColor aiColor, TBoard board, TMove lastMove)
 		{
 			var builder = new System.Text.StringBuilder();
-			var cores = board;
+			var current = board;
 			var move = lastMove;
 			for (var i = 0; i <= searchDepth; i++)
 			{
-				builder.Append(rules.FormatMove(aiColor, cores, plyBase, move)).Append(" ");
+				builder.Append(rules.FormatMove(aiColor, current, plyBase, move)).Append(" ");
 				
-				// cores is a copy of board, so playing moves here leaves board as it was.
-				cores.MakeMove(aiColor, move);
+				// current is a copy of board, so playing moves here leaves board as it was.
+				current.MakeMove(aiColor, move);
 				aiColor = ColorUtil.Opponent(aiColor);
 
 				TranspositionEntry<TMove> record;
 				// The line ends where the table has no entry for the next side.
-				if (!tables[(int) aiColor].TryGet(cores, out record))
+				if (!tables[(int) aiColor].TryGet(current, out record))
 					break;
 
 				move = record.BestMove;

@@ -51,8 +51,8 @@ namespace App.Clock
 		public void SetClock(PlayerColor color, LimitType selection, TimeSpan interval)
 		{
 			// Replaces any control already set for this colour.
-			var difficulty = controls[(int)color] = ClockStateRegistry.Instance.Create(selection);
-			difficulty.RemainingTime = interval;
+			var control = controls[(int)color] = ClockStateRegistry.Instance.Create(selection);
+			control.RemainingTime = interval;
 		}
 
 		public TimeSpan ActiveTimeLeft
@@ -149,15 +149,15 @@ namespace App.Clock
                    };
 		}
 
-		public void SetNode(IPersistable xml)
+		public void SetNode(IPersistable node)
 		{
-            var doc = NodeConverter.Cast<DictionaryNode>(xml);
-            this.activeColor = (PlayerColor)NodeConverter.GetInt(doc[ColorKey]);
-            this.running = NodeConverter.GetBool(doc[RunningKey]);
-		    this.turnStart = NodeConverter.GetDateTime(doc[TurnStartKey]);
-            this.times = NodeConverter.ReadObject<PlayerClocks>(doc[TimesKey]);
+            var values = NodeConverter.Cast<DictionaryNode>(node);
+            this.activeColor = (PlayerColor)NodeConverter.GetInt(values[ColorKey]);
+            this.running = NodeConverter.GetBool(values[RunningKey]);
+		    this.turnStart = NodeConverter.GetDateTime(values[TurnStartKey]);
+            this.times = NodeConverter.ReadObject<PlayerClocks>(values[TimesKey]);
             // Controls are filled in place into the existing two-slot array.
-            NodeConverter.FillArray(controls, doc[ControlsKey], ClockStateRegistry.Instance.Restore);
+            NodeConverter.FillArray(controls, values[ControlsKey], ClockStateRegistry.Instance.Restore);
             if (this.running)
                 this.lastTick = this.turnStart = DateTime.Now;
 		}

@@ -35,7 +35,7 @@ namespace App.Clock
             return new EmptyNode();
         }
 
-		public void SetNode(IPersistable xml)
+		public void SetNode(IPersistable node)
 		{
 		}
 	}

@@ -68,8 +68,8 @@ namespace App.Clock.Timing
 	        // Beyond the curve every move gets one twentieth of the base time.
 	        if (nextMove > maxMovesInAdvance)
 	        {
-	            var base2 = ComputeMaximum(timeUsed);
-	            return new TimeSpan(base2.Ticks / lateMoveDivisor);
+	            var baseTime = ComputeMaximum(timeUsed);
+	            return new TimeSpan(baseTime.Ticks / lateMoveDivisor);
 	        }
 
 	        // Maps move number onto the curve; move 1 lands on index 0, and the fraction part is

@@ -55,9 +55,9 @@ namespace App.Clock.Timing
 			return new DictionaryNode { { RemainingTimeKey, NodeConverter.ToNode(RemainingTime) } };
 		}
 
-		public void SetNode(IPersistable xml)
+		public void SetNode(IPersistable node)
 		{
-			var dic = NodeConverter.Cast<DictionaryNode>(xml);
+			var dic = NodeConverter.Cast<DictionaryNode>(node);
 			this.RemainingTime = NodeConverter.GetTimeSpan(dic[RemainingTimeKey]);
 		}
 

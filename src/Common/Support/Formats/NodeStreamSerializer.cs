@@ -299,7 +299,7 @@ namespace Common.Support.Formats
         public void Exit(ListNode node)
         {
             // A negative count just reads no elements.
-            for (int elementIndex = this.ReadInt(), i = 0; i < elementIndex; ++i)
+            for (int count = this.ReadInt(), i = 0; i < count; ++i)
             {
                 IPersistable item = this.Exit();
                 node.Add(item);
