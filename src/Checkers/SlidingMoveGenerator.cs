@@ -156,19 +156,19 @@ internal static class SlidingMoveGenerator {
         where TMover : ILayerShifter<uint>
         where TVulnerabledPositionsFunctor : IBitwiseCombiner<uint>
         where TBoard : IBoard<uint, TBoard>, IEquatable<TBoard>, new() {
-        // Holds opponent squares, despite the name. Zero means no capture in this direction.
-        uint moveablePieces = ApplyMidMask(mover, pieces, opponents, empty);
+        // The opponent squares jumped. Zero means no capture in this direction.
+        uint captured = ApplyMidMask(mover, pieces, opponents, empty);
 
-        if (moveablePieces == 0)
+        if (captured == 0)
             return;
 
-        uint movablePieces1 = moveablePieces & kings;
+        uint capturedKings = captured & kings;
         // From here on, captured squares count as empty for the landing and continuation tests.
-        uint positionsMask = empty | moveablePieces;
+        uint positionsMask = empty | captured;
         // The XOR acts as removal only because ApplyMidMask returns a subset of opponents.
-        uint remaining = opponents ^ moveablePieces;
+        uint remaining = opponents ^ captured;
         // Landing squares: one step past each captured square.
-        uint validMoves = ApplyForwardMask(mover, moveablePieces, positionsMask);
+        uint validMoves = ApplyForwardMask(mover, captured, positionsMask);
 
         // A landing on a promotion square is crowned and always queued on the coder, without the
         // continuation test used below.
@@ -178,8 +178,8 @@ internal static class SlidingMoveGenerator {
             // king layer.
             var newBoard = new TBoard();
             newBoard.SetPieces(color, pieces | validMoves);
-            newBoard.SetKings(movablePieces1 | validMoves & promotionSquares);
-            newBoard.SetPieces(DirectionHelper.Opponent(color), moveablePieces);
+            newBoard.SetKings(capturedKings | validMoves & promotionSquares);
+            newBoard.SetPieces(DirectionHelper.Opponent(color), captured);
             // moves is used as a stack: push so the coder sees the whole path, then pop so the
             // caller's list is unchanged on return.
             moves.Add(newBoard);
@@ -191,8 +191,8 @@ internal static class SlidingMoveGenerator {
 
             var newBoard = new TBoard();
             newBoard.SetPieces(color, pieces | validMoves);
-            newBoard.SetKings(movablePieces1);
-            newBoard.SetPieces(DirectionHelper.Opponent(color), moveablePieces);
+            newBoard.SetKings(capturedKings);
+            newBoard.SetPieces(DirectionHelper.Opponent(color), captured);
 
             if (possibleMoves != 0) {
                 moves.Add(newBoard);
@@ -236,29 +236,29 @@ internal static class SlidingMoveGenerator {
         where TMover : ILayerShifter<uint>
         where TVulnerabledPositionsFunctor : IBitwiseCombiner<uint>
         where TBoard : IBoard<uint, TBoard>, IEquatable<TBoard>, new() { 
-        uint moveablePieces = ApplyMidMask(mover, pieces, opponents, empty);
+        uint captured = ApplyMidMask(mover, pieces, opponents, empty);
 
-        if (moveablePieces == 0)
+        if (captured == 0)
             return;
 
-        uint movablePieces1 = moveablePieces & kings;
-        uint positionsMask = empty | moveablePieces;
-        uint remaining = opponents ^ moveablePieces;
-        uint finalValidMoves = ApplyForwardMask(mover, moveablePieces, positionsMask);
-        uint possibleEnPassantMoves = finalValidMoves & vulnerable.CombineWith(remaining, positionsMask);
+        uint capturedKings = captured & kings;
+        uint positionsMask = empty | captured;
+        uint remaining = opponents ^ captured;
+        uint finalValidMoves = ApplyForwardMask(mover, captured, positionsMask);
+        uint continuations = finalValidMoves & vulnerable.CombineWith(remaining, positionsMask);
         var newBoard = new TBoard();
         newBoard.SetPieces(color, pieces | finalValidMoves);
-        newBoard.SetPieces(DirectionHelper.Opponent(color), moveablePieces);
+        newBoard.SetPieces(DirectionHelper.Opponent(color), captured);
 
-        if (possibleEnPassantMoves != 0) {
-            newBoard.SetKings(movablePieces1);
+        if (continuations != 0) {
+            newBoard.SetKings(capturedKings);
             moves.Add(newBoard);
             coder.Encode(ref moves);
             moves.RemoveLast();
         } else {
             // & binds tighter than |, so only landing squares on promotion squares are added to
             // the captured kings.
-            newBoard.SetKings(movablePieces1 | finalValidMoves & promotionSquares);
+            newBoard.SetKings(capturedKings | finalValidMoves & promotionSquares);
             moves.Add(newBoard);
             collection.RecordCapture(color, board, ref moves);
             moves.RemoveLast();
@@ -284,22 +284,22 @@ internal static class SlidingMoveGenerator {
         where TMover : ILayerShifter<uint>
         where TVulnerabledPositionsFunctor : IBitwiseCombiner<uint>
         where TBoard : IBoard<uint, TBoard>, IEquatable<TBoard>, new() {
-        uint moveablePieces = ApplyMidMask(mover, pieces, opponents, empty);
+        uint captured = ApplyMidMask(mover, pieces, opponents, empty);
 
-        if (moveablePieces == 0)
+        if (captured == 0)
             return;
 
-        uint capturedKings = moveablePieces & kings;
-        uint positionsMask = empty | moveablePieces;
-        uint remaining = opponents ^ moveablePieces;
-        uint validMoves = ApplyForwardMask(mover, moveablePieces, positionsMask);
-        uint possibleEnPassantMoves = validMoves & vulnerable.CombineWith(remaining, positionsMask);
+        uint capturedKings = captured & kings;
+        uint positionsMask = empty | captured;
+        uint remaining = opponents ^ captured;
+        uint validMoves = ApplyForwardMask(mover, captured, positionsMask);
+        uint continuations = validMoves & vulnerable.CombineWith(remaining, positionsMask);
         var newBoard = new TBoard();
         newBoard.SetPieces(color, pieces | validMoves);
         newBoard.SetKings(capturedKings | pieces | validMoves);
-        newBoard.SetPieces(DirectionHelper.Opponent(color), moveablePieces);
+        newBoard.SetPieces(DirectionHelper.Opponent(color), captured);
 
-        if (possibleEnPassantMoves != 0) {
+        if (continuations != 0) {
             moves.Add(newBoard);
             coder.Encode(ref moves);
             moves.RemoveLast();
@@ -377,18 +377,18 @@ internal static class SlidingMoveGenerator {
         where TSquareMover : IBoardPlanes<uint>
         where TVulnerabledPositionsFunctor : IBitwiseCombiner<uint>
         where TBoard : IBoard<uint, TBoard>, IEquatable<TBoard>, new() {
-        // Holds the opponent squares to be captured, not the moving pieces.
-        uint moveablePieces = FillBackwardRay(mover, pieces, opponents, empty);
+        // The opponent squares to be captured.
+        uint captured = FillBackwardRay(mover, pieces, opponents, empty);
 
-        if (moveablePieces == 0)
+        if (captured == 0)
             return;
 
-        uint movablePieces = moveablePieces & kings;
-        uint positionsMask = empty | moveablePieces;
-        uint remaining = opponents ^ moveablePieces;
+        uint capturedKings = captured & kings;
+        uint positionsMask = empty | captured;
+        uint remaining = opponents ^ captured;
         // Captured squares count as empty, so the landing run starts right past the captured piece
         // and ends at the next occupied square.
-        uint validMoves = FillForwardRay(mover, moveablePieces, positionsMask);
+        uint validMoves = FillForwardRay(mover, captured, positionsMask);
         uint possibleCaptures = validMoves & vulnerable.CombineWith(remaining, positionsMask);
 
         // If any landing square allows another capture, only those landings are queued. Landings
@@ -400,8 +400,8 @@ internal static class SlidingMoveGenerator {
                 var newBoard = new TBoard();
                 newBoard.SetPieces(color, pieces | capture);
                 // The king layer carries the mover's from and to squares plus the captured kings.
-                newBoard.SetKings(pieces | capture | movablePieces);
-                newBoard.SetPieces(DirectionHelper.Opponent(color), moveablePieces);
+                newBoard.SetKings(pieces | capture | capturedKings);
+                newBoard.SetPieces(DirectionHelper.Opponent(color), captured);
                 moves.Add(newBoard);
                 coder.Encode(ref moves);
                 moves.RemoveLast();
@@ -414,8 +414,8 @@ internal static class SlidingMoveGenerator {
                 uint move = BitUtils.LowestSetBit(remainingMoves);
                 var newBoard = new TBoard();
                 newBoard.SetPieces(color, pieces | move);
-                newBoard.SetKings(pieces | move | movablePieces);
-                newBoard.SetPieces(DirectionHelper.Opponent(color), moveablePieces);
+                newBoard.SetKings(pieces | move | capturedKings);
+                newBoard.SetPieces(DirectionHelper.Opponent(color), captured);
                 moves.Add(newBoard);
                 collection.RecordCapture(color, board, ref moves);
                 moves.RemoveLast();
@@ -513,22 +513,22 @@ internal static class SlidingMoveGenerator {
         where TVerticalMoverWhite : IPlanePair<uint>
         where TVerticalMoverBlack : IPlanePair<uint> {
         uint movable = board.GetMovableSquares(color);
-        uint occupancy = board.EmptySquares;
+        uint empty = board.EmptySquares;
         bool isBlack = color == PlayerColor.Black;
-        // Movable squares that have a square of occupancy one ShiftDown step away on either plane.
-        uint candidates = isBlack ? ApplyVerticalBackwardMask(whiteMover, movable, occupancy) : ApplyVerticalBackwardMask(blackMover, movable, occupancy);
+        // Movable squares that have an empty square one ShiftDown step away on either plane.
+        uint candidates = isBlack ? ApplyVerticalBackwardMask(whiteMover, movable, empty) : ApplyVerticalBackwardMask(blackMover, movable, empty);
 
         while (candidates != 0) {
             uint piece = BitUtils.LowestSetBit(candidates);
             // Each plane is recorded separately, so a piece can produce two RecordStep calls.
-            uint targets = isBlack ? ApplyForwardMask(whiteMover.LowerPlane, piece, occupancy) : ApplyForwardMask(blackMover.LowerPlane, piece, occupancy);
+            uint targets = isBlack ? ApplyForwardMask(whiteMover.LowerPlane, piece, empty) : ApplyForwardMask(blackMover.LowerPlane, piece, empty);
 
             if (targets != 0) {
                 // The flag is true when any target bit lies on a promotion square.
                 collection.RecordStep(color, piece, targets, !((targets & promotionSquares) == 0));
             }
 
-            targets = isBlack ? ApplyForwardMask(whiteMover.UpperPlane, piece, occupancy) : ApplyForwardMask(blackMover.UpperPlane, piece, occupancy);
+            targets = isBlack ? ApplyForwardMask(whiteMover.UpperPlane, piece, empty) : ApplyForwardMask(blackMover.UpperPlane, piece, empty);
 
             if (targets != 0) {
                 collection.RecordStep(color, piece, targets, !((targets & promotionSquares) == 0));
@@ -545,15 +545,15 @@ internal static class SlidingMoveGenerator {
         where TBoard : IBoard<uint, TBoard>, IEquatable<TBoard>
         where TMoveCollection : IBoardFiller<TBoard, uint>
         where TSquareMover : IBoardPlanes<uint> {
-        uint occupancy = board.EmptySquares;
+        uint empty = board.EmptySquares;
         uint kings = board.GetKingSquares(color);
-        // Kings that have a square of occupancy one ShiftDown step away in any diagonal.
-        uint candidates = ApplySquareBackwardMask(squareMover, kings, occupancy);
+        // Kings that have an empty square one ShiftDown step away in any diagonal.
+        uint candidates = ApplySquareBackwardMask(squareMover, kings, empty);
 
         while (candidates != 0) {
             uint piece = BitUtils.LowestSetBit(candidates);
-            // Every square the king can reach along the four rays, walking through occupancy.
-            uint movablePiecePositions = FillSquareForwardRay(squareMover, piece, occupancy);
+            // Every square the king can reach along the four rays, walking through empty squares.
+            uint movablePiecePositions = FillSquareForwardRay(squareMover, piece, empty);
 
             while (movablePiecePositions != 0) {
                 uint target = BitUtils.LowestSetBit(movablePiecePositions);
