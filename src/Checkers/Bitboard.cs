@@ -137,7 +137,7 @@ namespace Checkers {
           // rank 1, column 2 gives file 5.
           square.File = (short)((column << 1) + (square.Rank & 1));
           uint bit = 1u << Bitboard32.ToBitIndex(square);
-          Direction kind = (Direction)((this.Kings & bit) != 0 ? 2 : 1);
+          Direction kind = (this.Kings & bit) != 0 ? Direction.East : Direction.NorthEast;
           if ((this.LightPieces & bit) != 0)
             shift.Place(square, new BoardUnit(PlayerColor.Black, kind, false));
           else if ((this.DarkPieces & bit) != 0)

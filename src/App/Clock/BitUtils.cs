@@ -113,7 +113,7 @@ namespace App.Clock
                 var i = LowestSetBitIndex(bb);
                 result += table[i];
                 // Clears the bit just counted so the loop ends after one pass per set bit.
-                bb ^= 1UL << i;
+                bb ^= UnitBit << i;
             }
             return result;
         }

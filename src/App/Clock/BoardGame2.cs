@@ -333,8 +333,8 @@ namespace App.Clock {
 		/// Colour value 0 selects the first clock. Any other value selects the second.
 		/// </summary>
 		public TimeSpan this[PlayerColor color] {
-			get { return color == 0 ? firstTime : secondTime; }
-			set { if (color == 0) { firstTime = value; } else { secondTime = value; } }
+			get { return color == PlayerColor.Black ? firstTime : secondTime; }
+			set { if (color == PlayerColor.Black) { firstTime = value; } else { secondTime = value; } }
 		}
 		
 		public void Reset() { firstTime = secondTime = new TimeSpan(0); }

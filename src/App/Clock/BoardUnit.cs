@@ -6,7 +6,7 @@ namespace App.Clock
 	struct BoardUnit:Common.Support.Formats.INodeSlot
 	{
 		/// <summary>
-		/// These keys must match the literals used in GetNode and SetNode.
+		/// GetNode and SetNode use these keys; they are saved, so they must not change.
 		/// </summary>
 		private const int ColorKey=1;
 		private const int KindKey=2;
@@ -49,14 +49,14 @@ namespace App.Clock
 		{
 			// Enums are stored as their int values, so reordering PlayerColor or Direction changes
 			// what saved state loads as.
-			return new Common.Support.Formats.DictionaryNode(){{1,Common.Support.Formats.NodeConverter.ToNode((int)Color)},{2,Common.Support.Formats.NodeConverter.ToNode((int)Kind)},{3,Common.Support.Formats.NodeConverter.ToNode(HasMoved)}};
+			return new Common.Support.Formats.DictionaryNode(){{ColorKey,Common.Support.Formats.NodeConverter.ToNode((int)Color)},{KindKey,Common.Support.Formats.NodeConverter.ToNode((int)Kind)},{HasMovedKey,Common.Support.Formats.NodeConverter.ToNode(HasMoved)}};
 		}
 		public void SetNode(Common.Support.Formats.IPersistable node)
 		{
 			Common.Support.Formats.DictionaryNode a=Common.Support.Formats.NodeConverter.Cast<Common.Support.Formats.DictionaryNode>(node);
-			Color=(PlayerColor)Common.Support.Formats.NodeConverter.GetInt(a[1]);
-			Kind=(Direction)Common.Support.Formats.NodeConverter.GetInt(a[2]);
-			HasMoved=Common.Support.Formats.NodeConverter.GetBool(a[3]);
+			Color=(PlayerColor)Common.Support.Formats.NodeConverter.GetInt(a[ColorKey]);
+			Kind=(Direction)Common.Support.Formats.NodeConverter.GetInt(a[KindKey]);
+			HasMoved=Common.Support.Formats.NodeConverter.GetBool(a[HasMovedKey]);
 		}
 	}
 }

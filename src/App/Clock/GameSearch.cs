@@ -51,7 +51,7 @@ namespace App.Clock
 
 			progress = StopConditions.Instance;
 			TimePolicy = ClockMode.Countdown;
-			MaxDepth = 255;
+			MaxDepth = SearchLimits.DepthLimit;
 
 			InitializeTables();
 		}
@@ -165,10 +165,10 @@ namespace App.Clock
 			position = board;
 			searchDepth = treeDepth;
 			// Extensions from evaluator.GetNextDepth may go at most 8 plies past the nominal depth.
-			depthLimit = treeDepth + 8;
+			depthLimit = treeDepth + SearchLimits.ExtensionLimit;
 
 			// Full window, from NoScore to 32767.
-			return AlphaBeta(treeDepth, 1, (short) (NoScore), 32767, new TMove(), ref bestMove);
+			return AlphaBeta(treeDepth, RootDepth, NoScore, 32767, new TMove(), ref bestMove);
 		}
 
 		bool ShouldStop(int depth)
@@ -266,7 +266,7 @@ namespace App.Clock
 
                 // At the root a table hit with this iterator flag returns at once and marks the
                 // search resolved.
-                if (depth == 1 && gotRecord && singleMove)
+                if (depth == RootDepth && gotRecord && singleMove)
                 {
                     bestMove = record.BestMove;
                     resolvedFromTable = true;
@@ -308,7 +308,7 @@ namespace App.Clock
                     // An interrupted subtree reports NoScore upward; the root instead keeps the
                     // best value found so far.
                     if (ShouldStop(depthLeft))
-                        return depth == 1 ? toReturn : NoScore;
+                        return depth == RootDepth ? toReturn : NoScore;
 
                     if (value > toReturn)
                     {
@@ -323,7 +323,7 @@ namespace App.Clock
                         if (toReturn > alpha)
                         {
                             alpha = toReturn;
-                            if (depth == 1)
+                            if (depth == RootDepth)
                             {
                                 score = value;
                                 rootReply = currentMove;
