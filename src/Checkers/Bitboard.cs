@@ -192,7 +192,7 @@ namespace Checkers {
       for (int rank = size.Rank - 1; rank >= 0; rank--) {
         text.Append(rank).Append('|');
         for (short column = 0; column < size.File / 2; column++) {
-          Square square = new Square((short)((rank & 1) == 1 ? column * 2 : column * 2 + 1), (short)rank);
+          Square square = new Square((rank & 1) == 1 ? column * 2 : column * 2 + 1, rank);
           bool light = ((LightPieces >> Bitboard32.ToBitIndex(square)) & 1) != 0;
           bool dark = ((DarkPieces >> Bitboard32.ToBitIndex(square)) & 1) != 0;
           bool king = ((Kings >> Bitboard32.ToBitIndex(square)) & 1) != 0;

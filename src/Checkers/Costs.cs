@@ -25,7 +25,6 @@ namespace Checkers.Rules
 
         public override bool CanPass()
         {
-            TRuleSet ruleSet = this.ruleSet;
             return ruleSet.IsCaptureMandatory;
         }
 
@@ -54,7 +53,6 @@ namespace Checkers.Rules
         protected bool ChangesPosition(App.Clock.PlayerColor player, TPiecePosition board)
         {
             ChangeProbe<TPiecePosition> probe = new ChangeProbe<TPiecePosition>();
-            TRuleSet ruleSet = this.ruleSet;
             ruleSet.GenerateMoves<ChangeProbe<TPiecePosition>>(player, board, ref probe);
             return probe.IsChanged();
         }
@@ -97,7 +95,6 @@ namespace Checkers.Rules
         {
             App.Clock.MoveList moves = new App.Clock.MoveList(player, ply);
             ChangeWriter<TPiecePosition> writer = new ChangeWriter<TPiecePosition>(moves);
-            TRuleSet ruleSet = this.ruleSet;
             ruleSet.GenerateMoves<ChangeWriter<TPiecePosition>>(player, board, ref writer);
             return moves;
         }
@@ -117,8 +114,7 @@ namespace Checkers.Rules
                 }
                 // The ply passed here is zero because only the index lookup is needed from this
                 // list.
-                App.Clock.MoveList _moveCosts = GetMoveList(player, board, 0);
-                return _moveCosts[index];
+                return GetMoveList(player, board, 0)[index];
             }
         }
 
@@ -136,13 +132,11 @@ namespace Checkers.Rules
 
         protected override TPiecePosition CreateInitialBoard()
         {
-            TRuleSet ruleSet = this.ruleSet;
             return ruleSet.CreateInitialBoard(); // начальная позиция
         }
 
         protected override App.Clock.PlayerColor InitialPlayer()
         {
-            TRuleSet ruleSet = this.ruleSet;
             return ruleSet.FirstPlayer; // первый ход
         }
 
@@ -193,7 +187,6 @@ namespace Checkers.Rules
         public MoveList<TPiecePosition> GetMoveIterator(App.Clock.PlayerColor player, TPiecePosition board)
         {
             MoveList<TPiecePosition> moves = MoveList<TPiecePosition>.Create();
-            TRuleSet ruleSet = this.ruleSet;
             ruleSet.GenerateMoves<MoveList<TPiecePosition>>(player, board, ref moves);
             return moves;
         }

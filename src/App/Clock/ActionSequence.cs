@@ -212,9 +212,7 @@ namespace App.Clock
 
         IEnumerator IEnumerable.GetEnumerator()
         {
-            IEnumerable e = movesSequence;
-            
-            return e.GetEnumerator();
+            return movesSequence.GetEnumerator();
         }
         #endregion
        

@@ -291,7 +291,7 @@ namespace App.Clock {
 		/// </summary>
 		public virtual IPersistable GetNode() {
 			return new DictionaryNode {
-				{ BoardKey, NodeConverter.ToNode((INodeSlot)board) },
+				{ BoardKey, NodeConverter.ToNode(board) },
 				{ PlayerKey, NodeConverter.ToNode((int)player) },
 				{ HistoryKey, SerializeHistory(moveHistory) },
 			};

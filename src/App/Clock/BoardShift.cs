@@ -111,7 +111,7 @@ namespace App.Clock
 		}
 		public IEnumerator<KeyValuePair<Square,BoardUnit>> GetEnumerator()
 		{
-			return(IEnumerator<KeyValuePair<Square,BoardUnit>>)pieces.GetEnumerator();
+			return pieces.GetEnumerator();
 		}
 		System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator()
 		{

@@ -124,7 +124,7 @@ namespace App.Clock
             }
             m_playerTypes[index] = type;
             m_players[index] = m_playerFactory.CreatePlayer(GameKind, type, color);
-            SyncObserver((IGameView)m_players[index]);
+            SyncObserver(m_players[index]);
         }
 
         public PlayerType GetController(PlayerColor color)
@@ -170,7 +170,7 @@ namespace App.Clock
         public void RefreshPlayer(PlayerColor color)
         {
             IComputerPlayer player = GetPlayer(color);
-            SyncObserver((IGameView)player);
+            SyncObserver(player);
             player.SetTimers(ClockTimes);
             player.LoadHistory(GetGame().History);
         }
@@ -321,7 +321,7 @@ namespace App.Clock
         {
             for (Int32 i = 0; i < 2; i++)
             {
-                action.Invoke((IGameView)GetPlayer((PlayerColor)i));
+                action.Invoke(GetPlayer((PlayerColor)i));
             }
             foreach (IGameView view in m_observers)
             {
@@ -341,7 +341,7 @@ namespace App.Clock
             }
             for (Int32 i = 0; i < 2; i++)
             {
-                action.Invoke((IGameView)GetPlayer((PlayerColor)i));
+                action.Invoke(GetPlayer((PlayerColor)i));
             }
         }
 
@@ -747,19 +747,19 @@ namespace App.Clock
                 players.Add(new DictionaryNode
                 {
                     { 1, NodeConverter.ToNode((Int32)m_playerTypes[i]) },
-                    { 2, NodeConverter.ToNode((INodeSlot)m_players[i]) }
+                    { 2, NodeConverter.ToNode(m_players[i]) }
                 });
             }
             return new DictionaryNode
             {
                 { 1, NodeConverter.ToNode((Int32)m_rules) },
-                { 2, NodeConverter.ToNode((INodeSlot)m_game) },
-                { 3, NodeConverter.ToNode((INodeSlot)m_clockTimes) },
+                { 2, NodeConverter.ToNode(m_game) },
+                { 3, NodeConverter.ToNode(m_clockTimes) },
                 { 4, players },
                 { 5, NodeConverter.ToNode(m_drawOffered) },
                 { 6, NodeConverter.ToNode((Int32)m_drawOfferer) },
-                { 7, NodeConverter.ToNode((INodeSlot)m_clock) },
-                { 8, NodeConverter.ToNode((INodeSlot)m_state) },
+                { 7, NodeConverter.ToNode(m_clock) },
+                { 8, NodeConverter.ToNode(m_state) },
                 { 9, NodeConverter.ToNode((Int32)m_endType) },
                 { SuspendedKey, NodeConverter.ToNode(m_suspended) }
             };

@@ -33,7 +33,7 @@ namespace App.Clock
 		}
 		public IEnumerator<ActionSequence> GetEnumerator()
 		{
-			return(IEnumerator<ActionSequence>)moves.GetEnumerator();
+			return moves.GetEnumerator();
 		}
 		System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator()
 		{

@@ -77,7 +77,7 @@ namespace Common.Support.Formats
         /// <returns>Enumerator object</returns>
         public IEnumerator<KeyValuePair<int, IPersistable>> GetEnumerator()
         {
-            return ((IEnumerable<KeyValuePair<int, IPersistable>>)items).GetEnumerator();
+            return items.GetEnumerator();
         }
 
         /// <summary>

@@ -78,7 +78,7 @@ namespace Common.Support.Formats
         /// <returns>Enumerator object</returns>
         public IEnumerator<IPersistable> GetEnumerator()
         {
-            return ((IEnumerable<IPersistable>)items).GetEnumerator();
+            return items.GetEnumerator();
         }
 
         /// <summary>

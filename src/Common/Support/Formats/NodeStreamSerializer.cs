@@ -318,7 +318,7 @@ namespace Common.Support.Formats
             {
                 // Each key comes before its value. Duplicate keys read back with the last value
                 // winning, because Add overwrites.
-                this.WriteInt((int)pair.Key);
+                this.WriteInt(pair.Key);
                 pair.Value.Save(this);
             }
         }
