@@ -537,7 +537,7 @@ namespace App.Theming
                 LineAlignment=StringAlignment.Far, 
                 Alignment=StringAlignment.Near
             };
-            using (Font font = new Font(theme.TimerFont.Name ,(float)Math.Max(borderSize / 3, 6), theme.TimerFont.Style))
+            using (Font font = new Font(theme.SquareNumberFont.Name ,(float)Math.Max(borderSize / 3, 6), theme.SquareNumberFont.Style))
             {
                  // Numbering starts from the top rank and goes left to right, counting only light
                  // squares.
@@ -549,9 +549,9 @@ namespace App.Theming
                         {
                              int i=cnt++;
                             string text = i +"";
-                            g.MeasureString(text,theme.TimerFont);
+                            g.MeasureString(text,theme.SquareNumberFont);
                             Point pt = SquareToPoint(pos);
-                               g.DrawString(text, font, theme.TimerBrush, new RectangleF(pt.X,pt.Y,dim,dim), format);
+                               g.DrawString(text, font, theme.SquareNumberBrush, new RectangleF(pt.X,pt.Y,dim,dim), format);
                         }
                     }
                 }
@@ -683,10 +683,10 @@ namespace App.Theming
         void LoadImages(int size)
         {
             unitImages.Clear();
-            selectionImage=ImageOps.ResampleLanczos(theme.ArrowTile,size,size);
+            selectionImage=ImageOps.ResampleLanczos(theme.SelectionTile,size,size);
             hintImage=ImageOps.ResampleLanczos(theme.HintTile,size,size);
-            markImage=ImageOps.ResampleLanczos(theme.SelectedTile,size,size);
-            highlightImage=ImageOps.ResampleLanczos(theme.CaptureTile,size,size);
+            markImage=ImageOps.ResampleLanczos(theme.LastMoveTile,size,size);
+            highlightImage=ImageOps.ResampleLanczos(theme.HighlightTile,size,size);
 
             BoardUnit p;
             // Only these sixteen units get images; ImageFor throws for any unit not in this list.
@@ -931,12 +931,12 @@ namespace App.Theming
                 g.DrawImage(p,x,y);           
                 if(!string.IsNullOrEmpty(caption))
                 {
-                    SizeF n1=g.MeasureString(caption,theme.CoordinateFont);
+                    SizeF n1=g.MeasureString(caption,theme.CaptionFont);
                     float m=(boardPixelSize.Width -n1.Width)/2;
                     float n=(boardPixelSize.Height -n1.Height)/2;
                     
-                    g.DrawString(caption,theme.CoordinateFont,theme.DarkTextBrush,m+2,n+2);
-                    g.DrawString(caption,theme.CoordinateFont,theme.LightTextBrush,m,n);
+                    g.DrawString(caption,theme.CaptionFont,theme.DarkTextBrush,m+2,n+2);
+                    g.DrawString(caption,theme.CaptionFont,theme.LightTextBrush,m,n);
                 }
             }
         }
@@ -951,9 +951,9 @@ namespace App.Theming
                 {
                     // The caption area is repainted at the larger of the old and new text sizes so
                     // a shorter new caption fully erases the old one.
-                    SizeF oldSize=string.IsNullOrEmpty(caption) ? new SizeF(0,0) : g.MeasureString(caption,theme.CoordinateFont);                
+                    SizeF oldSize=string.IsNullOrEmpty(caption) ? new SizeF(0,0) : g.MeasureString(caption,theme.CaptionFont);                
                     caption = value;
-                    SizeF newSize=string.IsNullOrEmpty(caption) ? new SizeF(0,0) : g.MeasureString(caption,theme.CoordinateFont);                
+                    SizeF newSize=string.IsNullOrEmpty(caption) ? new SizeF(0,0) : g.MeasureString(caption,theme.CaptionFont);                
                     Size size=new Size((int)Math.Max(oldSize.Width,newSize.Width),(int)Math.Max(oldSize.Height,newSize.Height));
                     int x=(boardPixelSize.Width -size.Width )/2;
                     int y=(boardPixelSize.Height -size.Height )/2;
@@ -1164,7 +1164,7 @@ namespace App.Theming
             RepaintArea(finalRect.X,finalRect.Y,frameSize,frameSize);
             // The move sound follows the ShowCoordinates flag, not a separate sound setting.
             if(showCoordinates)
-                SoundPlayer.Play(theme.ThemeData);
+                SoundPlayer.Play(theme.TickSound);
             yield return null;
         }
         

@@ -11,33 +11,33 @@ namespace App.Theming {
   internal interface IBoardTheme {
     ArgbImage BoardTile { get; }
 
-    ArgbImage KingTile { get; }
+    ArgbImage UndoButtonImage { get; }
 
-    ArgbImage ManTile { get; }
+    ArgbImage UndoButtonPressedImage { get; }
 
-    ArgbImage MoveTile { get; }
+    ArgbImage UndoButtonDisabledImage { get; }
 
-    ArgbImage BlackPieceTile { get; }
+    ArgbImage HintButtonImage { get; }
 
-    ArgbImage WhitePieceTile { get; }
+    ArgbImage HintButtonPressedImage { get; }
 
-    ArgbImage PromotionTile { get; }
+    ArgbImage HintButtonDisabledImage { get; }
 
-    ArgbImage PremoveTile { get; }
+    ArgbImage NewGameButtonImage { get; }
 
-    ArgbImage ErrorTile { get; }
+    ArgbImage NewGameButtonPressedImage { get; }
 
-    ArgbImage WarningTile { get; }
+    ArgbImage SaveButtonImage { get; }
 
-    ArgbImage SuccessTile { get; }
+    ArgbImage SaveButtonPressedImage { get; }
 
     Pen LightBorderPen { get; }
 
-    Color HighlightColor { get; }
+    Color BackgroundColor { get; }
 
-    byte[] ThemeData { get; }
+    byte[] TickSound { get; }
 
-    Font CoordinateFont { get; }
+    Font CaptionFont { get; }
 
     Brush LightTextBrush { get; }
 
@@ -45,17 +45,17 @@ namespace App.Theming {
 
     ArgbImage TileForUnit(BoardUnit unit);
 
-    Font TimerFont { get; }
+    Font SquareNumberFont { get; }
 
-    Brush TimerBrush { get; }
+    Brush SquareNumberBrush { get; }
 
-    ArgbImage ArrowTile { get; }
+    ArgbImage SelectionTile { get; }
 
-    ArgbImage SelectedTile { get; }
+    ArgbImage LastMoveTile { get; }
 
     ArgbImage HintTile { get; }
 
-    ArgbImage CaptureTile { get; }
+    ArgbImage HighlightTile { get; }
 
     Pen BorderPen { get; }
 
@@ -65,7 +65,7 @@ namespace App.Theming {
 
     Pen ErrorPen { get; }
 
-    Bitmap BoardImage { get; }
+    Bitmap PanelImage { get; }
 
     Bitmap LightSquareImage { get; }
 

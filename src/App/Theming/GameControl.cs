@@ -416,18 +416,18 @@ namespace App.Theming {
         private void UpdateTheme(IBoardTheme colorman)
         {
             // btSave keeps its own back color, and it has no disabled image either.
-            BackColor = winboard.BackColor = btHint.BackColor = btNew.BackColor = btUndo.BackColor = colorman.HighlightColor;
-            btHint.NormalImage = colorman.BlackPieceTile;
-            btHint.PressedImage = colorman.WhitePieceTile;
-            btHint.DisabledImage = colorman.PromotionTile;
-            btNew.NormalImage = colorman.PremoveTile;
-            btNew.PressedImage = colorman.ErrorTile;
-            btUndo.NormalImage = colorman.KingTile;
-            btUndo.PressedImage = colorman.ManTile;
-            btUndo.DisabledImage = colorman.MoveTile;
-            btSave.NormalImage = colorman.WarningTile;
-            btSave.PressedImage = colorman.SuccessTile;
-            blackPanel.BackgroundImage = whitePanel.BackgroundImage = colorman.BoardImage;
+            BackColor = winboard.BackColor = btHint.BackColor = btNew.BackColor = btUndo.BackColor = colorman.BackgroundColor;
+            btHint.NormalImage = colorman.HintButtonImage;
+            btHint.PressedImage = colorman.HintButtonPressedImage;
+            btHint.DisabledImage = colorman.HintButtonDisabledImage;
+            btNew.NormalImage = colorman.NewGameButtonImage;
+            btNew.PressedImage = colorman.NewGameButtonPressedImage;
+            btUndo.NormalImage = colorman.UndoButtonImage;
+            btUndo.PressedImage = colorman.UndoButtonPressedImage;
+            btUndo.DisabledImage = colorman.UndoButtonDisabledImage;
+            btSave.NormalImage = colorman.SaveButtonImage;
+            btSave.PressedImage = colorman.SaveButtonPressedImage;
+            blackPanel.BackgroundImage = whitePanel.BackgroundImage = colorman.PanelImage;
             buttonPanel.BackgroundImage = statusPanel.BackgroundImage = colorman.LightSquareImage;
         }
         #endregion

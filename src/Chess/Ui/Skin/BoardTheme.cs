@@ -25,28 +25,28 @@ namespace Chess.Ui.Skin {
     /// <summary>
     /// Back arrow
     /// </summary>
-    public App.Base.ArgbImage KingTile {
+    public App.Base.ArgbImage UndoButtonImage {
       get;
       private set;
     }
 
-    public App.Base.ArgbImage ManTile { get; private set; }
+    public App.Base.ArgbImage UndoButtonPressedImage { get; private set; }
 
-    public App.Base.ArgbImage MoveTile { get; private set; }
+    public App.Base.ArgbImage UndoButtonDisabledImage { get; private set; }
 
-    public App.Base.ArgbImage BlackPieceTile { get; private set; }
+    public App.Base.ArgbImage HintButtonImage { get; private set; }
 
-    public App.Base.ArgbImage WhitePieceTile { get; private set; }
+    public App.Base.ArgbImage HintButtonPressedImage { get; private set; }
 
-    public App.Base.ArgbImage PromotionTile { get; private set; }
+    public App.Base.ArgbImage HintButtonDisabledImage { get; private set; }
 
-    public App.Base.ArgbImage PremoveTile { get; private set; }
+    public App.Base.ArgbImage NewGameButtonImage { get; private set; }
 
-    public App.Base.ArgbImage ErrorTile { get; private set; }
+    public App.Base.ArgbImage NewGameButtonPressedImage { get; private set; }
 
-    public App.Base.ArgbImage WarningTile { get; private set; }
+    public App.Base.ArgbImage SaveButtonImage { get; private set; }
 
-    public App.Base.ArgbImage SuccessTile { get; private set; }
+    public App.Base.ArgbImage SaveButtonPressedImage { get; private set; }
 
     public Pen LightBorderPen { get; private set; }
 
@@ -97,49 +97,49 @@ namespace Chess.Ui.Skin {
       LabelFont = new Font("Verdana", 8f, FontStyle.Regular);
       LabelBrush = new SolidBrush(Color.Black);
 
-      TimerFont = new Font(FontFamily.GenericSansSerif, 5f, FontStyle.Regular);
-      TimerBrush = new SolidBrush(Color.Black);
+      SquareNumberFont = new Font(FontFamily.GenericSansSerif, 5f, FontStyle.Regular);
+      SquareNumberBrush = new SolidBrush(Color.Black);
 
       LightBorderPen = new Pen(Color.Yellow, 2);
 
-      SelectedTile = LoadArgbImage("LastMoveSelection.alphabitmap");
+      LastMoveTile = LoadArgbImage("LastMoveSelection.alphabitmap");
       HintTile = LoadArgbImage("ValidSquareSelection.alphabitmap");
-      ArrowTile = LoadArgbImage("SquareSelection.alphabitmap");
+      SelectionTile = LoadArgbImage("SquareSelection.alphabitmap");
 
-      CaptureTile = LoadArgbImage("HintSelection.alphabitmap");
+      HighlightTile = LoadArgbImage("HintSelection.alphabitmap");
 
-      KingTile = LoadArgbImage("Back.alphabitmap");
-      ManTile = LoadArgbImage("PushedBack.alphabitmap");
-      MoveTile = LoadArgbImage("DisabledBack.alphabitmap");
+      UndoButtonImage = LoadArgbImage("Back.alphabitmap");
+      UndoButtonPressedImage = LoadArgbImage("PushedBack.alphabitmap");
+      UndoButtonDisabledImage = LoadArgbImage("DisabledBack.alphabitmap");
 
-      BlackPieceTile = LoadArgbImage("Hint.alphabitmap");
-      WhitePieceTile = LoadArgbImage("PushedHint.alphabitmap");
-      PromotionTile = LoadArgbImage("DisabledHint.alphabitmap");
+      HintButtonImage = LoadArgbImage("Hint.alphabitmap");
+      HintButtonPressedImage = LoadArgbImage("PushedHint.alphabitmap");
+      HintButtonDisabledImage = LoadArgbImage("DisabledHint.alphabitmap");
 
-      PremoveTile = LoadArgbImage("NewGame.alphabitmap");
-      ErrorTile = LoadArgbImage("PushedNewGame.alphabitmap");
+      NewGameButtonImage = LoadArgbImage("NewGame.alphabitmap");
+      NewGameButtonPressedImage = LoadArgbImage("PushedNewGame.alphabitmap");
 
-      WarningTile = LoadArgbImage("Save.alphabitmap");
-      SuccessTile = LoadArgbImage("PushedSave.alphabitmap");
+      SaveButtonImage = LoadArgbImage("Save.alphabitmap");
+      SaveButtonPressedImage = LoadArgbImage("PushedSave.alphabitmap");
 
-      CoordinateFont = new Font(FontFamily.GenericSansSerif, 16f, FontStyle.Bold);
+      CaptionFont = new Font(FontFamily.GenericSansSerif, 16f, FontStyle.Bold);
       LightTextBrush = new SolidBrush(Color.FromArgb(240, 32, 00));
       DarkTextBrush = new SolidBrush(Color.FromArgb(80, 32, 32));
 
       // Unlike the image loaders, LoadResource takes the full manifest name, so the Sounds prefix
       // is written out in the argument.
-      ThemeData = LoadResource("UICommon.Winforms.Sounds.tick.wav");
+      TickSound = LoadResource("UICommon.Winforms.Sounds.tick.wav");
 
-      HighlightColor = Color.FromArgb(253, 215, 168);
+      BackgroundColor = Color.FromArgb(253, 215, 168);
 
-      BoardImage = LoadBitmap("Panel.jpg");
+      PanelImage = LoadBitmap("Panel.jpg");
     }
 
-    public Color HighlightColor { get; private set; }
+    public Color BackgroundColor { get; private set; }
 
-    public byte[] ThemeData { get; private set; }
+    public byte[] TickSound { get; private set; }
 
-    public Font CoordinateFont { get; private set; }
+    public Font CaptionFont { get; private set; }
 
     public Brush LightTextBrush { get; private set; }
 
@@ -152,17 +152,17 @@ namespace Chess.Ui.Skin {
       return unitTiles[unit];
     }
 
-    public Font TimerFont { get; private set; }
+    public Font SquareNumberFont { get; private set; }
 
-    public Brush TimerBrush { get; private set; }
+    public Brush SquareNumberBrush { get; private set; }
 
-    public App.Base.ArgbImage ArrowTile { get; internal set; }
+    public App.Base.ArgbImage SelectionTile { get; internal set; }
 
-    public App.Base.ArgbImage SelectedTile { get; internal set; }
+    public App.Base.ArgbImage LastMoveTile { get; internal set; }
 
     public App.Base.ArgbImage HintTile { get; internal set; }
 
-    public App.Base.ArgbImage CaptureTile { get; internal set; }
+    public App.Base.ArgbImage HighlightTile { get; internal set; }
 
     public Pen BorderPen { get; internal set; }
 
@@ -194,7 +194,7 @@ namespace Chess.Ui.Skin {
       }
     }
 
-    public Bitmap BoardImage { get; private set; }
+    public Bitmap PanelImage { get; private set; }
 
     public Bitmap LightSquareImage { get; private set; }
 
