@@ -331,7 +331,7 @@ namespace Program.Tests
             Assert.Equal(opening, presenter.LastMove);
             Assert.True(presenter.IsBlackMoving);
             Assert.True(presenter.IsRotated && board.IsFlipped);
-            Assert.False(presenter.ShowLastMove || board.ShowLabels || board.ShowTimers || board.ShowCoordinates);
+            Assert.False(presenter.ShowLastMove || board.ShowPossibleMoves || board.ShowCoordinateLabels || board.PlaySounds);
         }
 
         [Fact]

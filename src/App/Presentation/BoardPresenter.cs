@@ -744,9 +744,9 @@ namespace App.Presentation
             // Black starts at the foot of the unturned board, and the clocks start with Black's
             // at the top: so the board is turned unless exactly one of the two turns it.
             _view.IsFlipped = _isRotated == _isBlackInBottom;
-            _view.ShowLabels = _showPossibleMoves;
-            _view.ShowTimers = _showTicks;
-            _view.ShowCoordinates = _sounds;
+            _view.ShowPossibleMoves = _showPossibleMoves;
+            _view.ShowCoordinateLabels = _showTicks;
+            _view.PlaySounds = _sounds;
         }
 
         private bool SetField<T>(ref T field, T value, string propertyName)

@@ -39,13 +39,13 @@ namespace App.Presentation
 
         bool IsInteractive { get; set; }
 
-        bool ShowLabels { get; set; }
+        bool ShowPossibleMoves { get; set; }
 
-        bool ShowCoordinates { get; set; }
+        bool PlaySounds { get; set; }
 
-        bool ShowTimers { get; set; }
+        bool ShowCoordinateLabels { get; set; }
 
-        bool ShowMoveList { get; set; }
+        bool ShowSquareNumbers { get; set; }
 
         string Caption { get; set; }
     }

@@ -22,12 +22,12 @@ namespace App.Theming
         bool isInteractive;
         List<Square> markedSquares;
         bool flipped;
-        bool showCoordinates;
-        bool timersVisible;
-        bool moveListVisible;
+        bool playSounds;
+        bool coordinateLabelsVisible;
+        bool squareNumbersVisible;
         int borderSize;
         int cellSize;
-        bool showLabels;
+        bool showPossibleMoves;
         string caption;
         internal DateTime SetupTime;
         BoardShift position;
@@ -47,8 +47,8 @@ namespace App.Theming
         ArgbImage markImage;
         ArgbImage highlightImage;
         bool isFlipped;
-        bool showTimers;
-        bool showMoveList;
+        bool showCoordinateLabels;
+        bool showSquareNumbers;
         internal IdleInputMode IdleInputMode=new IdleInputMode();
         internal bool AnimationAllowed=true;
 
@@ -59,11 +59,11 @@ namespace App.Theming
             position=new BoardShift();
             borderSize=10;
             isInteractive=true;
-            showLabels=true;
-            showCoordinates=true;
+            showPossibleMoves=true;
+            playSounds=true;
             isFlipped=flipped=false;
-            showTimers=timersVisible=true;
-            showMoveList=moveListVisible=false;
+            showCoordinateLabels=coordinateLabelsVisible=true;
+            showSquareNumbers=squareNumbersVisible=false;
             CurrentInputMode=IdleInputMode;
             MoveInputMode=new MoveInputMode(this);
             SelectInputMode=new SelectInputMode(this);
@@ -134,10 +134,10 @@ namespace App.Theming
             
         }
             
-        public bool ShowCoordinates
+        public bool PlaySounds
         {
-            get{return showCoordinates;}
-            set {showCoordinates=value;}
+            get{return playSounds;}
+            set {playSounds=value;}
         }
         /// <summary>
         /// The public flag changes at once while the drawing flag changes only when the queued step
@@ -179,15 +179,15 @@ namespace App.Theming
                 }
             }
         }
-        public bool ShowLabels
+        public bool ShowPossibleMoves
         {
-            get { return showLabels; }
+            get { return showPossibleMoves; }
             set
             {
-                if (showLabels == value)
+                if (showPossibleMoves == value)
                     return;
-                showLabels = value;
-                if (showLabels)
+                showPossibleMoves = value;
+                if (showPossibleMoves)
                 {
                     DrawHints();
                     foreach(Square p in hints)
@@ -204,37 +204,37 @@ namespace App.Theming
                 }
             }
         }
-        public bool ShowTimers
+        public bool ShowCoordinateLabels
         {
-            get { return showTimers; }
+            get { return showCoordinateLabels; }
             set
             {
-                if (showTimers == value)
+                if (showCoordinateLabels == value)
                     return;
 
-                showTimers = value;
+                showCoordinateLabels = value;
                 Schedule(() =>
                 {
-                    timersVisible = value;
+                    coordinateLabelsVisible = value;
                     boardPixelSize = ComputeBoardSize(ClientSize);
                     RebuildImages();
                     Refresh();
                 });
             }
         }
-        public bool ShowMoveList
+        public bool ShowSquareNumbers
         {
-            get { return showMoveList; }
+            get { return showSquareNumbers; }
             set
             {
-                if (showMoveList == value)
+                if (showSquareNumbers == value)
                     return;
 
 
-                showMoveList = value;
+                showSquareNumbers = value;
                 Schedule(() =>
                 {
-                    moveListVisible = value;
+                    squareNumbersVisible = value;
                     RenderBackground();
                     Refresh();
                 });                
@@ -372,10 +372,10 @@ namespace App.Theming
         Size ComputeBoardSize(Size clientSize)
         {
             int dim = Math.Min(clientSize.Width, clientSize.Height);
-            // The scale leaves room around the board for other panels; with timers visible on a
+            // The scale leaves room around the board for other panels; with coordinate labels shown on a
             // 480-pixel side and 8 files it is (5e-5*480+0.9)*1 = 0.924, and boards wider than 8
             // files shrink it slightly more.
-            double scale = timersVisible ? (5e-5*dim + 0.9) * (1+(1-8d/boardSize.File)*0.045) : 1.25e-5*dim + 0.97;
+            double scale = coordinateLabelsVisible ? (5e-5*dim + 0.9) * (1+(1-8d/boardSize.File)*0.045) : 1.25e-5*dim + 0.97;
             Size size = new Size((int)(clientSize.Width  * scale), (int)(clientSize.Height  * scale));
             // Height the board would need if the scaled width were used in full; if that exceeds
             // the scaled height, height is the limiting side.
@@ -489,7 +489,7 @@ namespace App.Theming
         }
         void DrawCoordinates(Graphics g)
         {
-            if(!timersVisible)return;
+            if(!coordinateLabelsVisible)return;
             short width = boardSize.File ;
             short height = boardSize.Rank ;
             int dim = cellSize;
@@ -526,7 +526,7 @@ namespace App.Theming
         
         void DrawSquareNumbers(Graphics g)
         {
-            if(!moveListVisible)return;
+            if(!squareNumbersVisible)return;
             short width=boardSize.File;
             short height=boardSize.Rank;
             int dim=cellSize;
@@ -596,7 +596,7 @@ namespace App.Theming
             overlayStamp.Clear(pt.X,pt.Y,cellSize,cellSize);
             // Hints and marks are redrawn only when their display flag is on, matching DrawHints
             // and DrawMarks.
-            if(showLabels && hints.Contains(square))
+            if(showPossibleMoves && hints.Contains(square))
                 DrawHint(square);
             if(isInteractive && markedSquares.Contains(square))
                 DrawMark(square);
@@ -619,7 +619,7 @@ namespace App.Theming
         }
         void DrawHint(Square square)
         {
-            if(!showLabels)
+            if(!showPossibleMoves)
                 return;
             // A selected square shows the selection image instead of a hint.
             if(selection.Contains(square))
@@ -638,7 +638,7 @@ namespace App.Theming
         }
         void DrawHints()
         {
-            if(!showLabels)return;
+            if(!showPossibleMoves)return;
             DrawOverlay(VisibleHints,hintImage);
         }
         void DrawSelection(Square square)
@@ -771,7 +771,7 @@ namespace App.Theming
             {
                 Square lastPos=hints[hints.Count-1];
                 hints.RemoveAt(hints.Count-1);
-                if(showLabels)
+                if(showPossibleMoves)
                 {
                     RestoreOverlay(lastPos);
                     InvalidateSquare(lastPos);
@@ -780,9 +780,9 @@ namespace App.Theming
         }
         internal bool RemoveHint(Square square)
         {
-            // Returns true only when an overlay changed; a hint removed while labels are hidden
+            // Returns true only when an overlay changed; a hint removed while hints are hidden
             // still leaves the list but reports false.
-            if( hints.Remove(square) && showLabels)
+            if( hints.Remove(square) && showPossibleMoves)
             {
                 RestoreOverlay(square);
                 return true;
@@ -794,7 +794,7 @@ namespace App.Theming
             if(hints.Contains(square))
                 return false;
             hints.Add(square);
-            if(showLabels)
+            if(showPossibleMoves)
             {
                 DrawHint(square);
                 return true;
@@ -1162,8 +1162,8 @@ namespace App.Theming
             AddMark(toSquare);
             Point finalRect=new Point(Math.Min(lastX,endPoint.X),Math.Min(lastY,endPoint.Y));
             RepaintArea(finalRect.X,finalRect.Y,frameSize,frameSize);
-            // The move sound follows the ShowCoordinates flag, not a separate sound setting.
-            if(showCoordinates)
+            // The move sound plays only while PlaySounds is on.
+            if(playSounds)
                 SoundPlayer.Play(theme.TickSound);
             yield return null;
         }

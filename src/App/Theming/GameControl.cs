@@ -367,12 +367,12 @@ namespace App.Theming {
             // winboard
             // 
             this.winboard.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
-            this.winboard.ShowLabels = true;
-            this.winboard.ShowTimers = true;
+            this.winboard.ShowPossibleMoves = true;
+            this.winboard.ShowCoordinateLabels = true;
             this.winboard.IsInteractive = true;
-            this.winboard.ShowMoveList = false;
+            this.winboard.ShowSquareNumbers = false;
             this.winboard.IsFlipped = false;
-            this.winboard.ShowCoordinates = true;
+            this.winboard.PlaySounds = true;
             this.winboard.Location = new Point(0, 0);
             this.winboard.Name = "winboard";
             this.winboard.Size = new Size(176, 176);
