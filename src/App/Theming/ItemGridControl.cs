@@ -17,12 +17,12 @@ namespace App.Theming {
         private IEnumerable<BoardUnit> _dataSource;
         private Dictionary<BoardUnit, ArgbImage> _bitmaps;
 
-        private int _uniformCount;
+        private int _rowCount;
         private int _maxItemCount;
         private int _pieceSize;
 
         public ItemGridControl() {
-            _uniformCount = 1; // see the property
+            _rowCount = 1; // see the property
             _maxItemCount = 16; // see the property
             _bitmaps = new Dictionary<BoardUnit, ArgbImage>(PositionKeyComparer.Instance);
         }
@@ -30,12 +30,12 @@ namespace App.Theming {
         /// <summary>
         /// Number of rows in which the elements are displayed.
         /// </summary>
-        public int Scale {
+        public int RowCount {
             get {
-                return _uniformCount;
+                return _rowCount;
             }
             set {
-                _uniformCount = value;
+                _rowCount = value;
                 CalculatePieceSize();
                 Refresh();
             }
@@ -100,9 +100,9 @@ namespace App.Theming {
 
         private int ElementsInRow {
             get {
-                // Integer division. Scale must be nonzero, and it must not exceed MaxItemCount, or
+                // Integer division. RowCount must be nonzero, and it must not exceed MaxItemCount, or
                 // this becomes 0 and NthRectangle divides by zero.
-                return MaxItemCount / Scale;
+                return MaxItemCount / RowCount;
             }
         }
 
@@ -116,9 +116,9 @@ namespace App.Theming {
         private void CalculatePieceSize() {
             Size clientSize = ClientSize;
             // Tiles are square. A tile takes the smaller of the column width and the row height.
-            // For example, at 320x40 with Scale 1 and MaxItemCount 16, this is min(320*1/16, 40/1)
+            // For example, at 320x40 with RowCount 1 and MaxItemCount 16, this is min(320*1/16, 40/1)
             // = 20.
-            int pieceSize = Math.Min(clientSize.Width * Scale / MaxItemCount, clientSize.Height / Scale);
+            int pieceSize = Math.Min(clientSize.Width * RowCount / MaxItemCount, clientSize.Height / RowCount);
             // Cached images are scaled to the old size, so they are dropped only when the size
             // actually changes.
             if (pieceSize != _pieceSize) {
@@ -161,7 +161,7 @@ namespace App.Theming {
 
             Size clientSize = ClientSize;
             int uniformWidth = clientSize.Width / ElementsInRow;
-            int uniformHeight = ClientSize.Height / Scale;
+            int uniformHeight = ClientSize.Height / RowCount;
 
             // Each tile is centered in its cell. Any slack left by the square tile is split evenly
             // on both sides.
