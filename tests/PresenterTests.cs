@@ -388,7 +388,7 @@ namespace Program.Tests
         {
             using (var form = new GameParametersForm(new GameParametersPresenter(RuleType.Checkers)))
             {
-                form.BindProperties();
+                form.ApplyResources();
                 return form.Controls.Find("gpColor", true)[0].Controls.OfType<SelectRadioButton>().Single(radio => color.Equals(radio.Payload)).Text;
             }
         }

@@ -136,10 +136,10 @@ namespace App.Theming
         protected override void OnLoad(System.EventArgs e)
         {
             base.OnLoad(e);
-            this.BindProperties();
+            this.ApplyResources();
         }
 
-        public void BindProperties()
+        public void ApplyResources()
         {
             // The layouts derived from this form have names of their own and take its texts.
             App.Controls.ControlRegistry.ApplyResources(this, "GameParametersForm", StringResources.ResourceManager);
