@@ -1049,7 +1049,7 @@ namespace App.Theming
                 if (flag && IsHintAllowed(posR))
                 {
                     CurrentInputMode.DragTo(posR);
-                    OnMaskedPositionClick2(posR);
+                    OnMaskedPositionClick(posR);
                 }
         }
         protected override void OnMouseUp(MouseEventArgs e)
@@ -1076,12 +1076,12 @@ namespace App.Theming
         }
         
         event EventHandler<PresenterEventArgs > maskedPositionClick;
-        public event EventHandler<PresenterEventArgs > OnMaskedPositionClick
+        public event EventHandler<PresenterEventArgs > MaskedPositionClick
         {
             add { maskedPositionClick += value; }
             remove { maskedPositionClick -= value; }
         }
-        protected virtual void OnMaskedPositionClick2(Square square)
+        protected virtual void OnMaskedPositionClick(Square square)
         {
             if (maskedPositionClick != null)
                 maskedPositionClick(this,new PresenterEventArgs(square));
