@@ -525,11 +525,11 @@ namespace App.Presentation
             _dialogs.ShowInfo(LocalizedStrings.DrawHasBeenRejected, LocalizedStrings.Notification);
         }
 
-        public void SetupBoard(Square position, bool rotated, BoardShift shift, PlayerColor color)
+        public void SetupBoard(Square size, bool rotated, BoardShift shift, PlayerColor color)
         {
             IsBlackInBottom = _match.IsHuman(PlayerColor.Black);
             _view.ResetBoard();
-            _view.SetSize(position);
+            _view.SetSize(size);
             _view.Shift(shift);
             SetTimers(default(PlayerClocks));
             _lastMove = null;

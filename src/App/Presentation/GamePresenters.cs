@@ -683,7 +683,7 @@ namespace App.Presentation
         {
         }
 
-        public void SetupBoard(Square position, bool rotated, BoardShift shift, PlayerColor color)
+        public void SetupBoard(Square size, bool rotated, BoardShift shift, PlayerColor color)
         {
         }
 

@@ -380,24 +380,24 @@ namespace App.Theming
             // Height the board would need if the scaled width were used in full; if that exceeds
             // the scaled height, height is the limiting side.
             int bestSide = size.Width  * boardSize.Rank / boardSize.File;            
-            int borderWith = 0;
+            int borderWidth = 0;
             if (bestSide > size.Height ) 
             {
                 cellSize = (int)(size.Height  / (double)boardSize.Rank );
-                borderWith = clientSize.Height - cellSize * boardSize.Rank ;
+                borderWidth = clientSize.Height - cellSize * boardSize.Rank ;
             }
             else 
             {
                 cellSize = (int)(size.Width  / (double)boardSize.File );
-                borderWith = clientSize.Width - cellSize * boardSize.File ;
+                borderWidth = clientSize.Width - cellSize * boardSize.File ;
             }
 
             // Whatever is left after whole cells is split evenly, so the coordinate border on each
             // side is half of it; an odd remainder loses one pixel.
-            borderSize = borderWith / 2;
+            borderSize = borderWidth / 2;
             // Both dimensions reuse the same border amount, so the returned size can differ from
             // the client size along the non-limiting axis.
-            return new Size(borderWith + cellSize * boardSize.File , borderWith + cellSize * boardSize.Rank );
+            return new Size(borderWidth + cellSize * boardSize.File , borderWidth + cellSize * boardSize.Rank );
             
         }
         void RebuildImages()
@@ -430,8 +430,8 @@ namespace App.Theming
             short width = boardSize.File ;
             short height = boardSize.Rank ;
             int dim = cellSize;
-            using (Bitmap edge = ImageOps.ResizeLanczos(theme.LightSquareImage, dim, dim))
-            using (Bitmap border = ImageOps.ResizeLanczos(theme.DarkSquareImage, dim, dim))
+            using (Bitmap lightImage = ImageOps.ResizeLanczos(theme.LightSquareImage, dim, dim))
+            using (Bitmap darkImage = ImageOps.ResizeLanczos(theme.DarkSquareImage, dim, dim))
             
             {
                 //  borders
@@ -441,17 +441,17 @@ namespace App.Theming
                 for (x = -1; x <= width; x++)
                 {
                     Point pt = SquareToPoint(new Square(x, -1));
-                    g.DrawImage(edge, pt.X, pt.Y);
+                    g.DrawImage(lightImage, pt.X, pt.Y);
                     pt = SquareToPoint(new Square(x, (short)height));
-                    g.DrawImage(edge, pt.X, pt.Y);
+                    g.DrawImage(lightImage, pt.X, pt.Y);
                 }
                 short y;
                 for (y = 0; y < height; y++)
                 {
                     Point pt = SquareToPoint(new Square(-1, y));
-                    g.DrawImage(edge, pt.X, pt.Y);
+                    g.DrawImage(lightImage, pt.X, pt.Y);
                     pt = SquareToPoint(new Square(width, y));
-                    g.DrawImage(edge, pt.X, pt.Y);
+                    g.DrawImage(lightImage, pt.X, pt.Y);
                 }
                 //  cells
                 for (Square pos=new Square(); pos.Rank < height; pos.Rank += 1)
@@ -459,8 +459,8 @@ namespace App.Theming
                     {
                         Point pt = SquareToPoint(pos);
                         // Dark squares use the light-square image and light squares use the dark
-                        // one, matching the swapped variable names.
-                        g.DrawImage(pos.IsDark ? edge : border, pt.X, pt.Y);
+                        // one.
+                        g.DrawImage(pos.IsDark ? lightImage : darkImage, pt.X, pt.Y);
                     }
             }
             // The inner frame is pushed out by the pen width so it sits just outside the cells.
@@ -804,9 +804,9 @@ namespace App.Theming
         void ShowHints(MoveList moves)
         {
             Square pos;
-            foreach(ActionSequence fg in moves)
+            foreach(ActionSequence move in moves)
             {
-                pos=fg.FindSourceSquare();
+                pos=move.FindSourceSquare();
                 if( AddHint(pos))
                     InvalidateSquare(pos);
                 
@@ -823,9 +823,9 @@ namespace App.Theming
             {
                 pos=hints[i];
                 flag=false;
-                foreach(ActionSequence fg in moves)
+                foreach(ActionSequence move in moves)
                 {
-                    if(pos==fg.FindSourceSquare())
+                    if(pos==move.FindSourceSquare())
                     {
                         flag=true;
                         break;
@@ -839,11 +839,11 @@ namespace App.Theming
                 else
                     i++;                
             }
-            foreach(ActionSequence dg in moves)
+            foreach(ActionSequence move in moves)
             {
-                Square pos1=dg.FindSourceSquare();
-                if( AddHint(pos1))
-                    InvalidateSquare(pos1);
+                Square source=move.FindSourceSquare();
+                if( AddHint(source))
+                    InvalidateSquare(source);
             }
                 
         }
@@ -931,12 +931,12 @@ namespace App.Theming
                 g.DrawImage(p,x,y);           
                 if(!string.IsNullOrEmpty(caption))
                 {
-                    SizeF n1=g.MeasureString(caption,theme.CaptionFont);
-                    float m=(boardPixelSize.Width -n1.Width)/2;
-                    float n=(boardPixelSize.Height -n1.Height)/2;
+                    SizeF textSize=g.MeasureString(caption,theme.CaptionFont);
+                    float textX=(boardPixelSize.Width -textSize.Width)/2;
+                    float textY=(boardPixelSize.Height -textSize.Height)/2;
                     
-                    g.DrawString(caption,theme.CaptionFont,theme.DarkTextBrush,m+2,n+2);
-                    g.DrawString(caption,theme.CaptionFont,theme.LightTextBrush,m,n);
+                    g.DrawString(caption,theme.CaptionFont,theme.DarkTextBrush,textX+2,textY+2);
+                    g.DrawString(caption,theme.CaptionFont,theme.LightTextBrush,textX,textY);
                 }
             }
         }
@@ -1041,28 +1041,28 @@ namespace App.Theming
         {
             base.OnMouseDown(e);
             RemoveHighlights();
-            Square posR;
-            bool flag = TryHitTest(new Point(e.X, e.Y), out posR);
-            if (flag) OnPositionClick(posR);
+            Square square;
+            bool hit = TryHitTest(new Point(e.X, e.Y), out square);
+            if (hit) OnPositionClick(square);
             // Drag input is only fed while hints exist, and then only on hinted squares.
             if (HasHints())
-                if (flag && IsHintAllowed(posR))
+                if (hit && IsHintAllowed(square))
                 {
-                    CurrentInputMode.DragTo(posR);
-                    OnMaskedPositionClick(posR);
+                    CurrentInputMode.DragTo(square);
+                    OnMaskedPositionClick(square);
                 }
         }
         protected override void OnMouseUp(MouseEventArgs e)
         {
             base.OnMouseUp(e);
             RemoveHighlights();
-            Square pos1;
+            Square square;
 
-            bool flag1=ReferenceEquals(CurrentInputMode,SelectInputMode);
+            bool selecting=ReferenceEquals(CurrentInputMode,SelectInputMode);
             // Dragging finishes on release only in select mode and only when the finger lands on a
             // different, allowed square.
-            if(flag1 && TryHitTest(new Point(e.X,e.Y),out pos1) && IsHintAllowed(pos1) && pos1!=SelectInputMode.StartSquare )
-                CurrentInputMode.DragTo(pos1);
+            if(selecting && TryHitTest(new Point(e.X,e.Y),out square) && IsHintAllowed(square) && square!=SelectInputMode.StartSquare )
+                CurrentInputMode.DragTo(square);
         }
         event EventHandler<PresenterEventArgs > positionClick;
         public event EventHandler<PresenterEventArgs > PositionClick

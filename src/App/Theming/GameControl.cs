@@ -399,36 +399,36 @@ namespace App.Theming {
 
         #region IThemeApplier Members
 
-        public void ApplyTheme(IBoardTheme colorman)
+        public void ApplyTheme(IBoardTheme theme)
         {
-            UpdateTheme(colorman);
+            UpdateTheme(theme);
         }
 
         /// <summary>
         /// A preview takes the same path as applying, so the theme shown in a preview is identical
         /// to the one applied.
         /// </summary>
-        public void PreviewTheme(IBoardTheme colorman)
+        public void PreviewTheme(IBoardTheme theme)
         {
-            UpdateTheme(colorman);
+            UpdateTheme(theme);
         }
 
-        private void UpdateTheme(IBoardTheme colorman)
+        private void UpdateTheme(IBoardTheme theme)
         {
             // btSave keeps its own back color, and it has no disabled image either.
-            BackColor = winboard.BackColor = btHint.BackColor = btNew.BackColor = btUndo.BackColor = colorman.BackgroundColor;
-            btHint.NormalImage = colorman.HintButtonImage;
-            btHint.PressedImage = colorman.HintButtonPressedImage;
-            btHint.DisabledImage = colorman.HintButtonDisabledImage;
-            btNew.NormalImage = colorman.NewGameButtonImage;
-            btNew.PressedImage = colorman.NewGameButtonPressedImage;
-            btUndo.NormalImage = colorman.UndoButtonImage;
-            btUndo.PressedImage = colorman.UndoButtonPressedImage;
-            btUndo.DisabledImage = colorman.UndoButtonDisabledImage;
-            btSave.NormalImage = colorman.SaveButtonImage;
-            btSave.PressedImage = colorman.SaveButtonPressedImage;
-            blackPanel.BackgroundImage = whitePanel.BackgroundImage = colorman.PanelImage;
-            buttonPanel.BackgroundImage = statusPanel.BackgroundImage = colorman.LightSquareImage;
+            BackColor = winboard.BackColor = btHint.BackColor = btNew.BackColor = btUndo.BackColor = theme.BackgroundColor;
+            btHint.NormalImage = theme.HintButtonImage;
+            btHint.PressedImage = theme.HintButtonPressedImage;
+            btHint.DisabledImage = theme.HintButtonDisabledImage;
+            btNew.NormalImage = theme.NewGameButtonImage;
+            btNew.PressedImage = theme.NewGameButtonPressedImage;
+            btUndo.NormalImage = theme.UndoButtonImage;
+            btUndo.PressedImage = theme.UndoButtonPressedImage;
+            btUndo.DisabledImage = theme.UndoButtonDisabledImage;
+            btSave.NormalImage = theme.SaveButtonImage;
+            btSave.PressedImage = theme.SaveButtonPressedImage;
+            blackPanel.BackgroundImage = whitePanel.BackgroundImage = theme.PanelImage;
+            buttonPanel.BackgroundImage = statusPanel.BackgroundImage = theme.LightSquareImage;
         }
         #endregion
 

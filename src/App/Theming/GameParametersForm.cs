@@ -100,27 +100,27 @@ namespace App.Theming
             if (v is System.TimeSpan)
             {
                 //dias horas e minutos
-                System.TimeSpan jkh = (System.TimeSpan)v;
+                System.TimeSpan span = (System.TimeSpan)v;
                 System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder();
                 // Parts that are zero are skipped, so a zero span gives an empty string.
-                if (jkh.Days != 0)
+                if (span.Days != 0)
                 {
-                    stringBuilder.Append(jkh.Days).Append(" ").Append(StringResources.GameParametersDay).Append(" ");
+                    stringBuilder.Append(span.Days).Append(" ").Append(StringResources.GameParametersDay).Append(" ");
                 }
-                if (jkh.Hours != 0)
+                if (span.Hours != 0)
                 {
-                    stringBuilder.Append(jkh.Hours).Append(" ").Append(StringResources.GameParametersHours).Append(" ");
+                    stringBuilder.Append(span.Hours).Append(" ").Append(StringResources.GameParametersHours).Append(" ");
                 }
-                if (jkh.Minutes != 0)
+                if (span.Minutes != 0)
                 {
-                    stringBuilder.Append(jkh.Minutes).Append(" ").Append(StringResources.GameParametersMins).Append(" ");
+                    stringBuilder.Append(span.Minutes).Append(" ").Append(StringResources.GameParametersMins).Append(" ");
                 }
                 // Whatever is left after days, hours and minutes, fractions included: 90.25
                 // seconds leaves 30.25.
-                double Seconds = jkh.TotalSeconds - jkh.Days * 24 * 60 * 60 - jkh.Hours * 60 * 60 - jkh.Minutes * 60;
-                if (Seconds != 0)
+                double seconds = span.TotalSeconds - span.Days * 24 * 60 * 60 - span.Hours * 60 * 60 - span.Minutes * 60;
+                if (seconds != 0)
                 {
-                    stringBuilder.Append(Seconds).Append(" ").Append(StringResources.GameParametersSecs);
+                    stringBuilder.Append(seconds).Append(" ").Append(StringResources.GameParametersSecs);
                 }
 
                 // A trailing space remains when there are no seconds.

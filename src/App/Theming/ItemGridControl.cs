@@ -64,15 +64,15 @@ namespace App.Theming {
             set {
                 // The handler is moved from the old source to the new one, so a replaced list no
                 // longer invalidates this control.
-                ICollectionChangeSource notyfiable = _dataSource as ICollectionChangeSource;
-                if (notyfiable != null)
-                    notyfiable.CollectionChanged -= new CollectionChangedHandler(DataSource_CollectionChanged);
+                ICollectionChangeSource changeSource = _dataSource as ICollectionChangeSource;
+                if (changeSource != null)
+                    changeSource.CollectionChanged -= new CollectionChangedHandler(DataSource_CollectionChanged);
 
                 _dataSource = value;
 
-                notyfiable = _dataSource as ICollectionChangeSource;
-                if (notyfiable != null)
-                    notyfiable.CollectionChanged += new CollectionChangedHandler(DataSource_CollectionChanged);
+                changeSource = _dataSource as ICollectionChangeSource;
+                if (changeSource != null)
+                    changeSource.CollectionChanged += new CollectionChangedHandler(DataSource_CollectionChanged);
 
                 Refresh();
             }

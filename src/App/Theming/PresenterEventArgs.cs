@@ -9,7 +9,7 @@ namespace App.Theming
     {
         public readonly App.Clock.Square Payload;
 
-        public PresenterEventArgs(App.Clock.Square param)
-        { this.Payload = param; }
+        public PresenterEventArgs(App.Clock.Square square)
+        { this.Payload = square; }
     }
 }
