@@ -71,7 +71,7 @@ namespace App.Theming
             selection=new List<Square>();
             markedSquares=new List<Square>();
             highlights=new List<Square>();
-            unitImages=new Dictionary<BoardUnit ,ArgbImage>((IEqualityComparer<BoardUnit >)PositionKeyComparer.Instance);
+            unitImages=new Dictionary<BoardUnit ,ArgbImage>(PositionKeyComparer.Instance);
             caption=string.Empty;
             
             SoundPlayer.StopSound();
@@ -442,7 +442,7 @@ namespace App.Theming
                 {
                     Point pt = SquareToPoint(new Square(x, -1));
                     g.DrawImage(lightImage, pt.X, pt.Y);
-                    pt = SquareToPoint(new Square(x, (short)height));
+                    pt = SquareToPoint(new Square(x, height));
                     g.DrawImage(lightImage, pt.X, pt.Y);
                 }
                 short y;
@@ -537,7 +537,7 @@ namespace App.Theming
                 LineAlignment=StringAlignment.Far, 
                 Alignment=StringAlignment.Near
             };
-            using (Font font = new Font(theme.SquareNumberFont.Name ,(float)Math.Max(borderSize / 3, 6), theme.SquareNumberFont.Style))
+            using (Font font = new Font(theme.SquareNumberFont.Name ,Math.Max(borderSize / 3, 6), theme.SquareNumberFont.Style))
             {
                  // Numbering starts from the top rank and goes left to right, counting only light
                  // squares.
@@ -573,8 +573,7 @@ namespace App.Theming
         void DrawUnit(Square square,BoardUnit unit)
         {
             Point pt=SquareToPoint(square);
-            ArgbImage p=unitImages[unit];
-            pieceStamp.Paste(p,pt.X,pt.Y);
+            pieceStamp.Paste(unitImages[unit],pt.X,pt.Y);
         }
         void DrawOverlay(Square square,ArgbImage image)
         {
@@ -688,7 +687,6 @@ namespace App.Theming
             markImage=ImageOps.ResampleLanczos(theme.LastMoveTile,size,size);
             highlightImage=ImageOps.ResampleLanczos(theme.HighlightTile,size,size);
 
-            BoardUnit p;
             // Only these sixteen units get images; ImageFor throws for any unit not in this list.
             BoardUnit[] ps = new BoardUnit[]{
                 new BoardUnit(PlayerColor.Black,Direction.West,false),new BoardUnit(PlayerColor.Black,Direction.East,false),
@@ -701,8 +699,7 @@ namespace App.Theming
                 new BoardUnit(PlayerColor.White,Direction.NorthWest,false),new BoardUnit(PlayerColor.White,Direction.South,false) };
             for (int i=0;i<ps.Length;i++)
             {
-                p=ps[i];
-                LoadUnitImage(size,p);
+                LoadUnitImage(size,ps[i]);
             }
             
         }
@@ -895,8 +892,7 @@ namespace App.Theming
         /// </summary>
         int OffsetX(Stamp stamp,int x)
         {
-            Point pt=stamp.Origin;
-            if(pt.X<=x)
+            if(stamp.Origin.X<=x)
                 return 0;
             return (stamp.Origin.X-x);
             
@@ -905,8 +901,7 @@ namespace App.Theming
         
         int OffsetY(Stamp stamp, int y )
         {
-            Point pt=stamp.Origin;
-            if(pt.Y<=y)
+            if(stamp.Origin.Y<=y)
                 return 0;
             return (stamp.Origin.Y - y);
             
@@ -986,7 +981,7 @@ namespace App.Theming
             // Corners are taken through SquareToPoint so the bounds hold whether or not the board
             // is flipped.
             Point topLeft = SquareToPoint(new Square(0, 0));
-            Point bottomRight = SquareToPoint(new Square((short)(boardSize.File - 1), (short)(boardSize.Rank - 1)));
+            Point bottomRight = SquareToPoint(new Square(boardSize.File - 1, boardSize.Rank - 1));
 
             Point minPoint = new Point();
             Point maxPoint = new Point();

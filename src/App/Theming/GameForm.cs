@@ -96,9 +96,7 @@ namespace App.Theming
             
             // BeginInvoke queues the call, so Activated fires after loading finishes rather than
             // inside OnLoad.
-            CompletionCallback refThing = new CompletionCallback(OnActivated);
-
-            BeginInvoke(refThing);
+            BeginInvoke(new CompletionCallback(OnActivated));
         }
 
         protected override void OnClosing(CancelEventArgs e)

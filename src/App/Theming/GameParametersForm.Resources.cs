@@ -249,7 +249,7 @@ namespace App.Theming
 
             // Binding happens after the data source is set, so RulesType selects an existing item.
             BindingHelper.BindValues(
-                _presenter as System.ComponentModel.INotifyPropertyChanged,
+                _presenter,
                 new Dictionary<object, string> {
                     {cbRules, "RulesType" }
             });

@@ -167,8 +167,7 @@ namespace App.Theming {
             // on both sides.
             int left = j * uniformWidth + (uniformWidth - _pieceSize) / 2;
             int top = i * uniformHeight + (uniformHeight - _pieceSize) / 2;
-            Rectangle resultRectangle = new Rectangle(left, top, _pieceSize, _pieceSize);
-            return resultRectangle;
+            return new Rectangle(left, top, _pieceSize, _pieceSize);
         }
 
         private ArgbImage BitmapFor(BoardUnit which) {
