@@ -168,8 +168,7 @@ namespace App.Presentation
 
         /// <summary>
         /// Keys of the saved settings node. Previously saved settings are read by these numbers, so
-        /// an existing number must never be reused for another field. GetNode and SetNode write the
-        /// same numbers as literals, so any change must be made in both places.
+        /// an existing number must never be reused for another field.
         /// </summary>
         private const int RulesTypeKey = 1;
 
@@ -575,13 +574,13 @@ namespace App.Presentation
             return
                 new DictionaryNode
                 {
-                  { 1, NodeConverter.ToNode((int)_rulesType) },
-                  { 2, NodeConverter.ToNode((int)_opponentType) },
-                  { 3, NodeConverter.ToNode((int)_humanColor) },
-                  { 4, NodeConverter.ToNode((int)_timeControl) },
-                  { 5, NodeConverter.ToNode(_blitzTimeIndex) },
-                  { 6, NodeConverter.ToNode(_computerLevel) },
-                  { 7, NodeConverter.ToNode(_useOpenningBooks) }
+                  { RulesTypeKey, NodeConverter.ToNode((int)_rulesType) },
+                  { OpponentTypeKey, NodeConverter.ToNode((int)_opponentType) },
+                  { HumanColorKey, NodeConverter.ToNode((int)_humanColor) },
+                  { TimeControlKey, NodeConverter.ToNode((int)_timeControl) },
+                  { BlitzTimeIndexKey, NodeConverter.ToNode(_blitzTimeIndex) },
+                  { ComputerLevelKey, NodeConverter.ToNode(_computerLevel) },
+                  { UseOpenningBooksKey, NodeConverter.ToNode(_useOpenningBooks) }
                 };
         }
 
@@ -590,13 +589,13 @@ namespace App.Presentation
             // Fields are assigned directly and bypass the setters, so no change notifications are
             // raised. Restored indices are not checked against the table lengths here.
             DictionaryNode values = NodeConverter.Cast<DictionaryNode>(node);
-            _rulesType = (RuleType)NodeConverter.GetInt(values[1]);
-            _opponentType = (PresenterMode)NodeConverter.GetInt(values[2]);
-            _humanColor = (PlayerColor)NodeConverter.GetInt(values[3]);
-            _timeControl = (ToggleState)NodeConverter.GetInt(values[4]);
-            _blitzTimeIndex = NodeConverter.GetInt(values[5]);
-            _computerLevel = NodeConverter.GetInt(values[6]);
-            _useOpenningBooks = NodeConverter.GetBool(values[7]);
+            _rulesType = (RuleType)NodeConverter.GetInt(values[RulesTypeKey]);
+            _opponentType = (PresenterMode)NodeConverter.GetInt(values[OpponentTypeKey]);
+            _humanColor = (PlayerColor)NodeConverter.GetInt(values[HumanColorKey]);
+            _timeControl = (ToggleState)NodeConverter.GetInt(values[TimeControlKey]);
+            _blitzTimeIndex = NodeConverter.GetInt(values[BlitzTimeIndexKey]);
+            _computerLevel = NodeConverter.GetInt(values[ComputerLevelKey]);
+            _useOpenningBooks = NodeConverter.GetBool(values[UseOpenningBooksKey]);
         }
 
         public bool Equals(GameParametersPresenter other)
