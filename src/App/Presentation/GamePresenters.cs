@@ -636,8 +636,9 @@ namespace App.Presentation
 
         public void ComputeMove(MoveList moves, PlayerClocks clocks, int moveNumber, IMoveTimeLog timeLog)
         {
-            // The log is stored and cleared before subscribing and before the moves are shown. A
-            // selection raised while the list is being set therefore finds the log ready.
+            // The log is stored and the clock of the side to move started before subscribing and
+            // before the moves are shown. A selection raised while the list is being set therefore
+            // finds the log ready.
             _timeLog = timeLog;
             _timeLog.StartClock();
             _view.MoveSelected += OnMoveSelected;

@@ -125,8 +125,8 @@ namespace App.Theming {
 
 		public void RegisterControls()
 		{
-			// Registers the child controls under this key with the string resources. The
-			// constructor already calls this, so calling it again registers them twice.
+			// Sets the child controls' texts from the string resources under this key. The
+			// constructor already calls this, so calling it again only sets the texts again.
 			ControlRegistry.ApplyResourcesToControls("GameControl", Controls, StringResources.ResourceManager);
 		}
 
