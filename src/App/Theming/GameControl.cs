@@ -120,10 +120,10 @@ namespace App.Theming {
 			// Subscribed after Attach and the bindings, so a property change raised while
 			// attaching does not swap the panels. Dispose removes the handler again.
 			_presenter.PropertyChanged += OnPresenterPropertyChanged;
-			RegisterControls();
+			ApplyResources();
 		}
 
-		public void RegisterControls()
+		public void ApplyResources()
 		{
 			// Sets the child controls' texts from the string resources under this key. The
 			// constructor already calls this, so calling it again only sets the texts again.
