@@ -51,7 +51,7 @@ namespace Program.Tests
             Assert.True(clock[PlayerColor.Black] >= TimeSpan.FromMilliseconds(50));
             Assert.True(clock[PlayerColor.Black] < TimeSpan.FromMilliseconds(1000));
             Assert.Equal(white, clock[PlayerColor.White]);
-            Assert.Equal(clock[PlayerColor.Black], clock.ActiveTimeLeft);
+            Assert.Equal(clock[PlayerColor.Black], clock.ActiveTimeUsed);
         }
 
         [Fact]
@@ -219,7 +219,7 @@ namespace Program.Tests
 
             public void ReportTimeout(PlayerColor color, TimeSpan time, TimeControlKind kind) { Calls.Add("timeout " + color + " " + kind); }
             public void EndGame(GameState state, GameEndType endType, int moveNumber, PlayerClocks clocks) { Calls.Add("end " + state.Status + " " + endType); }
-            public void OfferDraw(PlayerColor color) { }
+            public void ReportDrawDeclined(PlayerColor color) { }
             public void SetupBoard(Square size, bool rotated, BoardShift shift, PlayerColor color) { }
             public void SetTurn(PlayerColor color, int moveNumber) { }
             public void ApplyMove(ActionSequence move, TimeSpan time, PlayerClocks clocks, CompletionCallback completed) { completed(); }

@@ -245,7 +245,7 @@ namespace Program.Tests
         public void SetDrawAcceptor(IDrawResponder responder) { }
         public void SetLimit(LimitType limit, TimeSpan time) { }
         public void ReportTimeout(PlayerColor color, TimeSpan time, TimeControlKind kind) { }
-        public void OfferDraw(PlayerColor color) { }
+        public void ReportDrawDeclined(PlayerColor color) { }
         public void SetupBoard(Square size, bool rotated, BoardShift shift, PlayerColor color) { }
         public void SetTurn(PlayerColor color, int moveNumber) { }
         public void ClearBoard() { }

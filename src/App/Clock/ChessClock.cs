@@ -55,7 +55,7 @@ namespace App.Clock
 			control.RemainingTime = interval;
 		}
 
-		public TimeSpan ActiveTimeLeft
+		public TimeSpan ActiveTimeUsed
 		{
 			get { return times[activeColor]; }
 		}

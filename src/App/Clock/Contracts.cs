@@ -148,7 +148,7 @@ namespace App.Clock
     {
         void ReportTimeout(PlayerColor color, TimeSpan time, TimeControlKind kind);
 
-        void OfferDraw(PlayerColor color);
+        void ReportDrawDeclined(PlayerColor color);
 
         void SetupBoard(Square size, bool rotated, BoardShift shift, PlayerColor color);
 

@@ -169,7 +169,7 @@ namespace App.Clock
         {
         }
 
-        public void OfferDraw(PlayerColor color)
+        public void ReportDrawDeclined(PlayerColor color)
         {
         }
 

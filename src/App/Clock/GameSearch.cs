@@ -264,7 +264,7 @@ namespace App.Clock
 
                 var singleMove = moves.HasSingleMove;
 
-                // At the root a table hit with this iterator flag returns at once and marks the
+                // At the root, a table hit when there is only one move returns at once and marks the
                 // search resolved.
                 if (depth == RootDepth && gotRecord && singleMove)
                 {

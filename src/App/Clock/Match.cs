@@ -297,9 +297,9 @@ namespace App.Clock
                 return;
             }
             TimeControlKind kind = m_clock.Tick();
-            TimeSpan timeLeft = m_clock.ActiveTimeLeft;
+            TimeSpan timeUsed = m_clock.ActiveTimeUsed;
             PlayerColor color = m_clock.ActiveColor;
-            NotifyClock(color, timeLeft, kind);
+            NotifyClock(color, timeUsed, kind);
             EndIfTimedOut(kind);
         }
 
@@ -382,13 +382,13 @@ namespace App.Clock
         {
             foreach (IGameView view in m_observers)
             {
-                view.OfferDraw(m_drawOfferer);
+                view.ReportDrawDeclined(m_drawOfferer);
             }
             foreach (IComputerPlayer player in m_players)
             {
                 if (player.Color != m_drawOfferer)
                 {
-                    player.OfferDraw(m_drawOfferer);
+                    player.ReportDrawDeclined(m_drawOfferer);
                 }
             }
         }

@@ -520,7 +520,7 @@ namespace App.Presentation
             ShowTime(color, time, kind);
         }
 
-        public void OfferDraw(PlayerColor color)
+        public void ReportDrawDeclined(PlayerColor color)
         {
             _dialogs.ShowInfo(LocalizedStrings.DrawHasBeenRejected, LocalizedStrings.Notification);
         }

@@ -651,7 +651,7 @@ namespace App.Presentation
             set;
         }
 
-        public void OfferDraw(PlayerColor color)
+        public void ReportDrawDeclined(PlayerColor color)
         {
         }
 
