@@ -290,6 +290,19 @@ namespace Program.Tests
             Assert.Equal(opening, presenter.LastMove);
             Assert.True(presenter.IsBlackMoving);
             Assert.Equal(7, Offered().Count);
+
+            views.Answers[typeof(GameParametersPresenter)] = o =>
+            {
+                ((GameParametersPresenter)o).TimeControl = ToggleState.On;
+                ((GameParametersPresenter)o).BlitzTimeIndex = 0;
+                return FileDialogResult.Accepted;
+            };
+            presenter.NewGameCommand.Execute();
+            dialogs.File = new MemoryStream(file.ToArray());
+            presenter.OpenGameCommand.Execute();
+
+            // The game has no time control: its clocks show the time used, not a minute less it.
+            Assert.True(presenter.BlackTimer < TimeSpan.FromSeconds(30) && presenter.WhiteTimer < TimeSpan.FromSeconds(30));
         }
 
         [Fact]

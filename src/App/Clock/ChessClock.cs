@@ -71,6 +71,15 @@ namespace App.Clock
 			return controls[(int)color].RemainingTime;
 		}
 
+		/// <summary>
+		/// The whole time of a colour's Blitz control (LimitType.Time), counted down on its clock;
+		/// zero for the computer's time per move, no time control or none set.
+		/// </summary>
+		public TimeSpan GetBlitzTime(PlayerColor color)
+		{
+			return controls[(int)color] is IncrementTimeRule ? controls[(int)color].RemainingTime : TimeSpan.Zero;
+		}
+
 		public void Start(PlayerColor color)
 		{
 		    // Both marks start together so the first Tick measures from the same moment as the

@@ -210,6 +210,12 @@ namespace App.Clock
             }
         }
 
+        /// <summary>The Blitz time of the colour by the match's own clock; zero where it has none.</summary>
+        public TimeSpan GetBlitzTime(PlayerColor color)
+        {
+            return m_clock.GetBlitzTime(color);
+        }
+
         public void SetPosition(BoardShift shift, PlayerColor color)
         {
             GetGame().Shift(shift, color);

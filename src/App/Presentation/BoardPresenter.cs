@@ -71,7 +71,6 @@ namespace App.Presentation
         private bool _showPossibleMoves = true;
         private bool _showTicks = true;
         private bool _sounds = true;
-        private TimeSpan _timeLimit;
         private TimeSpan _whiteTimer;
         private TimeSpan _blackTimer;
         private bool _whiteTimerState;
@@ -662,7 +661,6 @@ namespace App.Presentation
                 _match.SetLimit(other, _parameters.IsOpponentComputer ? LimitType.Depth : LimitType.Nodes,
                     _parameters.ComputerLevelTimePerMove);
             }
-            _timeLimit = _parameters.IsBlitz ? _parameters.BlitzTime : TimeSpan.Zero;
             GameStatus = string.Empty;
             _match.AddObserver(this);
             AddHintEngine();
@@ -679,7 +677,6 @@ namespace App.Presentation
         {
             _match.StopGame();
             _match = new Match(new ComputerPlayerFactory(_view, _dialogs), EngineCatalog.Instance, _dispatcher);
-            _timeLimit = _parameters.IsBlitz ? _parameters.BlitzTime : TimeSpan.Zero;
             GameStatus = string.Empty;
             _match.AddObserver(this);
             _match.SetNode(game);
@@ -700,7 +697,8 @@ namespace App.Presentation
 
         private void ShowTime(PlayerColor color, TimeSpan used, TimeControlKind kind)
         {
-            TimeSpan shown = _timeLimit > TimeSpan.Zero ? _timeLimit - used : used;
+            TimeSpan limit = _match.GetBlitzTime(color);
+            TimeSpan shown = limit > TimeSpan.Zero ? limit - used : used;
             if (shown < TimeSpan.Zero)
             {
                 shown = TimeSpan.Zero;
