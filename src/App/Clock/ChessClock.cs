@@ -77,7 +77,7 @@ namespace App.Clock
 		/// </summary>
 		public TimeSpan GetBlitzTime(PlayerColor color)
 		{
-			return controls[(int)color] is IncrementTimeRule ? controls[(int)color].RemainingTime : TimeSpan.Zero;
+			return controls[(int)color] is IncrementTimeRule ? GetTimeLeft(color) : TimeSpan.Zero;
 		}
 
 		public void Start(PlayerColor color)
